@@ -1,0 +1,21 @@
+namespace Valnenix.PowerControls.Exchange.PowerShell {
+
+    internal class PowerShellException : System.ApplicationException {
+
+        public PowerShellException() {
+            // unchecked is needed because this code exceeds int.MaxValue; only this constructor
+            // sets HResult.
+            this.HResult = unchecked((int)0x80040311);
+        }
+
+        public PowerShellException(System.String message)
+            : base(message) {
+        }
+
+        public PowerShellException(System.String message, System.Exception inner)
+            : base(message, inner) {
+        }
+
+    }
+
+}
