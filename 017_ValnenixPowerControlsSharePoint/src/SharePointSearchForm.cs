@@ -7,7 +7,7 @@ using Valnenix.Controls;
 using Valnenix.CLM.SharedTypes.PowerControlsAgents;
 using Valnenix.Diagnostics;
 using Valnenix.Help.HelpProvider;
-using Valnenix.PowerControls.SharePoint.General;
+using Valnenix.General;
 using Valnenix.PowerControls.SharePoint.ProcessManager;
 using Valnenix.PowerControls.SharePoint.Properties;
 using Valnenix.PowerControls.Types;

@@ -7,7 +7,7 @@ using Valnenix.Config.ConfigLoader.Types;
 using Valnenix.Controls;
 using Valnenix.Diagnostics;
 using Valnenix.PowerControls.Controls;
-using Valnenix.PowerControls.SharePoint.General;
+using Valnenix.General;
 using Valnenix.PowerControls.SharePoint.Properties;
 using Valnenix.PowerControls.Types;
 using Valnenix.PowerControls.Types.SharePoint;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-namespace Valnenix.PowerControls.SharePoint.General
+namespace Valnenix.General
 {
 	/// <summary>
 	/// Class to manage the accelerator keys in GUI-objects.
