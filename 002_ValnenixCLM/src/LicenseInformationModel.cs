@@ -140,7 +140,7 @@ namespace Valnenix.CLM
 
             // Error is the starting state until the first display refresh has checked the OAS
             // agent.
-            _oasAgentStateOnLastDisplay = ClientErrorCode.Error;
+            _oasAgentStateOnLastDisplay = ClientErrorCode.Fail;
 
             IConfigFeaturesReader configFeaturesReader = new ConfigFeaturesReader();
             // The key-or-file mode is read once at construction and is then fixed for the life of
@@ -176,18 +176,18 @@ namespace Valnenix.CLM
                 {
                     // The OAS agent state is recorded on every display refresh. A thrown exception
                     // is stored as Error rather than allowed to abort the refresh.
-                    if (security.CheckAgentKey(PowerControlsAgent.OasAgent, false))
+                    if (security.CheckAgentKey(PowerControlsAgent.AdministrativeService, false))
                     {
-                        _oasAgentStateOnLastDisplay = ClientErrorCode.Okay;
+                        _oasAgentStateOnLastDisplay = ClientErrorCode.Pass;
                     }
                     else
                     {
-                        _oasAgentStateOnLastDisplay = ClientErrorCode.NotLicensed;
+                        _oasAgentStateOnLastDisplay = ClientErrorCode.AgentNotAvailable;
                     }
                 }
                 catch
                 {
-                    _oasAgentStateOnLastDisplay = ClientErrorCode.Error;
+                    _oasAgentStateOnLastDisplay = ClientErrorCode.Fail;
                 }
 
                 string clientName = _clsAccessor.ClientIdentifier.UndecoratedApplicationNameAndVersion;
@@ -321,7 +321,7 @@ namespace Valnenix.CLM
             // The count is shown only when security is viewable, the call succeeds and a value is
             // actually returned. A null count adds nothing.
             if (SecurityInfoCanBeViewed(security) &&
-                security.GetLicensedSqlInstanceCount(out numberOfSqlInstances) == ClientErrorCode.Okay &&
+                security.GetLicensedSqlInstanceCount(out numberOfSqlInstances) == ClientErrorCode.Pass &&
                 numberOfSqlInstances.HasValue)
             {
                 licenseDetails.Add(string.Format(
@@ -433,7 +433,7 @@ namespace Valnenix.CLM
                         // A successful call still needs either a server expiry date or the
                         // never-expires flag. A never-expiring licence leaves expiryText empty, so
                         // no expiry line is added at all.
-                        if (clientErrorCode == ClientErrorCode.Okay && (serverExpirationDate.HasValue || neverExpires))
+                        if (clientErrorCode == ClientErrorCode.Pass && (serverExpirationDate.HasValue || neverExpires))
                         {
                             if (!neverExpires)
                             {
@@ -441,11 +441,11 @@ namespace Valnenix.CLM
                                              @" " + serverExpirationDate.Value.ToLocalTime();
                             }
                         }
-                        else if (clientErrorCode == ClientErrorCode.CommunicationError)
+                        else if (clientErrorCode == ClientErrorCode.OnlineLicenseNoCommunication)
                         {
                             expiryText = Expander.ExpandTokenisedString(TokenisedStrings.STR_ERR_LIC_NOCONNECTION);
                         }
-                        else if (clientErrorCode == ClientErrorCode.ActivationNeeded)
+                        else if (clientErrorCode == ClientErrorCode.ActivationRequired)
                         {
                             expiryText = Expander.ExpandTokenisedString(TokenisedStrings.STR_LIC_INFO_ACTIVATION_REQUIRED);
                         }
@@ -636,7 +636,7 @@ namespace Valnenix.CLM
                     // On a failed call, the same mailbox format string is filled with a "no
                     // communication" text instead of the used/limit pair, so a mailbox line always
                     // appears once mailbox limiting is online.
-                    if (clientErrorCode == ClientErrorCode.Okay)
+                    if (clientErrorCode == ClientErrorCode.Pass)
                     {
                         string onlineMailboxesTotals = string.Format(
                             Expander.ExpandTokenisedString(TokenisedStrings.STR_LIC_INFO_ONLINE_MAILBOX_LIMIT), mailboxesUsed, mailboxLimit);
@@ -677,7 +677,7 @@ namespace Valnenix.CLM
                             out sizeProtected,
                             out licenseLimit);
 
-                        if (clientErrorCode == ClientErrorCode.Okay)
+                        if (clientErrorCode == ClientErrorCode.Pass)
                         {
                             string capacityLimits = string.Format(
                                 Expander.ExpandTokenisedString(TokenisedStrings.STR_LIC_INFO_ONLINE_CAPACITY_LIMIT),

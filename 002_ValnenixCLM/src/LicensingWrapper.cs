@@ -186,12 +186,12 @@ namespace Valnenix.CLM
                     Logger.MethodEnd(methodName, e);
                     // Every LicensingException collapses to LicensingFailure; the specific error
                     // code is only written to the log.
-                    return ClientErrorCode.LicensingFailure;
+                    return ClientErrorCode.Fail;
                 }
             }
 
             Logger.MethodEnd(methodName, edition);
-            return ClientErrorCode.NoErrors;
+            return ClientErrorCode.Pass;
         }
 
         public ClientErrorCode GetMailboxLimit(IWin32Window parentWindow, out int mailboxLimit, out bool enforced)
@@ -205,8 +205,8 @@ namespace Valnenix.CLM
                 // NoMailboxLicenseModule.
                 ClientErrorCode returnValue = ClientErrorCode.NoMailboxLicenseModule;
                 MailboxEnforcementType mailboxEnforcementType = _licensing.GetMailboxLimit(parentWindow, out mailboxLimit, out enforced);
-                if (MailboxEnforcementType.LocalMailboxEnforcement == mailboxEnforcementType) returnValue = ClientErrorCode.NoErrors;
-                else if (MailboxEnforcementType.OnlineMailboxEnforcement == mailboxEnforcementType) returnValue = ClientErrorCode.LicenseServerGetUnlicensedMaiboxes;
+                if (MailboxEnforcementType.LocalMailboxEnforcement == mailboxEnforcementType) returnValue = ClientErrorCode.Pass;
+                else if (MailboxEnforcementType.OnlineMailboxEnforcement == mailboxEnforcementType) returnValue = ClientErrorCode.OnlineMailboxEnforcement;
 
                 // Invariant culture keeps the logged number free of locale separators.
                 Logger.Write(string.Format("mailboxLimit={0}, enforced={1}", mailboxLimit.ToString(CultureInfo.InvariantCulture), enforced));
@@ -226,8 +226,8 @@ namespace Valnenix.CLM
                 // terabyte module reports that same code.
                 ClientErrorCode returnValue = ClientErrorCode.NoMailboxLicenseModule;
                 TerabyteEnforcementType terabyteEnforcementType = _licensing.GetTerabyteLimit(parentWindow, out terabyteLimit, out enforced);
-                if (TerabyteEnforcementType.LocalTerabyteEnforcement == terabyteEnforcementType) returnValue = ClientErrorCode.NoErrors;
-                else if (TerabyteEnforcementType.OnlineTerabyteEnforcement == terabyteEnforcementType) returnValue = ClientErrorCode.LicenseServerGetUnlicensedTerabytes;
+                if (TerabyteEnforcementType.LocalTerabyteEnforcement == terabyteEnforcementType) returnValue = ClientErrorCode.Pass;
+                else if (TerabyteEnforcementType.OnlineTerabyteEnforcement == terabyteEnforcementType) returnValue = ClientErrorCode.OnlineTerabyteEnforcement;
 
                 // Invariant culture makes the decimal print with a dot, for example 1.5, whatever
                 // the machine locale.
@@ -281,7 +281,7 @@ namespace Valnenix.CLM
                 DateTime? expirationDateOffAgentKey;
 
                 ClientErrorCode returnValue = _licensing.GetExpirationInfo(parentWindow, out daysRemaining, out lastTimeStamp, out expirationDateOffAgentKey, out unlimited, out defaultLicense, out hasActualExpirationDate);
-                if (ClientErrorCode.NoErrors == returnValue)
+                if (ClientErrorCode.Pass == returnValue)
                 {
                     // Unlimited and default licenses both report no expiration, and expirationDate
                     // stays 0.

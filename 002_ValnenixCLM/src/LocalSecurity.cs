@@ -252,7 +252,7 @@ namespace Valnenix.CLM
                 }
                 installTime = installTime.ToLocalTime();
             }
-            else if (!IsEnforced(Enforcements.Software))
+            else if (!IsEnforced(Enforcements.SoftwareKeySubscriptionRegistry))
             {
                 Logger.MethodEnd(METHOD_NAME, "no software enforcement");
                 return false;
@@ -274,7 +274,7 @@ namespace Valnenix.CLM
             // In secure mode, the start date in the licence file replaces the install time read
             // from the registry. The registry value is still read so that encodedTimes and
             // lastRunTime are filled in.
-            if (retVal && IsEnforced(Enforcements.License))
+            if (retVal && IsEnforced(Enforcements.SoftwareKeySubscriptionLicense))
             {
                 //secure mode - get start date from license file
                 if (!LocalLicenseReader.GetStartDate(out installTime))
@@ -459,7 +459,7 @@ namespace Valnenix.CLM
                 // Hardware enforcement counts only when the AperioDesktop enforcement is not also
                 // set. That flag switches off every dongle check in this class.
                 bool isAperioDesktop = IsEnforced(Enforcements.AperioDesktop);
-                return IsEnforced(Enforcements.Hardware) && !isAperioDesktop;
+                return IsEnforced(Enforcements.HardwareKeySubscription) && !isAperioDesktop;
             }
         }
 

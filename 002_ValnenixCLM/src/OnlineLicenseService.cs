@@ -44,7 +44,7 @@ namespace Valnenix.CLM
             Logger.MethodStart("OnlineLicenseService.CheckStatus", license);
             // This value is returned when the status is null, unrecognised, or the call throws.
             // Only Active gives Success.
-            var result = ClientErrorCode.UnknownFatalError;
+            var result = ClientErrorCode.OnlineLicenseNoCommunication;
             try
             {
                 var serviceLicenseStatus = 
@@ -56,13 +56,13 @@ namespace Valnenix.CLM
                     switch (serviceLicenseStatus.Value)
                     {
                         case LicenseStatus.Active:
-                            result = ClientErrorCode.Success;
+                            result = ClientErrorCode.Pass;
                             break;
                         case LicenseStatus.Inactive:
-                            result = ClientErrorCode.InactiveLicense;
+                            result = ClientErrorCode.OnlineLicenseDeactivated;
                             break;
                         case LicenseStatus.NotExists:
-                            result = ClientErrorCode.LicenseDoesNotExist;
+                            result = ClientErrorCode.OnlineLicenseNotExists;
                             break;
                         default:
                             Logger.Write(string.Format("{0} - Unexpected return value from license service: {1}", "OnlineLicenseService.CheckStatus", serviceLicenseStatus), TraceLevel.Error);
@@ -87,7 +87,7 @@ namespace Valnenix.CLM
             out List<Guid> unlicensedMailboxIds)
         {
             Logger.MethodStart("OnlineLicenseService.CheckMailboxLicenseStatus");
-            var result = ClientErrorCode.UnknownFatalError;
+            var result = ClientErrorCode.OnlineLicenseNoCommunication;
 
             maxMailboxesForLicense = 0;
             currentUsedLicenses = 0;
@@ -102,10 +102,10 @@ namespace Valnenix.CLM
 
                 if (ret.IsSuccessful)
                 {
-                    result = ClientErrorCode.Success;
+                    result = ClientErrorCode.Pass;
                     // Enforcement is looked up only after CheckMailboxes succeeds. Because of
                     // IsEnforced's default, a failed enforcement lookup reports enforcement as on.
-                    isEnforcementActivated = IsEnforced(license, Enforcements.StandardMailboxCountEnforced);
+                    isEnforcementActivated = IsEnforced(license, Enforcements.Mailbox);
                     // Missing counts from the service become 0. The unlicensed mailbox list is
                     // passed through as returned and may be null.
                     maxMailboxesForLicense = ret.LicensedMailboxCount ?? 0;
@@ -115,7 +115,7 @@ namespace Valnenix.CLM
                 else
                 {
                     Logger.Write(string.Format("{0} - CheckMailboxes serivce call finished with no success", "OnlineLicenseService.CheckMailboxLicenseStatus"), TraceLevel.Error);
-                    result = ClientErrorCode.UnknownFatalError;
+                    result = ClientErrorCode.OnlineLicenseNoCommunication;
                 }
             }
             catch (Exception ex)
@@ -130,7 +130,7 @@ namespace Valnenix.CLM
             out int maxMailboxesForLicense, out int currentUsedLicenses)
         {
             Logger.MethodStart("OnlineLicenseService.RegisterOnlineMailboxes");
-            var result = ClientErrorCode.UnknownFatalError;
+            var result = ClientErrorCode.OnlineLicenseNoCommunication;
 
             maxMailboxesForLicense = 0;
             currentUsedLicenses = 0;
@@ -145,11 +145,11 @@ namespace Valnenix.CLM
                     // They are filled only on Success.
                     if (ret.AreTooManyMailboxes)
                     {
-                        result = ClientErrorCode.TooManyMailboxesLicensed;
+                        result = ClientErrorCode.OnlineTooManyMailboxes;
                     }
                     else
                     {
-                        result = ClientErrorCode.Success;
+                        result = ClientErrorCode.Pass;
                         maxMailboxesForLicense = ret.LicensedMailboxCount.HasValue ? ret.LicensedMailboxCount.Value : 0;
                         currentUsedLicenses = ret.CurrentLicensedMailboxCount.HasValue ? ret.CurrentLicensedMailboxCount.Value : 0;
                     }
@@ -157,7 +157,7 @@ namespace Valnenix.CLM
                 else
                 {
                     Logger.Write(string.Format("{0} - RegisterMailboxes service call finished with no success", "OnlineLicenseService.RegisterOnlineMailboxes"), TraceLevel.Error);
-                    result = ClientErrorCode.UnknownFatalError;
+                    result = ClientErrorCode.OnlineLicenseNoCommunication;
                 }
             }
             catch (Exception ex)
@@ -171,7 +171,7 @@ namespace Valnenix.CLM
         public ClientErrorCode GetGracePeriodStartDateAsString(string licenseId, out string startDateString)
         {
             Logger.MethodStart("OnlineLicenseService.GetGracePeriodStartDateAsString");
-            var resultErrorCode = ClientErrorCode.FlexeraCommunicationFatalError;
+            var resultErrorCode = ClientErrorCode.Fail;
             startDateString = string.Empty;
             try
             {
@@ -183,19 +183,19 @@ namespace Valnenix.CLM
                     // formatted with the current culture's short date pattern, so the text varies
                     // by machine locale.
                     startDateString = response.StartDate.HasValue ? response.StartDate.Value.ToShortDateString() : string.Empty;
-                    resultErrorCode = ClientErrorCode.Success;
+                    resultErrorCode = ClientErrorCode.Pass;
                 }
                 else
                 {
                     Logger.Write(string.Format("{0} - GetLicenseInformation service call finished with no success", "OnlineLicenseService.GetGracePeriodStartDateAsString"), TraceLevel.Error);
-                    resultErrorCode = ClientErrorCode.UnknownFatalError;
+                    resultErrorCode = ClientErrorCode.OnlineLicenseNoCommunication;
                 }
                 return resultErrorCode;
             }
             catch (Exception ex)
             {
                 Logger.Write(string.Format("{0} - Exception was caught: {1}", "OnlineLicenseService.GetGracePeriodStartDateAsString", ex.Message), TraceLevel.Error);
-                return ClientErrorCode.UnknownFatalError;
+                return ClientErrorCode.OnlineLicenseNoCommunication;
             }
             finally { Logger.MethodEnd("OnlineLicenseService.GetGracePeriodStartDateAsString"); }
         }
@@ -203,7 +203,7 @@ namespace Valnenix.CLM
         public ClientErrorCode GetGracePeriodTotalLength(string licenseId, out int gracePeriodTotalLength)
         {
             Logger.MethodStart("OnlineLicenseService.GetGracePeriodTotalLength");
-            var resultErrorCode = ClientErrorCode.FlexeraCommunicationFatalError;
+            var resultErrorCode = ClientErrorCode.Fail;
             // -1 marks "no value". The service may send no grace period length, and a real length
             // of 0 must stay distinguishable from that.
             gracePeriodTotalLength = -1;
@@ -214,19 +214,19 @@ namespace Valnenix.CLM
                 if (response.IsSuccessful)
                 {
                     gracePeriodTotalLength = response.GracePeriod.HasValue ? response.GracePeriod.Value : -1;
-                    resultErrorCode = ClientErrorCode.Success;
+                    resultErrorCode = ClientErrorCode.Pass;
                 }
                 else
                 {
                     Logger.Write(string.Format("{0} - GetLicenseInformation service call finished with no success", "OnlineLicenseService.GetGracePeriodTotalLength"), TraceLevel.Error);
-                    resultErrorCode = ClientErrorCode.UnknownFatalError;
+                    resultErrorCode = ClientErrorCode.OnlineLicenseNoCommunication;
                 }
                 return resultErrorCode;
             }
             catch (Exception ex)
             {
                 Logger.Write(string.Format("{0} - Exception was caught: {1}", "OnlineLicenseService.GetGracePeriodTotalLength", ex.Message), TraceLevel.Error);
-                return ClientErrorCode.UnknownFatalError;
+                return ClientErrorCode.OnlineLicenseNoCommunication;
             }
             finally { Logger.MethodEnd("OnlineLicenseService.GetGracePeriodTotalLength"); }
         }
@@ -234,7 +234,7 @@ namespace Valnenix.CLM
         public ClientErrorCode GetGracePeriodRemainingDaysCount(string licenseId, out double gracePeriodRemainingDaysCount)
         {
             Logger.MethodStart("OnlineLicenseService.GetGracePeriodRemainingDaysCount");
-            var resultErrorCode = ClientErrorCode.FlexeraCommunicationFatalError;
+            var resultErrorCode = ClientErrorCode.Fail;
             // -1 marks "no value", both when the call fails and when the service omits the
             // remaining days. It keeps those cases apart from a real 0 remaining.
             gracePeriodRemainingDaysCount = -1;
@@ -245,20 +245,20 @@ namespace Valnenix.CLM
                 if (response.IsSuccessful)
                 {
                     gracePeriodRemainingDaysCount = response.RemainingGracePeriod.HasValue ? response.RemainingGracePeriod.Value : -1;
-                    resultErrorCode = ClientErrorCode.Success;
+                    resultErrorCode = ClientErrorCode.Pass;
                     
                 }
                 else
                 {
                     Logger.Write(string.Format("{0} - GetLicenseInformation service call finished with no success", "OnlineLicenseService.GetGracePeriodRemainingDaysCount"), TraceLevel.Error);
-                    resultErrorCode = ClientErrorCode.UnknownFatalError;
+                    resultErrorCode = ClientErrorCode.OnlineLicenseNoCommunication;
                 }
                 return resultErrorCode;
             }
             catch (Exception ex)
             {
                 Logger.Write(string.Format("{0} - Exception was caught: {1}", "OnlineLicenseService.GetGracePeriodRemainingDaysCount", ex.Message), TraceLevel.Error);
-                return ClientErrorCode.UnknownFatalError;
+                return ClientErrorCode.OnlineLicenseNoCommunication;
             }
             finally { Logger.MethodEnd("OnlineLicenseService.GetGracePeriodRemainingDaysCount"); }
         }
@@ -266,7 +266,7 @@ namespace Valnenix.CLM
         public ClientErrorCode GetGracePeriodStatus(string licenseId)
         {
             Logger.MethodStart("OnlineLicenseService.GetGracePeriodStatus");
-            var resultErrorCode = ClientErrorCode.FlexeraCommunicationFatalError;
+            var resultErrorCode = ClientErrorCode.Fail;
             try
             {
                 var response = new LicensorServiceCertificateDecorator(_licensor).GetLicenseInformation(licenseId, LicenseInformationFlags.GracePeriodInformation).GracePeriod;
@@ -277,19 +277,19 @@ namespace Valnenix.CLM
                     // rather than to an error code.
                     resultErrorCode = response.Status.HasValue
                         ? GracePeriodStatusToClientErrorCode(response.Status.Value)
-                        : ClientErrorCode.OnlineGracePeriodDoesNotExist;
+                        : ClientErrorCode.GracePeriodNotExists;
                 }
                 else
                 {
                     Logger.Write(string.Format("{0} - GetLicenseInformation service call finished with no success", "OnlineLicenseService.GetGracePeriodStatus"), TraceLevel.Error);
-                    resultErrorCode = ClientErrorCode.UnknownFatalError;
+                    resultErrorCode = ClientErrorCode.OnlineLicenseNoCommunication;
                 }
                 return resultErrorCode;
             }
             catch (Exception ex)
             {
                 Logger.Write(string.Format("{0} - Exception was caught: {1}", "OnlineLicenseService.GetGracePeriodStatus", ex.Message), TraceLevel.Error);
-                return ClientErrorCode.UnknownFatalError;
+                return ClientErrorCode.OnlineLicenseNoCommunication;
             }
             finally { Logger.MethodEnd("OnlineLicenseService.GetGracePeriodStatus"); }
         }
@@ -304,19 +304,19 @@ namespace Valnenix.CLM
             switch (status)
             {
                 case GracePeriodStatus.Active:
-                    result = ClientErrorCode.OnlineGracePeriodIsActve;
+                    result = ClientErrorCode.GracePeriodActive;
                     break;
                 case GracePeriodStatus.Expired:
-                    result = ClientErrorCode.OnlineGracePeriodExpired;
+                    result = ClientErrorCode.GracePeriodExpired;
                     break;
                 case GracePeriodStatus.NotExists:
-                    result = ClientErrorCode.OnlineGracePeriodDoesNotExist;
+                    result = ClientErrorCode.GracePeriodNotExists;
                     break;
                 case GracePeriodStatus.NotStarted:
-                    result = ClientErrorCode.OnlineGracePeriodNotStarted;
+                    result = ClientErrorCode.GracePeriodNotStarted;
                     break;
                 default:
-                    result = ClientErrorCode.FlexeraCommunicationFatalError;
+                    result = ClientErrorCode.Fail;
                     break;
             }
             return result;
@@ -473,15 +473,15 @@ namespace Valnenix.CLM
                     // The service returns a single version string, so the collection always holds
                     // exactly one entry on success.
                     versionCompatibility = new ReadOnlyCollection<string>(new[] { response.Version });
-                    return ClientErrorCode.Success;
+                    return ClientErrorCode.Pass;
                 }
                 Logger.Write(string.Format("{0} - GetLicenseInformation service call finished with no success", "OnlineLicenseService.GetVersionCompatibility"), TraceLevel.Error);
-                return ClientErrorCode.UnknownFatalError;
+                return ClientErrorCode.OnlineLicenseNoCommunication;
             }
             catch (Exception ex)
             {
                 Logger.Write(string.Format("{0} - Exception was caught: {1}", "OnlineLicenseService.GetVersionCompatibility", ex.Message), TraceLevel.Error);
-                return ClientErrorCode.UnknownFatalError;
+                return ClientErrorCode.OnlineLicenseNoCommunication;
             }
             finally { Logger.MethodEnd("OnlineLicenseService.GetVersionCompatibility"); }
         }
@@ -568,18 +568,18 @@ namespace Valnenix.CLM
                         totalCapacity = ret.LicensedBytes.LicensedBytesCount;
                         currentUsedCapacity = ret.LicensedBytes.CurrentLicensedBytesCount;
                         remainingCapacity = ret.LicensedBytes.RemainingCapacity;
-                        return ClientErrorCode.Success;
+                        return ClientErrorCode.Pass;
                     }
                     Logger.Write(string.Format("{0} - GetLicenseInformation service call finished with no success", "OnlineLicenseService::TryGetOnlineTerabyteEnforcementInformation"), TraceLevel.Error);
-                    return ClientErrorCode.UnknownFatalError;
+                    return ClientErrorCode.OnlineLicenseNoCommunication;
                 }
                 Logger.Write(string.Format("{0} - GetLicenseInformation service call finished with no success", "OnlineLicenseService::TryGetOnlineTerabyteEnforcementInformation"), TraceLevel.Error);
-                return ClientErrorCode.UnknownFatalError;
+                return ClientErrorCode.OnlineLicenseNoCommunication;
             }
             catch (Exception ex)
             {
                 Logger.Write(string.Format("{0} - Exception was caught: {1}", "OnlineLicenseService::TryGetOnlineTerabyteEnforcementInformation", ex.Message), TraceLevel.Error);
-                return ClientErrorCode.UnknownFatalError;
+                return ClientErrorCode.OnlineLicenseNoCommunication;
             }
             finally { Logger.MethodEnd("OnlineLicenseService::TryGetOnlineTerabyteEnforcementInformation"); }
         }
@@ -607,7 +607,7 @@ namespace Valnenix.CLM
                     // expirationDate stay null and isLicenseUnlimited stays false.
                     if (ret.EnforcementType == PeriodEnforcementType.ActivationOnFirstUse)
                     {
-                        return ClientErrorCode.NotActivatedYet;
+                        return ClientErrorCode.ActivationRequired;
                     }
 
                     remainingDays = ret.RemainingDays;
@@ -634,18 +634,18 @@ namespace Valnenix.CLM
                     {
                         if (ret.IsLicenseActivated == false)
                         {
-                            return ClientErrorCode.ActivationDateNotReached;
+                            return ClientErrorCode.OnlineLicenseFutureActivation;
                         }
                     }
-                    return ClientErrorCode.Success;
+                    return ClientErrorCode.Pass;
                 }
                 Logger.Write(string.Format("{0} - GetLicenseInformation service call finished with no success", "OnlineLicenseService::TryGetOnlinePeriodEnforcementInformation"), TraceLevel.Error);
-                return ClientErrorCode.UnknownFatalError;
+                return ClientErrorCode.OnlineLicenseNoCommunication;
             }
             catch (Exception ex)
             {
                 Logger.Write(string.Format("{0} - Exception was caught: {1}", "OnlineLicenseService::TryGetOnlinePeriodEnforcementInformation", ex.Message), TraceLevel.Error);
-                return ClientErrorCode.UnknownFatalError;
+                return ClientErrorCode.OnlineLicenseNoCommunication;
             }
             finally { Logger.MethodEnd("OnlineLicenseService::TryGetOnlinePeriodEnforcementInformation"); }
         }
@@ -681,31 +681,31 @@ namespace Valnenix.CLM
                         switch (ret.Status)
                         {
                             case GracePeriodStatus.NotExists:
-                                return ClientErrorCode.OnlineGracePeriodDoesNotExist;
+                                return ClientErrorCode.GracePeriodNotExists;
                             case GracePeriodStatus.NotStarted:
-                                return ClientErrorCode.OnlineGracePeriodNotStarted;
+                                return ClientErrorCode.GracePeriodNotStarted;
                             case GracePeriodStatus.Active:
-                                return ClientErrorCode.OnlineGracePeriodIsActve;
+                                return ClientErrorCode.GracePeriodActive;
                             case GracePeriodStatus.Expired:
-                                return ClientErrorCode.OnlineGracePeriodExpired;
+                                return ClientErrorCode.GracePeriodExpired;
                             default:
                                 Logger.Write(string.Format("{0} - TryGetOnlineGracePeriodInformation service call returned {1}", "OnlineLicenseService.TryGetOnlineGracePeriodInformation", ret.Status), TraceLevel.Error);
-                                return ClientErrorCode.UnknownFatalError;
+                                return ClientErrorCode.OnlineLicenseNoCommunication;
                         }
                     }
                     else
                     {
                         Logger.Write(string.Format("{0} - TryGetOnlineGracePeriodInformation service call returned {1}", "OnlineLicenseService.TryGetOnlineGracePeriodInformation", ret.Status), TraceLevel.Error);
-                        return ClientErrorCode.UnknownFatalError;
+                        return ClientErrorCode.OnlineLicenseNoCommunication;
                     }
                 }
                 Logger.Write(string.Format("{0} - GetLicenseInformation service call finished with no success", "OnlineLicenseService.TryGetOnlineGracePeriodInformation"), TraceLevel.Error);
-                return ClientErrorCode.UnknownFatalError;
+                return ClientErrorCode.OnlineLicenseNoCommunication;
             }
             catch (Exception ex)
             {
                 Logger.Write(string.Format("{0} - Exception was caught: {1}", "OnlineLicenseService.TryGetOnlineGracePeriodInformation", ex.Message), TraceLevel.Error);
-                return ClientErrorCode.UnknownFatalError;
+                return ClientErrorCode.OnlineLicenseNoCommunication;
             }
             finally { Logger.MethodEnd("OnlineLicenseService.TryGetOnlineGracePeriodInformation"); }
         }
@@ -724,18 +724,18 @@ namespace Valnenix.CLM
                 switch (response)
                 {
                     case ActivationStatus.Activated:
-                        return ClientErrorCode.Success;
+                        return ClientErrorCode.Pass;
                     case ActivationStatus.NotActivated:
-                        return ClientErrorCode.FlexeraCommunicationFatalError;
+                        return ClientErrorCode.Fail;
                     default:
                         Logger.Write(string.Format("{0} - TryActivateLicense service call returned {1}", "OnlineLicenseService.TryActivateLicense", response), TraceLevel.Error);
-                        return ClientErrorCode.UnknownFatalError;
+                        return ClientErrorCode.OnlineLicenseNoCommunication;
                 }
             }
             catch (Exception ex)
             {
                 Logger.Write(string.Format("{0} - Exception was caught: {1}", "OnlineLicenseService.TryActivateLicense", ex.Message), TraceLevel.Error);
-                return ClientErrorCode.UnknownFatalError;
+                return ClientErrorCode.OnlineLicenseNoCommunication;
             }
             finally { Logger.MethodEnd("OnlineLicenseService.TryActivateLicense"); }
         }
@@ -753,15 +753,15 @@ namespace Valnenix.CLM
                 {
                     // The count may be null even on Success when the service sends none.
                     licensedSqlInstances = ret.LicensedSqlInstancesCount;
-                    return ClientErrorCode.Success;
+                    return ClientErrorCode.Pass;
                 }
                 Logger.Write(string.Format("{0} - GetLicenseInformation service call finished with no success", "OnlineLicenseService.TryGetLicensedSqlInstances"), TraceLevel.Error);
-                return ClientErrorCode.UnknownFatalError;
+                return ClientErrorCode.OnlineLicenseNoCommunication;
             }
             catch (Exception ex)
             {
                 Logger.Write(string.Format("{0} - Exception was caught: {1}", "OnlineLicenseService.TryGetLicensedSqlInstances", ex.Message), TraceLevel.Error);
-                return ClientErrorCode.UnknownFatalError;
+                return ClientErrorCode.OnlineLicenseNoCommunication;
             }
             finally { Logger.MethodEnd("OnlineLicenseService.TryGetLicensedSqlInstances"); }
         }
@@ -779,7 +779,7 @@ namespace Valnenix.CLM
             Enforcements enforcements = (Enforcements)Int32.MaxValue;
 
             int? enforcementValue;
-            if (TryGetEnforcementsInformation(licenseId, out enforcementValue) == ClientErrorCode.Success)
+            if (TryGetEnforcementsInformation(licenseId, out enforcementValue) == ClientErrorCode.Pass)
             {
                 // A successful call can still carry no flags. In that case the all-bits default
                 // stays in place instead of becoming 0.
@@ -807,15 +807,15 @@ namespace Valnenix.CLM
                     // A successful reply may still carry no flags, in which case this is null and
                     // the result is still Success.
                     Enforcements = ret.Enforcements.Enforcements;
-                    return ClientErrorCode.Success;
+                    return ClientErrorCode.Pass;
                 }
                 Logger.Write(string.Format("{0} - GetLicenseInformation service call finished with no success", "OnlineLicenseService.TryGetEnforcementsInformation"), TraceLevel.Error);
-                return ClientErrorCode.UnknownFatalError;
+                return ClientErrorCode.OnlineLicenseNoCommunication;
             }
             catch (Exception ex)
             {
                 Logger.Write(string.Format("{0} - Exception was caught: {1}", "OnlineLicenseService.TryGetEnforcementsInformation", ex.Message), TraceLevel.Error);
-                return ClientErrorCode.UnknownFatalError;
+                return ClientErrorCode.OnlineLicenseNoCommunication;
             }
             finally { Logger.MethodEnd("OnlineLicenseService.TryGetEnforcementsInformation"); }
         }
@@ -832,15 +832,15 @@ namespace Valnenix.CLM
                 {
                     // The count may be null even on Success when the service sends none.
                     agents = ret.Agents.Agents;
-                    return ClientErrorCode.Success;
+                    return ClientErrorCode.Pass;
                 }
                 Logger.Write(string.Format("{0} - GetLicenseInformation service call finished with no success", "TryGetAgentsInformation"), TraceLevel.Error);
-                return ClientErrorCode.UnknownFatalError;
+                return ClientErrorCode.OnlineLicenseNoCommunication;
             }
             catch (Exception ex)
             {
                 Logger.Write(string.Format("{0} - Exception was caught: {1}", "TryGetAgentsInformation", ex.Message), TraceLevel.Error);
-                return ClientErrorCode.UnknownFatalError;
+                return ClientErrorCode.OnlineLicenseNoCommunication;
             }
             finally { Logger.MethodEnd("TryGetAgentsInformation"); }
         }

@@ -92,7 +92,7 @@ namespace Valnenix.CLM
             Logger.MethodStart("AbstractSecurity::IsServerEnforcementActive");
             ThrowIfDisposed();
             GetEnforcements();
-            active = IsEnforced(Enforcements.StaticServerEnforcementActive);
+            active = IsEnforced(Enforcements.ExchangeServer);
             Logger.MethodEnd("AbstractSecurity::IsServerEnforcementActive", true);
             return true;
         }
@@ -302,7 +302,7 @@ namespace Valnenix.CLM
             {
                 Logger.MethodStart("AbstractSecurity::IsStaticServerEnforcementActive");
                 ThrowIfDisposed();
-                var returnValue = IsEnforced(Enforcements.StaticServerEnforcementActive);
+                var returnValue = IsEnforced(Enforcements.ExchangeServer);
                 Logger.MethodEnd("AbstractSecurity::IsStaticServerEnforcementActive", returnValue);
                 return returnValue;
             }
@@ -317,7 +317,7 @@ namespace Valnenix.CLM
             {
                 Logger.MethodStart("AbstractSecurity::IsStaticDatabaseEnforcementActive");
                 ThrowIfDisposed();
-                var returnValue = IsEnforced(Enforcements.StaticDatabaseEnforcementActive);
+                var returnValue = IsEnforced(Enforcements.SharePointDatabase);
                 Logger.MethodEnd("AbstractSecurity::IsStaticDatabaseEnforcementActive", returnValue);
                 return returnValue;
             }
@@ -332,7 +332,7 @@ namespace Valnenix.CLM
             {
                 Logger.MethodStart("AbstractSecurity::IsQuotaServerEnforcementActive");
                 ThrowIfDisposed();
-                var returnValue = IsEnforced(Enforcements.SingleServerQuotaEnforcementActive);
+                var returnValue = IsEnforced(Enforcements.QuotaExchangeServer);
                 Logger.MethodEnd("AbstractSecurity::IsQuotaServerEnforcementActive", returnValue);
                 return returnValue;
             }
@@ -347,7 +347,7 @@ namespace Valnenix.CLM
             {
                 Logger.MethodStart("AbstractSecurity::IsQuotaDatabaseEnforcementActive");
                 ThrowIfDisposed();
-                var returnValue = IsEnforced(Enforcements.SingleDatabaseQuotaEnforcementActive);
+                var returnValue = IsEnforced(Enforcements.QuotaSharePointDatabase);
                 Logger.MethodEnd("AbstractSecurity::IsQuotaDatabaseEnforcementActive", returnValue);
                 return returnValue;
             }
@@ -537,7 +537,7 @@ namespace Valnenix.CLM
             var enforcements = Enforcements.FlagsMask;
 
             var onlineLicenseService = new OnlineLicenseService(_client);
-            if (onlineLicenseService.TryGetEnforcementsInformation(licenseId, out int? enforcementsInt) == ClientErrorCode.Succeeded &&
+            if (onlineLicenseService.TryGetEnforcementsInformation(licenseId, out int? enforcementsInt) == ClientErrorCode.Pass &&
                 enforcementsInt != null)
             {
                 enforcements = (Enforcements)enforcementsInt.Value;
@@ -630,7 +630,7 @@ namespace Valnenix.CLM
             Logger.MethodStart("AbstractSecurity.GetVersionCompatibility");
             ThrowIfDisposed();
 
-            var result = ClientErrorCode.OtherError;
+            var result = ClientErrorCode.Fail;
             versionCompatibility = null;
 
             try
@@ -650,7 +650,7 @@ namespace Valnenix.CLM
             catch (Exception ex)
             {
                 Logger.Write(ex.Message, TraceLevel.Error);
-                return ClientErrorCode.OtherError;
+                return ClientErrorCode.Fail;
             }
             finally
             {
@@ -681,7 +681,7 @@ namespace Valnenix.CLM
                         out var online, 
                         out var onlineMailboxLimit, 
                         out _, 
-                        out _) == ClientErrorCode.Succeeded)
+                        out _) == ClientErrorCode.Pass)
                     {
                         if (online)
                         {
@@ -714,7 +714,7 @@ namespace Valnenix.CLM
             Logger.MethodStart("AbstractSecurity::CheckIfLicenseIsOnline");
             ThrowIfDisposed();
 
-            var returnCode = ClientErrorCode.LocalInvalidLicense;
+            var returnCode = ClientErrorCode.InvalidLicenseFile;
             enforced = false;
 
             if (LicenseReader.GetLicenseId(out var licenseId, out var isLicenseOnline))
@@ -723,16 +723,16 @@ namespace Valnenix.CLM
 
                 if (isLicenseOnline)
                 {
-                    returnCode = ClientErrorCode.Succeeded;
+                    returnCode = ClientErrorCode.Pass;
                 }
                 else
                 {
-                    returnCode = ClientErrorCode.OtherError;
+                    returnCode = ClientErrorCode.Fail;
                 }
             }
             else
             {
-                returnCode = ClientErrorCode.LocalInvalidLicense;
+                returnCode = ClientErrorCode.InvalidLicenseFile;
             }
          
             Logger.MethodEnd("AbstractSecurity::CheckIfLicenseIsOnline", returnCode);
@@ -753,7 +753,7 @@ namespace Valnenix.CLM
             {
                 if (!LicenseReader.GetLicenseId(out var licenseId, out var isLicenseOnline))
                 {
-                    return ClientErrorCode.OtherError;
+                    return ClientErrorCode.Fail;
                 }
 
                 if (isLicenseOnline)
@@ -763,8 +763,8 @@ namespace Valnenix.CLM
                 }
 
                 return LicenseReader.GetLicensedSqlInstanceCount(out licensedSqlInstances) ?
-                    ClientErrorCode.Succeeded :
-                    ClientErrorCode.OtherError;
+                    ClientErrorCode.Pass :
+                    ClientErrorCode.Fail;
             }
             finally
             {
@@ -788,16 +788,16 @@ namespace Valnenix.CLM
                 if (isLicenseOnline)
                 {
                     var returnCode = GetOnlineTerabyteEnforcementInformation(out var totalCapacity, out _, out _);
-                    if (returnCode == ClientErrorCode.Succeeded && totalCapacity != null)
+                    if (returnCode == ClientErrorCode.Pass && totalCapacity != null)
                     {
                         terabyteLimit = 0;
-                        enforced = IsEnforced(Enforcements.TerabyteEnforcementActive);
+                        enforced = IsEnforced(Enforcements.Terabyte);
                         terabyteEnforcementType = TerabyteEnforcementType.OnlineTerabyteEnforcement;
                     }
 
                     // A communication failure with the license server is treated as enforced, so
                     // the lack of an answer does not lift the limit.
-                    if (returnCode == ClientErrorCode.LICCommunicationError)
+                    if (returnCode == ClientErrorCode.OnlineLicenseNoCommunication)
                     {
                         enforced = true;
                     }
@@ -850,7 +850,7 @@ namespace Valnenix.CLM
                     Logger.Write(string.Format("{0} - Error reading LicenseId from license file.", "AbstractSecurity.GetDaysRemainingOnline"), TraceLevel.Error);
                 }
 
-                return ClientErrorCode.OtherError;
+                return ClientErrorCode.Fail;
             }
             finally
             {
@@ -868,7 +868,7 @@ namespace Valnenix.CLM
         {
             Logger.MethodStart("AbstractSecurity.GetGracePeriodStatus");
 
-            var returnCode = ClientErrorCode.OtherError;
+            var returnCode = ClientErrorCode.Fail;
             gracePeriodLength = -1;
             remainingGracePeriod = -1.0;
             startDateString = string.Empty;
@@ -885,12 +885,12 @@ namespace Valnenix.CLM
                         var onlineLicenseService = new OnlineLicenseService(_client);
                         returnCode = onlineLicenseService.TryGetOnlineGracePeriodInformation(licenseId,
                             out int? length, out double? remaining, out DateTime? startDate);
-                        gracePeriodLength = returnCode == ClientErrorCode.OtherError || !length.HasValue
+                        gracePeriodLength = returnCode == ClientErrorCode.Fail || !length.HasValue
                             ? -1
                             : length.Value;
                         remainingGracePeriod =
-                            returnCode == ClientErrorCode.OtherError || !remaining.HasValue ? -1.0 : remaining.Value;
-                        startDateString = returnCode == ClientErrorCode.OtherError || !startDate.HasValue
+                            returnCode == ClientErrorCode.Fail || !remaining.HasValue ? -1.0 : remaining.Value;
+                        startDateString = returnCode == ClientErrorCode.Fail || !startDate.HasValue
                             ? string.Empty
                             : startDate.Value.ToShortDateString();
                     }
@@ -907,7 +907,7 @@ namespace Valnenix.CLM
             catch (Exception exc)
             {
                 Logger.Write(exc.Message, TraceLevel.Error);
-                returnCode = ClientErrorCode.OtherError;
+                returnCode = ClientErrorCode.Fail;
             }
             finally
             {
@@ -1009,7 +1009,7 @@ namespace Valnenix.CLM
                     int? activatedAgents;
                     activatedAgents = null;
                     var returnValue = onlineLicenseService.TryGetAgentsInformationFromLas(licenseId, out activatedAgents);
-                    if (returnValue == ClientErrorCode.Succeeded && activatedAgents.HasValue)
+                    if (returnValue == ClientErrorCode.Pass && activatedAgents.HasValue)
                     {
                         // The server returns activated agents as a bit set. The agent is allowed
                         // when its own bit value ANDed with that set is non-zero.
@@ -1167,7 +1167,7 @@ namespace Valnenix.CLM
                 && isOnlineLicense)
             {
                 var returnValue = onlineLicenseService.TryGetAgentsInformationFromLas(licenseId, out activatedAgents);
-                if (returnValue == ClientErrorCode.Succeeded && activatedAgents.HasValue)
+                if (returnValue == ClientErrorCode.Pass && activatedAgents.HasValue)
                 {
                     var agentProvider = new AgentNameProvider();
                     // Altiris is added on top of the reader's PCEX agents so that its activation
@@ -1292,7 +1292,7 @@ namespace Valnenix.CLM
         {
             Logger.MethodStart("AbstractSecurity::CheckOnlineActivation");
             ThrowIfDisposed();
-            var returnCode = ClientErrorCode.LicenseNotActivated;
+            var returnCode = ClientErrorCode.ActivationRequired;
             try
             {
                 if (LicenseReader.GetLicenseId(out var licenseId, out var isOnlineLicense))
@@ -1304,7 +1304,7 @@ namespace Valnenix.CLM
                     }
                     else
                     {
-                        returnCode = ClientErrorCode.Succeeded;
+                        returnCode = ClientErrorCode.Pass;
                     }
                 }
             }
@@ -1369,7 +1369,7 @@ namespace Valnenix.CLM
             catch (Exception exc)
             {
                 Logger.Write(exc.Message, TraceLevel.Error);
-                return ClientErrorCode.OtherError;
+                return ClientErrorCode.Fail;
             }
             finally
             {
@@ -1417,7 +1417,7 @@ namespace Valnenix.CLM
             catch (Exception exc)
             {
                 Logger.Write(exc.Message, TraceLevel.Error);
-                return ClientErrorCode.OtherError;
+                return ClientErrorCode.Fail;
             }
             finally
             {
@@ -1432,7 +1432,7 @@ namespace Valnenix.CLM
         public ClientErrorCode GetGracePeriodStartDateAsString(out string startDateString)
         {
             Logger.MethodStart("AbstractSecurity.GetGracePeriodStartDateAsString");
-            var returnCode = ClientErrorCode.OtherError;
+            var returnCode = ClientErrorCode.Fail;
             startDateString = string.Empty;
             ThrowIfDisposed();
 
@@ -1460,7 +1460,7 @@ namespace Valnenix.CLM
             catch (Exception exc)
             {
                 Logger.Write(exc.Message, TraceLevel.Error);
-                return ClientErrorCode.OtherError;
+                return ClientErrorCode.Fail;
             }
             finally
             {
@@ -1476,7 +1476,7 @@ namespace Valnenix.CLM
         public ClientErrorCode GetGracePeriodTotalLength(out int gracePeriodTotalLength)
         {
             Logger.MethodStart("AbstractSecurity.GetGracePeriodTotalLength");
-            var returnCode = ClientErrorCode.OtherError;
+            var returnCode = ClientErrorCode.Fail;
             gracePeriodTotalLength = -1;
             ThrowIfDisposed();
 
@@ -1504,7 +1504,7 @@ namespace Valnenix.CLM
             catch (Exception exc)
             {
                 Logger.Write(exc.Message, TraceLevel.Error);
-                return ClientErrorCode.OtherError;
+                return ClientErrorCode.Fail;
             }
             finally
             {
@@ -1520,7 +1520,7 @@ namespace Valnenix.CLM
         public ClientErrorCode GetGracePeriodRemainingDaysCount(out double gracePeriodRemainingDaysCount)
         {
             Logger.MethodStart("AbstractSecurity.GetGracePeriodRemainingDaysCount");
-            var returnCode = ClientErrorCode.OtherError;
+            var returnCode = ClientErrorCode.Fail;
             gracePeriodRemainingDaysCount = -1.0;
             ThrowIfDisposed();
 
@@ -1548,7 +1548,7 @@ namespace Valnenix.CLM
             catch (Exception exc)
             {
                 Logger.Write(exc.Message, TraceLevel.Error);
-                return ClientErrorCode.OtherError;
+                return ClientErrorCode.Fail;
             }
             finally
             {
@@ -1564,7 +1564,7 @@ namespace Valnenix.CLM
         public ClientErrorCode GetGracePeriodStatus()
         {
             Logger.MethodStart("AbstractSecurity.GetGracePeriodStatus");
-            var returnCode = ClientErrorCode.OtherError;
+            var returnCode = ClientErrorCode.Fail;
             ThrowIfDisposed();
 
             try
@@ -1591,7 +1591,7 @@ namespace Valnenix.CLM
             catch (Exception exc)
             {
                 Logger.Write(exc.Message, TraceLevel.Error);
-                return ClientErrorCode.OtherError;
+                return ClientErrorCode.Fail;
             }
             finally
             {
@@ -1610,7 +1610,7 @@ namespace Valnenix.CLM
             Logger.MethodStart("AbstractSecurity.CheckTerabyteLimit");
             ThrowIfDisposed();
 
-            var returnVal = ClientErrorCode.OtherError;
+            var returnVal = ClientErrorCode.Fail;
 
             if (LicenseReader.GetLicenseId(out var licenseId, out var isLicenseOnline))
             {
@@ -1618,7 +1618,7 @@ namespace Valnenix.CLM
                 {
                     if (isLicenseOnline && CompareBytes(terabyteLimit, databaseSize))
                     {
-                        returnVal = ClientErrorCode.Succeeded;
+                        returnVal = ClientErrorCode.Pass;
                     }
                 }
                 else
@@ -1650,7 +1650,7 @@ namespace Valnenix.CLM
             totalCapacity = null;
             currentlyUsedCapacity = null;
             remainingCapacity = null;
-            var returnCode = ClientErrorCode.OtherError;
+            var returnCode = ClientErrorCode.Fail;
 
             try
             {
@@ -1661,7 +1661,7 @@ namespace Valnenix.CLM
                         var onlineLicenseService = new OnlineLicenseService(_client);
                         returnCode = onlineLicenseService.TryGetOnlineTerabyteEnforcementInformation(licenseId,
                             out ulong? licTotalCapacity, out ulong? licCurrentlyUsedCapacity, out ulong? licRemainingCapacity);
-                        if (returnCode == ClientErrorCode.LICCommunicationError)
+                        if (returnCode == ClientErrorCode.OnlineLicenseNoCommunication)
                         {
                             // Nothing here catches this exception, so it reaches the caller; the
                             // finally block only logs.
@@ -1727,13 +1727,13 @@ namespace Valnenix.CLM
 
                 if (result == TbEnforcementResults.RegisteredSpDatabase)
                 {
-                    returnCode = ClientErrorCode.LICDatabaseAlreadyRegistered;
+                    returnCode = ClientErrorCode.TBEnforcementSPDatabaseCanBeOpened;
                 }
                 else
                 {
                     if (onlineLicenseService.TryGetOnlineTerabyteEnforcementInformation(licenseId,
                             out ulong? licTotalCapacity, out ulong? licCurrentlyUsedCapacity, 
-                            out ulong? licRemainingCapacity) != ClientErrorCode.Succeeded)
+                            out ulong? licRemainingCapacity) != ClientErrorCode.Pass)
                     {
                         throw new LicensingException("Error getting online terabyte info");
                     }
@@ -1755,19 +1755,19 @@ namespace Valnenix.CLM
                                     // result cannot wrap. For example, 150 needed with 100
                                     // remaining gives 50 more needed.
                                     additionalNeededCapacity = SizeFormat.ConvertFromBytes(resultSize.Value - licRemainingCapacity.Value);
-                                    returnCode = ClientErrorCode.CapacityLimitExceeded;
+                                    returnCode = ClientErrorCode.TBEnforcementSPDatabaseWillExceedLimit;
                                 }
                                 else
                                 {
                                     additionalNeededCapacity = SizeFormat.ConvertFromBytes(resultSize.Value);
-                                    returnCode = ClientErrorCode.CapacityLimitNotExceeded;
+                                    returnCode = ClientErrorCode.TBEnforcementSPDatabaseCanBeOpenedIfRegisteredOrUpdated;
                                 }
 
                                 break;
                             }
 
                         case TbEnforcementResults.NoCommunication:
-                            returnCode = ClientErrorCode.LICCommunicationError;
+                            returnCode = ClientErrorCode.OnlineLicenseNoCommunication;
                             break;
 
                         default:
@@ -1777,12 +1777,12 @@ namespace Valnenix.CLM
                                     if (licRemainingCapacity < databaseSize)
                                     {
                                         additionalNeededCapacity = SizeFormat.ConvertFromBytes(databaseSize - licRemainingCapacity.Value);
-                                        returnCode = ClientErrorCode.CapacityLimitExceeded;
+                                        returnCode = ClientErrorCode.TBEnforcementSPDatabaseWillExceedLimit;
                                     }
                                     else
                                     {
                                         additionalNeededCapacity = SizeFormat.ConvertFromBytes(databaseSize);
-                                        returnCode = ClientErrorCode.CapacityLimitNotExceeded;
+                                        returnCode = ClientErrorCode.TBEnforcementSPDatabaseCanBeOpenedIfRegisteredOrUpdated;
                                     }
 
                                     break;
@@ -1798,7 +1798,7 @@ namespace Valnenix.CLM
             catch (Exception e)
             {
                 Logger.Write(e.Message, TraceLevel.Error);
-                returnCode = ClientErrorCode.OtherError;
+                returnCode = ClientErrorCode.Fail;
             }
             finally
             {
@@ -1847,10 +1847,10 @@ namespace Valnenix.CLM
 
                         if (resultAddItem == TbEnforcementResults.NoCommunication)
                         {
-                            return ClientErrorCode.LICCommunicationError;
+                            return ClientErrorCode.OnlineLicenseNoCommunication;
                         }
 
-                        return resultAddItem == TbEnforcementResults.Success ? ClientErrorCode.Succeeded : ClientErrorCode.OtherError;
+                        return resultAddItem == TbEnforcementResults.Success ? ClientErrorCode.Pass : ClientErrorCode.Fail;
                     }
 
                     case TbEnforcementResults.RegisteredSpDatabaseButBigger:
@@ -1860,20 +1860,20 @@ namespace Valnenix.CLM
 
                         if (resultModifySize == TbEnforcementResults.NoCommunication)
                         {
-                            return ClientErrorCode.LICCommunicationError;
+                            return ClientErrorCode.OnlineLicenseNoCommunication;
                         }
 
-                        return resultModifySize == TbEnforcementResults.Success ? ClientErrorCode.Succeeded : ClientErrorCode.OtherError;
+                        return resultModifySize == TbEnforcementResults.Success ? ClientErrorCode.Pass : ClientErrorCode.Fail;
                     }
 
                     default:
-                        return ClientErrorCode.OtherError;
+                        return ClientErrorCode.Fail;
                 }
             }
             catch (Exception e)
             {
                 Logger.Write(e.Message, TraceLevel.Error);
-                return ClientErrorCode.OtherError;
+                return ClientErrorCode.Fail;
             }
             finally
             {
@@ -1934,7 +1934,7 @@ namespace Valnenix.CLM
             catch (Exception exc)
             {
                 Logger.Write(exc.Message, TraceLevel.Error);
-                return ClientErrorCode.OtherError;
+                return ClientErrorCode.Fail;
             }
             finally
             {

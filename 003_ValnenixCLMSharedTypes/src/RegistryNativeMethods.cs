@@ -2,10 +2,12 @@ namespace Valnenix.CLM.SharedTypes
 {
     #region namespaces
     using System;
+    using System.Collections.Generic;
     using System.Diagnostics;
     using System.Runtime.InteropServices;
     using System.Security.AccessControl;
     using System.Text;
+    using Microsoft.Win32;
 
     using Valnenix.Diagnostics;
     #endregion
@@ -75,8 +77,88 @@ namespace Valnenix.CLM.SharedTypes
             IntPtr lpData,
             int cbData);
 
-        [DllImport("advapi32.dll", SetLastError = true, CharSet = CharSet.Unicode)]
-        public static extern int RegCloseKey(UIntPtr hKey);
+        [DllImport("advapi32.dll", EntryPoint = "RegCloseKey", SetLastError = true, CharSet = CharSet.Unicode)]
+        static extern int NativeRegCloseKey(UIntPtr hKey);
+
+        /// <summary>
+        /// Set once advapi32 turns out not to be callable (no Win32 registry, e.g. Mono on Linux);
+        /// from then on keys are opened through the managed registry, whose handles live in
+        /// managedKeys.
+        /// </summary>
+        static bool useManagedRegistry;
+        static readonly Dictionary<UIntPtr, RegistryKey> managedKeys = new Dictionary<UIntPtr, RegistryKey>();
+        static uint lastManagedHandle = 0x10000;
+
+        static UIntPtr OpenKey(string keyPath, int sam, bool openToWrite, RegistryView view, out int result)
+        {
+            UIntPtr regKeyHandle = UIntPtr.Zero;
+            if (!useManagedRegistry)
+            {
+                try
+                {
+                    result = RegOpenKeyExW(hkeyLocalMachine, keyPath, 0, sam, out regKeyHandle);
+                    return regKeyHandle;
+                }
+                catch (Exception e) when (e is DllNotFoundException || e is EntryPointNotFoundException)
+                {
+                    useManagedRegistry = true;
+                }
+            }
+
+            RegistryKey key = null;
+            try
+            {
+                key = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, view).OpenSubKey(keyPath, openToWrite);
+            }
+            catch (Exception e)
+            {
+                Logger.Write($"OpenKey - managed registry refused '{keyPath}': {e.Message}", TraceLevel.Info);
+            }
+
+            // 2 is ERROR_FILE_NOT_FOUND, as the native call reports a missing key.
+            result = key == null ? 2 : 0;
+            if (key == null)
+            {
+                return UIntPtr.Zero;
+            }
+
+            lock (managedKeys)
+            {
+                regKeyHandle = (UIntPtr)(++lastManagedHandle);
+                managedKeys[regKeyHandle] = key;
+            }
+            return regKeyHandle;
+        }
+
+        static RegistryKey ManagedKey(UIntPtr hKey)
+        {
+            lock (managedKeys)
+            {
+                RegistryKey key;
+                return managedKeys.TryGetValue(hKey, out key) ? key : null;
+            }
+        }
+
+        public static int RegCloseKey(UIntPtr hKey)
+        {
+            if (!useManagedRegistry)
+            {
+                return NativeRegCloseKey(hKey);
+            }
+
+            RegistryKey key;
+            lock (managedKeys)
+            {
+                if (!managedKeys.TryGetValue(hKey, out key))
+                {
+                    // ERROR_INVALID_HANDLE
+                    return 6;
+                }
+                managedKeys.Remove(hKey);
+            }
+            key.Close();
+            return 0;
+        }
         #endregion
 
         #region public methods
@@ -99,14 +181,8 @@ namespace Valnenix.CLM.SharedTypes
                 // only write access.
                 keyOptions = writeKeyOption;
             }
-            UIntPtr regKeyHandle;
-
-            var result = RegOpenKeyExW(
-                hkeyLocalMachine,
-                keyPath,
-                0,
-                keyOptions | wow6432KeyOption,
-                out regKeyHandle);
+            int result;
+            var regKeyHandle = OpenKey(keyPath, keyOptions | wow6432KeyOption, openToWrite, RegistryView.Registry32, out result);
             
             if (result != 0)
             {
@@ -126,9 +202,8 @@ namespace Valnenix.CLM.SharedTypes
         /// </summary>
         public static UIntPtr OpenRegistryKeyFor64BitApplication(string keyPath)
         {
-            UIntPtr regKeyHandle;
- 
-            var result = RegOpenKeyExW(hkeyLocalMachine, keyPath, 0, readKeyOption | wow6464KeyOption, out regKeyHandle);
+            int result;
+            var regKeyHandle = OpenKey(keyPath, readKeyOption | wow6464KeyOption, false, RegistryView.Registry64, out result);
 
             if (result != 0)
             {
@@ -150,6 +225,12 @@ namespace Valnenix.CLM.SharedTypes
         public static string GetRegistryData(UIntPtr regKeyHandle, string regValue, int bufferSize)
         {
             UInt32 registryDataType;
+
+            if (useManagedRegistry)
+            {
+                var text = ManagedKey(regKeyHandle)?.GetValue(regValue) as string;
+                return text != null && text.Length < bufferSize ? text : null;
+            }
 
             var outData = new StringBuilder( bufferSize );
             var dataBufferSizeNeeeded = (UInt32) bufferSize;
@@ -176,6 +257,12 @@ namespace Valnenix.CLM.SharedTypes
         public static byte[] GetRegistryDataBinary(UIntPtr regKeyHandle, string regValue, int bufferSize)
         {
             RegistryType registryDataType = RegistryType.REG_NONE;
+
+            if (useManagedRegistry)
+            {
+                // Only a REG_BINARY value comes back from the managed registry as byte[].
+                return ManagedKey(regKeyHandle)?.GetValue(regValue) as byte[];
+            }
 
             var dataBufferSizeNeeded = bufferSize;
 
@@ -237,6 +324,17 @@ namespace Valnenix.CLM.SharedTypes
         public static uint SetRegistryDataBinary(UIntPtr regKeyHandle, string regValue, byte[] dataToSet)
         {
             IntPtr dataBuffer = IntPtr.Zero;
+
+            if (useManagedRegistry)
+            {
+                var key = ManagedKey(regKeyHandle);
+                if (key == null)
+                {
+                    return 6;
+                }
+                key.SetValue(regValue, dataToSet, RegistryValueKind.Binary);
+                return 0;
+            }
 
             try
             {

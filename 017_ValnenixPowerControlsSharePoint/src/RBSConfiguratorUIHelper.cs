@@ -189,7 +189,7 @@ namespace Valnenix.PowerControls.SharePoint
             List<PowerControlsAgent> agents = new List<PowerControlsAgent>();
             string agentInactiveHeading = null;
             if (rbsProviderName.Equals("StoragePointRBS", StringComparison.CurrentCultureIgnoreCase)) {
-                agents.Add(PowerControlsAgent.Metalogix);
+                agents.Add(PowerControlsAgent.MetaLogix);
                 agentInactiveHeading = StringExpander.ExpandTokenisedString(Properties.Resources.STR_AGENT_METALOGIX);
             }
             if (rbsProviderName.Equals("StorSimpleBlobStore", StringComparison.CurrentCultureIgnoreCase))

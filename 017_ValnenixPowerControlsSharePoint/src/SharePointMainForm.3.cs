@@ -43,7 +43,7 @@ namespace Valnenix.PowerControls.SharePoint
 
             if (!SharePointClmSecurity.ValidateLicensingAgentOnly(this,
                                                           StringExpander.ExpandTokenisedString(Resources.STR_AGENT_UMBRELLA_SHAREPOINT),
-                                                          PowerControlsAgent.COPY_AND_CREATE_SHAREPOINT))
+                                                          PowerControlsAgent.UmbrellaSharePoint))
             {
                 // The agent check runs before anything else and returns silently; it shows no
                 // message of its own here, so any feedback comes from the check itself.

@@ -142,7 +142,7 @@ namespace Valnenix.PowerControls.SharePoint
             {
                 // Validate that the user is currently a licensed SharePoint user.
                 if (!SharePointClmSecurity.ValidateLicensingAgentOnly(this,
-                    StringExpander.ExpandTokenisedString(Resources.STR_AGENT_UMBRELLA_SHAREPOINT), PowerControlsAgent.PreferredAgent))
+                    StringExpander.ExpandTokenisedString(Resources.STR_AGENT_UMBRELLA_SHAREPOINT), PowerControlsAgent.UmbrellaSharePoint))
                 {
                     // Returning without setting DialogResult keeps the dialog open.
                     return;

@@ -75,7 +75,7 @@ namespace Valnenix.PowerControls.Sql
         {
             List<PowerControlsAgent> requiredAgents = new List<PowerControlsAgent>
             {
-                PowerControlsAgent.SQL
+                PowerControlsAgent.UmbrellaSql
             };
 
             // The whole paste depends on the SQL agent licence. If the check fails, nothing below

@@ -36,6 +36,10 @@ namespace Valnenix.CLM.SharedTypes.ClientErrorCodes
         GracePeriodNotStarted,
         GracePeriodActive,
         GracePeriodExpired,
-        InvalidLicenseKey
+        InvalidLicenseKey,
+        /// <summary>
+        /// The license holds neither a local nor an online limit for the queried module.
+        /// </summary>
+        NoMailboxLicenseModule
     }
 }

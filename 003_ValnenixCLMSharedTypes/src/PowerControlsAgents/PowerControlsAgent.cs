@@ -29,6 +29,12 @@ namespace Valnenix.CLM.SharedTypes.PowerControlsAgents
         StorSimple,
         ArchiveMailboxes,
         UmbrellaSql,
+        Altiris,
+        CloudAccessSp,
+        CopyServiceAgent,
+        ScheduledActions,
+        PowerDash,
+        OpenTargetWizard,
         /// <summary>
         /// Its value equals the number of real agents plus one, which makes it usable as a count or
         /// loop bound.

@@ -26,5 +26,15 @@ namespace Valnenix.CLM.SharedTypes.Rules
         QuotaSharePointDatabase = 1 << 11,
         HardwareCls = 1 << 12,
         Terabyte = 1 << 13,
+        /// <summary>
+        /// Lifts the hardware key requirement of HardwareKeySubscription.
+        /// </summary>
+        AperioDesktop = 1 << 14,
+        /// <summary>
+        /// Every enforcement bit; taken as the answer when the enforcements can't be read.
+        /// </summary>
+        FlagsMask = Mailbox | ExchangeServer | HardwareKeySubscription | SoftwareKeySubscriptionLicense |
+                    SoftwareKeySubscriptionRegistry | SharePointDatabase | Seat | QuotaExchangeServer |
+                    QuotaSharePointDatabase | HardwareCls | Terabyte,
     }
 }

@@ -178,7 +178,7 @@ namespace Valnenix.PowerControls.SharePoint.ExportWizard
 			// Make sure at least an agent is licensed.
 			if (!SharePointClmSecurity.ValidateLicensingAgentOnly(this,
 				StringExpander.ExpandTokenisedString(Resources.STR_AGENT_UMBRELLA_SHAREPOINT),
-				Valnenix.CLM.SharedTypes.PowerControlsAgents.PowerControlsAgent.SharePointUmbrella))
+				Valnenix.CLM.SharedTypes.PowerControlsAgents.PowerControlsAgent.UmbrellaSharePoint))
 			{
 				// Licensing is checked before the path, so an unlicensed user is never asked to
 				// create a folder.
