@@ -1,5 +1,8 @@
-using Microsoft.Practices.ObjectBuilder2;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Extension;
+using Unity.Injection;
+using Unity.Lifetime;
+using Unity.Resolution;
 using System;
 using System.Collections.Generic;
 
@@ -19,7 +22,7 @@ namespace Valnenix.PowerControls.IocTools.DependencyInjection
             RegisterInstance<TInterface>(string name, TInterface instance);
 
         IPcContainer
-            RegisterInstance<TInterface>(TInterface instance, LifetimeManager lifetimeManager);
+            RegisterInstance<TInterface>(TInterface instance, IInstanceLifetimeManager lifetimeManager);
 
         /// <summary>
         /// TTo must derive from or implement TFrom, so a mismatched mapping fails at compile time.
@@ -30,17 +33,17 @@ namespace Valnenix.PowerControls.IocTools.DependencyInjection
 
         bool IsRegistered<T>(string nameToCheck);
 
-        IPcContainer RegisterType<TFrom, TTo>(LifetimeManager lifetimeManager, params InjectionMember[] injectionMembers) where TTo : TFrom;
+        IPcContainer RegisterType<TFrom, TTo>(ITypeLifetimeManager lifetimeManager, params InjectionMember[] injectionMembers) where TTo : TFrom;
 
-        IPcContainer RegisterType<TFrom, TTo>(LifetimeManager lifetimeManager) where TTo : TFrom;
+        IPcContainer RegisterType<TFrom, TTo>(ITypeLifetimeManager lifetimeManager) where TTo : TFrom;
 
-        IPcContainer RegisterType<TFrom, TTo>(string name, LifetimeManager lifetimeManager) where TTo : TFrom;
+        IPcContainer RegisterType<TFrom, TTo>(string name, ITypeLifetimeManager lifetimeManager) where TTo : TFrom;
 
         IPcContainer RegisterType<TFrom, TTo>(string name, params InjectionMember[] injectionMembers) where TTo : TFrom;
 
         IPcContainer RegisterType<TFrom, TTo>(string name) where TTo : TFrom;
 
-        IPcContainer RegisterType<TInterface>(LifetimeManager lifetimeManager);
+        IPcContainer RegisterType<TInterface>(ITypeLifetimeManager lifetimeManager);
 
         IPcContainer RegisterType(Type from, Type to, params InjectionMember[] injectionMembers);
 
@@ -58,7 +61,7 @@ namespace Valnenix.PowerControls.IocTools.DependencyInjection
         /// </summary>
         IPcContainer Parent { get; }
 
-        IEnumerable<ContainerRegistration> Registrations { get; }
+        IEnumerable<IContainerRegistration> Registrations { get; }
 
         IPcContainer AddExtension(UnityContainerExtension extension);
 
@@ -72,9 +75,9 @@ namespace Valnenix.PowerControls.IocTools.DependencyInjection
         /// </summary>
         IPcContainer CreateChildContainer();
 
-        IPcContainer RegisterInstance(Type t, string name, object instance, LifetimeManager lifetime);
+        IPcContainer RegisterInstance(Type t, string name, object instance, IInstanceLifetimeManager lifetime);
 
-        IPcContainer RegisterType(Type from, Type to, string name, LifetimeManager lifetimeManager,
+        IPcContainer RegisterType(Type from, Type to, string name, ITypeLifetimeManager lifetimeManager,
             params InjectionMember[] injectionMembers);
 
         IPcContainer RemoveAllExtensions();

@@ -1,5 +1,8 @@
-using Microsoft.Practices.ObjectBuilder2;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Extension;
+using Unity.Injection;
+using Unity.Lifetime;
+using Unity.Resolution;
 using System;
 using System.Collections.Generic;
 
@@ -18,6 +21,7 @@ namespace Valnenix.PowerControls.IocTools.DependencyInjection
         /// called repeatedly or from several threads.
         /// </summary>
         private bool _isDisposing = false;
+        private readonly List<UnityContainerExtension> _extensions = new List<UnityContainerExtension>();
 
         public PcContainer(IUnityContainer container)
         {
@@ -45,7 +49,7 @@ namespace Valnenix.PowerControls.IocTools.DependencyInjection
             return this;
         }
 
-        public IPcContainer RegisterInstance<TInterface>(TInterface instance, LifetimeManager lifetimeManager)
+        public IPcContainer RegisterInstance<TInterface>(TInterface instance, IInstanceLifetimeManager lifetimeManager)
         {
             _container.RegisterInstance<TInterface>(instance, lifetimeManager);
             return this;
@@ -64,6 +68,7 @@ namespace Valnenix.PowerControls.IocTools.DependencyInjection
         public IPcContainer AddExtension(UnityContainerExtension extension)
         {
             _container.AddExtension(extension);
+            _extensions.Add(extension);
             return this;
         }
 
@@ -91,26 +96,29 @@ namespace Valnenix.PowerControls.IocTools.DependencyInjection
             get { return _parentContainer; }
         }
 
-        public IPcContainer RegisterInstance(Type t, string name, object instance, LifetimeManager lifetime)
+        public IPcContainer RegisterInstance(Type t, string name, object instance, IInstanceLifetimeManager lifetime)
         {
             _container.RegisterInstance(t, name, instance, lifetime);
             return this;
         }
 
-        public IPcContainer RegisterType(Type from, Type to, string name, LifetimeManager lifetimeManager, params InjectionMember[] injectionMembers)
+        public IPcContainer RegisterType(Type from, Type to, string name, ITypeLifetimeManager lifetimeManager, params InjectionMember[] injectionMembers)
         {
             _container.RegisterType(from, to, name, lifetimeManager, injectionMembers);
             return this;
         }
 
-        public IEnumerable<ContainerRegistration> Registrations
+        public IEnumerable<IContainerRegistration> Registrations
         {
             get { return _container.Registrations; }
         }
 
         public IPcContainer RemoveAllExtensions()
         {
-            _container.RemoveAllExtensions();
+            // Unity 5 cannot take an extension out of a container: each extension added here is
+            // asked to remove its configuration instead.
+            foreach (var extension in _extensions) extension.Remove();
+            _extensions.Clear();
             return this;
         }
 
@@ -126,7 +134,8 @@ namespace Valnenix.PowerControls.IocTools.DependencyInjection
 
         public void Teardown(object o)
         {
-            _container.Teardown(o);
+            // Unity 5 has no Teardown: the object is cleaned up by disposing it, if it can be.
+            (o as IDisposable)?.Dispose();
         }
 
         public void Dispose()
@@ -160,7 +169,7 @@ namespace Valnenix.PowerControls.IocTools.DependencyInjection
             return _container.IsRegistered<T>(nameToCheck);
         }
 
-        public IPcContainer RegisterType<TFrom, TTo>(LifetimeManager lifetimeManager, params InjectionMember[] injectionMembers) where TTo : TFrom
+        public IPcContainer RegisterType<TFrom, TTo>(ITypeLifetimeManager lifetimeManager, params InjectionMember[] injectionMembers) where TTo : TFrom
         {
             _container.RegisterType<TFrom,TTo>(lifetimeManager, injectionMembers);
             return this;
@@ -180,13 +189,13 @@ namespace Valnenix.PowerControls.IocTools.DependencyInjection
             return this;
         }
 
-        public IPcContainer RegisterType<TFrom, TTo>(LifetimeManager lifetimeManager) where TTo : TFrom
+        public IPcContainer RegisterType<TFrom, TTo>(ITypeLifetimeManager lifetimeManager) where TTo : TFrom
         {
             _container.RegisterType<TFrom, TTo>(lifetimeManager, new InjectionMember[] { });
             return this;
         }
 
-        public IPcContainer RegisterType<TInterface>(LifetimeManager lifetimeManager)
+        public IPcContainer RegisterType<TInterface>(ITypeLifetimeManager lifetimeManager)
         {
             _container.RegisterType<TInterface>(lifetimeManager, new InjectionMember[] { });
             return this;
@@ -198,7 +207,7 @@ namespace Valnenix.PowerControls.IocTools.DependencyInjection
             return this;
         }
 
-        public IPcContainer RegisterType<TFrom, TTo>(string name, LifetimeManager lifetimeManager) where TTo : TFrom
+        public IPcContainer RegisterType<TFrom, TTo>(string name, ITypeLifetimeManager lifetimeManager) where TTo : TFrom
         {
             _container.RegisterType<TFrom, TTo>(name, lifetimeManager, new InjectionMember[] { });
             return this;
