@@ -549,6 +549,14 @@ namespace Valnenix.Diagnostics
                 Trace.Fail(message);
             }
         }
+
+        /// <summary>
+        /// Fail without the stack trace.
+        /// </summary>
+        public static void Fail(string message)
+        {
+            Fail(message, false);
+        }
         /// <summary>
         /// Trace.Close closes each listener. For the queued listener this blocks until pending
         /// entries are written.
