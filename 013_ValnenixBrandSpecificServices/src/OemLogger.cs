@@ -9,7 +9,9 @@ using Valnenix.BrandSpecificServices.Services;
 using Valnenix.NaWrapper;
 using Valnenix.NaWrapper.Asup;
 using Valnenix.PowerControls.IocTools;
-using Microsoft.Practices.Unity;
+using DependencyInjection = Valnenix.PowerControls.IocTools.DependencyInjection;
+using BrandResourceWrapper = Valnenix.BrandConfig.BrandResourceWrapper;
+using ILogger = Valnenix.BrandSpecificServices.Logging.ILogger;
 using System.Reflection;
 
 namespace Valnenix.BrandSpecificServices

@@ -1,5 +1,5 @@
 using Valnenix.BrandSpecificServices.Preferences;
-using Microsoft.Practices.Unity;
+using Unity;
 using Valnenix.BrandSpecificServices;
 using Valnenix.BrandSpecificServices.Services;
 using Valnenix.CLM.SharedTypes;

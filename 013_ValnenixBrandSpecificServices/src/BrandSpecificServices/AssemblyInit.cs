@@ -7,7 +7,7 @@ using Valnenix.BrandSpecificServices.Services;
 using Valnenix.BrandSpecificServices.SymbolResolving;
 using Valnenix.CLM.Tokeniser;
 using Valnenix.Diagnostics;
-using Microsoft.Practices.Unity;
+using Unity.Lifetime;
 
 namespace BrandSpecificServices
 {

@@ -1,4 +1,4 @@
-using Microsoft.Practices.Unity;
+using DependencyInjection = Valnenix.PowerControls.IocTools.DependencyInjection;
 using Valnenix.BrandSpecificServices.SymbolResolving;
 using Valnenix.PowerControls.IocTools;
 
