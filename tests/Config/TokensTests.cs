@@ -20,5 +20,26 @@ namespace Valnenix.Tests.Config
             Assert.Equal("Power", map["ProductName"]);
             Assert.Equal("Acme", map["Company"]);
         }
+
+        public class Mixed
+        {
+            public bool Enabled { get; set; }
+            public string Label { get; set; }
+            public double Percentage { get; set; }
+        }
+
+        [Fact]
+        public void TypedTokenListTakesOnlyPropertiesOfItsValueType()
+        {
+            var mixed = new Mixed { Enabled = true, Label = "x", Percentage = 12.5 };
+            var flags = new Tokens<Mixed, bool>(mixed).GetTokens();
+            Assert.Equal(new[] { "Enabled" }, flags.Select(t => t.TokenName));
+            Assert.True(flags[0].TokenValue);
+            Assert.Equal(12.5, new Tokens<Mixed, double>(mixed).GetTokens().Single().TokenValue);
+
+            // A null string still yields its pair, holding null.
+            var texts = new Tokens<Sample>(new Sample { ProductName = "Power" }).GetTokens();
+            Assert.Null(texts.Single(t => t.TokenName == "Company").TokenValue);
+        }
     }
 }
