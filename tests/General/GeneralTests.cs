@@ -32,6 +32,23 @@ namespace Valnenix.Tests.General
             Assert.True(alice != null);
             Assert.False(null != (ADItem)null);
         }
+
+        [Fact]
+        public void GetADItemFromSID_AnswersFromTheCache_AndASearchWithoutADirectoryReportsItsError()
+        {
+            ADCache.PutCachedObject("GetAddressBookPolicyInfoList", new List<ABPInfo>());
+            ADItem carol = new ADItem("carol", "carol@corp", "corp", "S-1-5-21-3", null, "CN=carol,CN=Users,DC=corp", ADItem.ADType.User, null);
+            ADCache.PutCachedObject("S-1-5-21-3", carol);
+
+            string error;
+            Assert.Same(carol, ADCoreProvider.GetADItemFromSID("S-1-5-21-3", out error));
+            Assert.Null(error);
+
+            // No directory answers on this machine: the search returns nothing and says why.
+            List<ADItem> found = ADCoreProvider.GetUsersAndOrGroupsInDomain(true, false, "carol", false, null, false, out error);
+            Assert.Empty(found);
+            Assert.False(string.IsNullOrEmpty(error));
+        }
     }
 
     public class AcceleratorOrganiserTests
