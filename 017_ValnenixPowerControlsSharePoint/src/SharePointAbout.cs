@@ -13,6 +13,7 @@ using Valnenix.PowerControls.Types.SharePoint;
 using Valnenix.Controls;
 using Valnenix.PowerControls.SharePoint.Properties;
 using Valnenix.Branding.PCSPBrandConfig;
+using PCSPBrandConfig = Valnenix.Branding.PCSPBrandConfig;
 
 namespace Valnenix.PowerControls.SharePoint
 {
