@@ -4,6 +4,9 @@ using Xunit;
 
 namespace Valnenix.Tests.Infrastructure
 {
+    // StringExpander holds one provider for the whole process: tests that call Init join this
+    // collection so that they do not run at the same time.
+    [Collection("StringExpander")]
     public class StringExpanderTests
     {
         [Fact]
