@@ -90,11 +90,20 @@ namespace Valnenix.PowerControls.Types
     public class ColumnInfo
     {
         public string name;
+        public string displayName;
+        public Type dataType;
         public ColumnInfoFlags flags;
 
         public ColumnInfo(string name, ColumnInfoFlags flags)
+            : this(name, name, typeof(string), flags)
+        {
+        }
+
+        public ColumnInfo(string name, string displayName, Type dataType, ColumnInfoFlags flags)
         {
             this.name = name;
+            this.displayName = displayName;
+            this.dataType = dataType;
             this.flags = flags;
         }
     }

@@ -2,7 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Linq;
 using System.Windows.Forms;
-using Valnenix.PowerControls.Controls.ProcessManager;
+using Valnenix.PowerControls.Types;
 using Valnenix.PowerControls.Types.Enumerations;
 
 namespace Valnenix.PowerControls.Controls.ProcessManager
@@ -19,10 +19,7 @@ namespace Valnenix.PowerControls.Controls.ProcessManager
         RenameAll,
         AlwaysSkip
     }
-}
 
-namespace Valnenix.PowerControls.Types.ProcessManager
-{
     /// <summary>
     /// The state of one run of a process: the counts it expects and reaches, the time it takes
     /// (time spent paused, for instance waiting for the user, is not counted) and the estimate of

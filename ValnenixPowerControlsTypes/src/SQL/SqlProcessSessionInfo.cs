@@ -1,7 +1,7 @@
 using System;
 using Valnenix.Controls;
 using Valnenix.PowerControls.Types.Enumerations;
-using Valnenix.PowerControls.Types.ProcessManager;
+using Valnenix.PowerControls.Controls.ProcessManager;
 using Valnenix.PowerControls.Types.SQL.Enumerations;
 
 namespace Valnenix.PowerControls.Types.SQL

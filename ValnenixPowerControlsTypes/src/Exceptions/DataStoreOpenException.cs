@@ -1,6 +1,6 @@
 using System;
 
-namespace Valnenix.PowerControls.SharePoint
+namespace Valnenix.PowerControls.Types.Exceptions
 {
     /// <summary>
     /// Signals that a data store could not be opened; it adds nothing beyond the base exception.
