@@ -264,7 +264,7 @@ namespace Valnenix.CLM
     }
     #endregion
 
-    public sealed class Definitions
+    public sealed partial class Definitions
     {
         public enum CommandId
         {

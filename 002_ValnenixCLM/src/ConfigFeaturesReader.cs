@@ -1,4 +1,5 @@
 using Valnenix.BrandConfig;
+using BrandResourceWrapper = Valnenix.BrandConfig.BrandResourceWrapper;
 
 namespace Valnenix.CLM
 {

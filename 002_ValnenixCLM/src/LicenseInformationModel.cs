@@ -9,6 +9,7 @@ namespace Valnenix.CLM
 
     using Valnenix;
     using Valnenix.BrandConfig;
+    using BrandResourceWrapper = Valnenix.BrandConfig.BrandResourceWrapper;
     using Valnenix.CLM.CLS;
     using Valnenix.CLM.CLS.Exceptions;
     using Valnenix.CLM.CLS.Interfaces;
@@ -18,7 +19,7 @@ namespace Valnenix.CLM
 
     using Valnenix.Diagnostics;
     using Valnenix.CLM.SharedTypes;
-    using Valnenix.CLM.SharedTypes.ApplicationIds;
+    using ApplicationId = Valnenix.CLM.SharedTypes.ApplicationIds.ApplicationId;
     using Valnenix.CLM.SharedTypes.ClientErrorCodes;
     using Valnenix.CLM.SharedTypes.PowerControlsAgents;
 

@@ -596,6 +596,18 @@ namespace Valnenix.CLM
             }
         }
 
+        public ClientErrorCode ToggleHeartBeat(IWin32Window parentWindow, bool isEnabled)
+        {
+            string methodName = "LicensingWrapper::ToggleHeartBeat";
+            Logger.MethodStart(methodName, parentWindow, isEnabled);
+            lock (_licensing)
+            {
+                ClientErrorCode result = _licensing.ToggleHeartBeat(parentWindow, isEnabled);
+                Logger.MethodEnd(methodName, result);
+                return result;
+            }
+        }
+
         #region IDisposable Members
 
         public void Dispose()

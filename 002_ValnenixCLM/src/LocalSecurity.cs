@@ -4,7 +4,7 @@ using Valnenix.CLM.CLS.Hasp;
 using Valnenix.CLM.CLS.Interfaces;
 using Valnenix.CLM.Interfaces;
 using Valnenix.CLM.LicensorService;
-using Valnenix.CLM.SharedTypes.ApplicationIds;
+using ApplicationId = Valnenix.CLM.SharedTypes.ApplicationIds.ApplicationId;
 using Valnenix.CLM.SharedTypes.Rules;
 using Valnenix.CLM.Tokeniser;
 using Valnenix.Diagnostics;

@@ -7,7 +7,7 @@ using Valnenix.CLM.LicensorService;
 using Valnenix.CLM.SharedTypes.ClientErrorCodes;
 using Valnenix.CLM.SharedTypes.Rules;
 using Valnenix.Diagnostics;
-using StringTokeniser = Valnenix.CLM.Tokeniser.StringTokeniser;
+using PeriodEnforcementType = Valnenix.CLM.LicensorService.PeriodEnforcementType;
 
 namespace Valnenix.CLM
 {

@@ -1,5 +1,5 @@
 using System;
-using Valnenix.CLM.SharedTypes.ApplicationIds;
+using ApplicationId = Valnenix.CLM.SharedTypes.ApplicationIds.ApplicationId;
 using Valnenix.CLM.Tokeniser;
 
 namespace Valnenix.CLM

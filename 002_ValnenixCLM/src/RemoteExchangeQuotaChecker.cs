@@ -8,6 +8,7 @@ using Valnenix.CLM.CLS.Definitions;
 using Valnenix.CLM.CLS.Exceptions;
 using Valnenix.Diagnostics;
 using Valnenix.General.RAII;
+using static Valnenix.CLM.Definitions;
 
 namespace Valnenix.CLM
 {

@@ -8,7 +8,6 @@ using Valnenix.CLM.CLS.Interfaces;
 using Valnenix.Diagnostics;
 using System.Collections.ObjectModel;
 using Valnenix.General.RAII;
-using Valnenix.CLM.Rules;
 
 namespace Valnenix.CLM
 {
@@ -151,7 +150,7 @@ namespace Valnenix.CLM
         {
             get
             {
-                return (LicenseDataProviderState.IsHealthy == status);
+                return (LicenseDataProviderState.Healthy == status);
             }
         }
 

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Valnenix.BrandConfig;
+using BrandResourceWrapper = Valnenix.BrandConfig.BrandResourceWrapper;
 using Valnenix.CLM.LicensorService;
 using Valnenix.CLM.Tokeniser;
 using Valnenix.Controls;

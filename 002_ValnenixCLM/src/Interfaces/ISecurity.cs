@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using Valnenix.CLM.CLS.Interfaces;
 using Valnenix.CLM.SharedTypes.ClientErrorCodes;
 using Valnenix.CLM.SharedTypes.PowerControlsAgents;
-using Valnenix.Misc;
 
 namespace Valnenix.CLM.Interfaces
 {

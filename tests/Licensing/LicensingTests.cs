@@ -1,0 +1,213 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Microsoft.Win32;
+using Valnenix.BrandSpecificServices.Services;
+using Valnenix.CLM;
+using Valnenix.CLM.CLS;
+using Valnenix.CLM.GUI;
+using ApplicationId = Valnenix.CLM.SharedTypes.ApplicationIds.ApplicationId;
+using Valnenix.CLM.SharedTypes.ClientErrorCodes;
+using Valnenix.CLM.SharedTypes.PowerControlsAgents;
+using Valnenix.CLM.Tokeniser;
+using Xunit;
+
+namespace Valnenix.Tests.Licensing
+{
+    /// <summary>
+    /// The licensing facade as a program gets it (Definitions.GetClmLicensing), on this machine
+    /// where there is no license, no hardware key and no license service. The license it reads is
+    /// the registry value the license dialog saves, so these cases share one class (run in turn).
+    /// </summary>
+    public class LicensingTests : IDisposable
+    {
+        private readonly IClmLicensing licensing;
+        private readonly string rootPath;
+
+        public LicensingTests()
+        {
+            licensing = Definitions.GetClmLicensing(
+                new ClientIdentifier { ApplicationId = ApplicationId.Pcsql, UndecoratedApplicationNameAndVersion = "PowerControls for SQL" },
+                new OasConnectInfo(null),
+                null,
+                AppDomain.CurrentDomain.BaseDirectory + "\\",
+                new EncryptionDictionary(),
+                new EnforcementDictionary());
+            rootPath = Expander.ExpandTokenisedString(TokenisedStrings.STR_REGISTRY_ROOT_PATH);
+            SetLicense(null);
+        }
+
+        public void Dispose()
+        {
+            licensing.Dispose();
+            SetLicense(null);
+        }
+
+        private void SetLicense(string license)
+        {
+            using (var key = Registry.CurrentUser.CreateSubKey(rootPath))
+            {
+                if (license == null)
+                {
+                    key.DeleteValue("License", false);
+                }
+                else
+                {
+                    key.SetValue("License", license);
+                }
+            }
+        }
+
+        [Fact]
+        public void GeneralCheck_RefusesWithNoLicense_AndWithALicenseThatCantBeRead()
+        {
+            Assert.Equal(ClientErrorCode.MissingLicenseFile, licensing.GeneralLicenseCheck(null));
+
+            // The brand licenses by key: neither a key nor a license file can be read here.
+            SetLicense("AAAA-BBBB-CCCC-DDDD");
+            Assert.Equal(ClientErrorCode.InvalidLicenseKey, licensing.GeneralLicenseCheck(null));
+
+            string file = Path.Combine(Path.GetTempPath(), "License.ini");
+            File.WriteAllText(file, "[License]\r\nId=1\r\n");
+            SetLicense(file);
+            Assert.Equal(ClientErrorCode.InvalidLicenseKey, licensing.GeneralLicenseCheck(null));
+            Assert.False(licensing.TestLicenseFile(file));
+
+            bool isFreeTrial;
+            Assert.Equal(ClientErrorCode.Pass, licensing.FreeTrialModeCheck(null, out isFreeTrial));
+            Assert.False(isFreeTrial);
+        }
+
+        [Fact]
+        public void FeatureChecks_RefuseWhileTheLicenseDoes()
+        {
+            // Without a license no enforcement is set, yet nothing is granted: feature checks
+            // answer only once the license passes.
+            Assert.Equal(ClientErrorCode.MissingLicenseFile, licensing.CheckAgentKey(null, PowerControlsAgent.UmbrellaSql));
+            Assert.Equal(ClientErrorCode.MissingLicenseFile, licensing.CheckExchangeServerName(null, "mail01"));
+            Assert.Equal(ClientErrorCode.MissingLicenseFile, licensing.CheckSharePointDatabase(null, "WSS_Content", Guid.NewGuid()));
+
+            SetLicense("AAAA-BBBB-CCCC-DDDD");
+            Assert.Equal(ClientErrorCode.InvalidLicenseKey, licensing.CheckAgentKey(null, PowerControlsAgent.UmbrellaSql));
+
+            string edition;
+            Assert.Equal(ClientErrorCode.Fail, licensing.GetProductEdition(null, out edition));
+            Assert.Equal("", edition);
+        }
+
+        [Fact]
+        public void ExpiryAndDaysRemaining_ReportNoLicense()
+        {
+            long expirationDate;
+            bool noExpiration;
+            Assert.Equal(ClientErrorCode.MissingLicenseFile, licensing.GetExpirationDate(null, out expirationDate, out noExpiration));
+            Assert.Equal(0, expirationDate);
+            Assert.False(noExpiration);
+
+            double daysRemaining;
+            bool unlimited, defaultLicense;
+            Assert.Equal(ClientErrorCode.MissingLicenseFile, licensing.GetDaysRemaining(null, out daysRemaining, out unlimited, out defaultLicense));
+            Assert.Equal(0, daysRemaining);
+            Assert.False(unlimited);
+            Assert.True(defaultLicense);
+        }
+
+        [Fact]
+        public void OnlineCheck_ReportsNoCommunication_WithTheServiceOnThisMachine()
+        {
+            var facade = new ServiceFacade(ServerLocation.Europe);
+            Assert.True(facade.Address.IsLoopback);
+
+            var watch = Stopwatch.StartNew();
+            Assert.Equal(ClientErrorCode.OnlineLicenseNoCommunication, new OnlineLicenseService(facade).CheckStatus("licence-id"));
+            Assert.True(watch.Elapsed < TimeSpan.FromSeconds(60));
+        }
+
+        [Fact]
+        public void HeartBeat_WithNoServiceAnswering_LogsTheOutage()
+        {
+            Assert.Equal(ClientErrorCode.MissingLicenseFile, licensing.ToggleHeartBeat(null, true));
+
+            SetLicense("AAAA-BBBB-CCCC-DDDD");
+            using (var key = Registry.CurrentUser.CreateSubKey(rootPath))
+            {
+                key.DeleteValue("OutageStart", false);
+            }
+            var outageLog = new OutageLogger(rootPath, "OutageStart");
+            Assert.False(outageLog.CheckOutageOccured());
+
+            Assert.Equal(ClientErrorCode.Pass, licensing.ToggleHeartBeat(null, true));
+            var watch = Stopwatch.StartNew();
+            while (!outageLog.CheckOutageOccured() && watch.Elapsed < TimeSpan.FromSeconds(60))
+            {
+                Thread.Sleep(100);
+            }
+            Assert.Equal(ClientErrorCode.Pass, licensing.ToggleHeartBeat(null, false));
+
+            Assert.True(outageLog.CheckOutageOccured());
+            Assert.True(outageLog.ReadOutage() <= DateTime.UtcNow);
+        }
+
+        [Fact]
+        public void LicenseRequest_WithEmptyOrMalformedEmail_IsRefusedByTheForm()
+        {
+            var registry = new RegistryService(rootPath, Registry.CurrentUser);
+            using (var form = new LicenseCodeRequest(registry))
+            {
+                form.Show();
+                Set(form, "companyNameDataTextBox", "Example Ltd");
+                Set(form, "companyAddrDataTextBox", "1 High Street");
+                Set(form, "firstNameDataTextBox", "Ann");
+                Set(form, "lastNameDataTextBox", "Smith");
+                Set(form, "phoneNumDataTextBox", "0123 456789");
+                Field<ComboBox>(form, "locationComboBox").SelectedIndex = 1;
+                Field<CheckBox>(form, "privacyNoteCheckBox").Checked = true;
+                var submit = Field<Button>(form, "submitButton");
+
+                Set(form, "emailDataTextBox", "");
+                Assert.False(submit.Enabled);
+
+                Set(form, "emailDataTextBox", "ann.smith@");
+                Assert.True(submit.Enabled);
+                int messageBoxes = 0;
+                using (var closer = new System.Windows.Forms.Timer { Interval = 200 })
+                {
+                    closer.Tick += (sender, e) =>
+                    {
+                        foreach (Form open in Application.OpenForms)
+                        {
+                            if (open != form)
+                            {
+                                messageBoxes++;
+                                open.Close();
+                                return;
+                            }
+                        }
+                    };
+                    closer.Start();
+                    typeof(LicenseCodeRequest).GetMethod("Submit_Click", BindingFlags.Instance | BindingFlags.NonPublic)
+                        .Invoke(form, new object[] { submit, EventArgs.Empty });
+                }
+
+                Assert.Equal(1, messageBoxes);
+                Assert.Equal(DialogResult.None, form.DialogResult);
+                Assert.False(submit.Enabled);
+                Assert.Null(form.GatheredCustomerData.Email);
+                Assert.True(form.Visible);
+            }
+        }
+
+        private static T Field<T>(Form form, string name)
+        {
+            return (T)typeof(LicenseCodeRequest).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+        }
+
+        private static void Set(Form form, string textBox, string text)
+        {
+            Field<TextBox>(form, textBox).Text = text;
+        }
+    }
+}
