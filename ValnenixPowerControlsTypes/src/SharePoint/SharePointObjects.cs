@@ -248,6 +248,15 @@ namespace Valnenix.PowerControls.Types.SharePoint
     }
 
     /// <summary>
+    /// The process (and its version) a SharePoint process provider runs.
+    /// </summary>
+    public enum ProcessTypeAndVersion
+    {
+        CopyV1,
+        ExportV1
+    }
+
+    /// <summary>
     /// Raised by a SharePoint process for each object it handles.
     /// </summary>
     public class SharePointProcessUpdateArgs : ProcessUpdateArgs
