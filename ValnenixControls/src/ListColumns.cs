@@ -195,21 +195,4 @@ namespace Valnenix.Controls
             return GetEnumerator();
         }
     }
-
-    /// <summary>
-    /// Default display settings of a known column.
-    /// </summary>
-    public class DefaultColumnDisplayData
-    {
-        public DefaultColumnDisplayData(int displayIndex, bool visible, string displayName)
-        {
-            DisplayIndex = displayIndex;
-            Visible = visible;
-            DisplayName = displayName;
-        }
-
-        public int DisplayIndex { get; private set; }
-        public bool Visible { get; private set; }
-        public string DisplayName { get; private set; }
-    }
 }

@@ -44,14 +44,14 @@ namespace Valnenix.Controls
         {
         }
 
-        public void AddNode(TreeNode node)
+        public virtual void AddNode(TreeNode node)
         {
             RemovePlaceholder();
             Nodes.Add(node);
             PreparePlaceholder(node);
         }
 
-        public void InsertNode(int index, TreeNode node)
+        public virtual void InsertNode(int index, TreeNode node)
         {
             RemovePlaceholder();
             Nodes.Insert(index, node);
@@ -100,7 +100,13 @@ namespace Valnenix.Controls
             }
             catch
             {
-                myChildrenLoaded = false;
+                // Children loaded before the failure stay; with none, the node can be expanded
+                // (and loaded) again.
+                if (Nodes.Count == 0)
+                {
+                    myChildrenLoaded = false;
+                    AddPlaceholderIfNeeded();
+                }
                 throw;
             }
         }

@@ -90,7 +90,8 @@ namespace Valnenix.Controls
 
         /// <summary>
         /// Loads node's children if they are not loaded yet. A failure is reported through the
-        /// tree's ExceptionOccurred event (when a tree is given) and the node stays unloaded.
+        /// tree's ExceptionOccurred event (when a tree is given); the result tells whether the
+        /// node holds loaded children (all, or those loaded before the failure).
         /// </summary>
         public static bool LoadChildNodes(ValnenixTreeNode node, ValnenixTreeView tree, object state)
         {
@@ -118,7 +119,7 @@ namespace Valnenix.Controls
                     throw;
                 }
                 tree.OnExceptionOccurred(new ExceptionOccurredEventArgs(node, TreeViewOperation.LoadNodes, ex));
-                return false;
+                return node.ChildrenLoaded;
             }
             finally
             {
@@ -192,8 +193,7 @@ namespace Valnenix.Controls
             {
                 return;
             }
-            menu.ItemClicked -= Menu_ItemClicked;
-            menu.ItemClicked += Menu_ItemClicked;
+            WatchItems(menu.Items);
             menu.Show(this, location);
         }
 
@@ -224,15 +224,30 @@ namespace Valnenix.Controls
             }
         }
 
-        private void Menu_ItemClicked(object sender, ToolStripItemClickedEventArgs e)
+        private void WatchItems(ToolStripItemCollection items)
         {
-            ((ToolStrip)sender).ItemClicked -= Menu_ItemClicked;
-            TreeNode node = myMenuNode;
-            if (node != null)
+            foreach (ToolStripItem item in items)
             {
-                ((ToolStripDropDown)sender).Close(ToolStripDropDownCloseReason.ItemClicked);
-                OnContextItemClicked(new TreeViewContextItemClickedEventArgs(node, e.ClickedItem));
+                item.Click -= MenuItem_Click;
+                item.Click += MenuItem_Click;
+                ToolStripDropDownItem dropDownItem = item as ToolStripDropDownItem;
+                if (dropDownItem != null && dropDownItem.HasDropDownItems)
+                {
+                    WatchItems(dropDownItem.DropDownItems);
+                }
             }
+        }
+
+        private void MenuItem_Click(object sender, EventArgs e)
+        {
+            TreeNode node = myMenuNode;
+            ToolStripItem item = (ToolStripItem)sender;
+            ToolStripDropDownItem dropDownItem = item as ToolStripDropDownItem;
+            if (node == null || (dropDownItem != null && dropDownItem.HasDropDownItems))
+            {
+                return;
+            }
+            OnContextItemClicked(new TreeViewContextItemClickedEventArgs(node, item));
         }
 
         protected override void OnItemDrag(ItemDragEventArgs e)

@@ -2,7 +2,7 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 
-namespace Valnenix.PowerControls.SharePoint
+namespace Valnenix.PowerControls.Controls.DataWizard
 {
 	/// <summary>
 	/// Base user control for wizard pages.
@@ -97,7 +97,7 @@ namespace Valnenix.PowerControls.SharePoint
 		/// Some actions when user clicks back button.
 		/// </summary>
 		/// <returns>0 - jump back in wizard procedure is allowed. Other - jump is disallowed.</returns>
-		public virtual short OnWizardBack()
+		public virtual int OnWizardBack()
 		{
 			// Returning 0 lets the wizard move back; any other value keeps this page shown. The
 			// base page never blocks.
@@ -108,7 +108,7 @@ namespace Valnenix.PowerControls.SharePoint
 		/// Some actions when user clicks next button.
 		/// </summary>
 		/// <returns>0 - jump to next wizard procedure step is allowed. Other - jup is disallowed.</returns>
-		public virtual short OnWizardNext()
+		public virtual int OnWizardNext()
 		{
 			// Same rule as OnWizardBack: 0 allows moving on, anything else keeps the user here.
 			return 0;
@@ -117,7 +117,7 @@ namespace Valnenix.PowerControls.SharePoint
 		/// <summary>
 		/// Some actions when page is skipped by user.
 		/// </summary>
-		public virtual short OnWizardSkip()
+		public virtual int OnWizardSkip()
 		{
 			return 0;
 		}

@@ -5,7 +5,7 @@ using System.ComponentModel;
 using System.Data.Common;
 using System.Windows.Forms;
 
-namespace Valnenix.PowerControls.SharePoint
+namespace Valnenix.PowerControls.Controls.DataWizard
 {
     public class DataWizardForm : WizardBaseForm
     {
@@ -50,17 +50,6 @@ namespace Valnenix.PowerControls.SharePoint
         public void SetTempPath(string tempPath)
         {
             this.tempPath = tempPath;
-        }
-
-        void ApplySettings()
-        {
-            OnStartupCheckbox.Checked = Valnenix.PowerControls.SharePoint.Properties.Settings.Default.RunWizardOnStartUp;
-        }
-
-        void SaveSettings()
-        {
-            Valnenix.PowerControls.SharePoint.Properties.Settings.Default.RunWizardOnStartUp = OnStartupCheckbox.Checked;
-            Valnenix.PowerControls.SharePoint.Properties.Settings.Default.Save();
         }
 
         #endregion
@@ -110,20 +99,6 @@ namespace Valnenix.PowerControls.SharePoint
 
         #endregion
 
-        #region Form Events
-
-        private void DataWizardForm_Load(object sender, System.EventArgs e)
-        {
-            ApplySettings();
-        }
-
-        private void DataWizardForm_FormClosing(object sender, FormClosingEventArgs e)
-        {
-            SaveSettings();
-        }
-
-        #endregion
-
         /// <summary>
         /// Clean up any resources being used.
         /// </summary>
@@ -149,8 +124,6 @@ namespace Valnenix.PowerControls.SharePoint
             this.SuspendLayout();
             resources.ApplyResources(this, "$this");
             this.Name = "DataWizardForm";
-            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.DataWizardForm_FormClosing);
-            this.Load += new System.EventHandler(this.DataWizardForm_Load);
             this.ResumeLayout(false);
 
         }

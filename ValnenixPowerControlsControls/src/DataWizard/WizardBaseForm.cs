@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-namespace Valnenix.PowerControls.SharePoint
+namespace Valnenix.PowerControls.Controls.DataWizard
 {
     public partial class WizardBaseForm : Form
     {
@@ -14,10 +14,10 @@ namespace Valnenix.PowerControls.SharePoint
         /// <summary>
         /// -1 means no page.
         /// </summary>
-        private short curPage = -1;
-        private short startupPage = -1;
-        private short finishPage = -1;
-        private short numPages = 0;
+        private int curPage = -1;
+        private int startupPage = -1;
+        private int finishPage = -1;
+        private int numPages = 0;
         private bool myPreviousPageChangedItsData = false;
         private bool myFirstLoadFocusFix = false;
         private WizardPath path;
@@ -51,19 +51,44 @@ namespace Valnenix.PowerControls.SharePoint
 			get { return showOnStartupCheckBox; }
 		}
 
-		public short StartupPage
+		/// <summary>
+		/// The state of the "show this wizard on startup" box.
+		/// </summary>
+		public bool ShowOnStartupChecked
+		{
+			get { return showOnStartupCheckBox.Checked; }
+			set { showOnStartupCheckBox.Checked = value; }
+		}
+
+		/// <summary>
+		/// Raised when Cancel is pressed. Without a handler Cancel closes the wizard; a handler
+		/// decides itself whether to close it (by setting DialogResult).
+		/// </summary>
+		public event EventHandler OnCancelClicked;
+
+		/// <summary>
+		/// Raised when the pointer moves onto the Cancel button.
+		/// </summary>
+		public event EventHandler OnCursorOverCancel;
+
+		/// <summary>
+		/// Raised when the pointer leaves the Cancel button.
+		/// </summary>
+		public event EventHandler OnCursorLeaveCancel;
+
+		public int StartupPage
         {
             get { return startupPage; }
             set { startupPage = value; }
         }
 
-        public short FinishPage
+        public int FinishPage
         {
             get { return finishPage; }
             set { finishPage = value;}
         }
 
-        public short CurPage
+        public int CurPage
         {
             get { return curPage; }
             // Assigning a page redraws immediately and can throw from SetCurrentPage.
@@ -74,7 +99,7 @@ namespace Valnenix.PowerControls.SharePoint
             }
         }
 
-        public short NumPages
+        public int NumPages
         {
             get { return numPages; }
         }
@@ -98,8 +123,13 @@ namespace Valnenix.PowerControls.SharePoint
         {
             InitializeComponent();
             
-            // Esc presses cancelButton, whose DialogResult is Cancel.
+            // Esc presses cancelButton. Its click closes the wizard unless an OnCancelClicked
+            // handler takes over.
             this.CancelButton = cancelButton;
+            cancelButton.DialogResult = DialogResult.None;
+            cancelButton.Click += cancelButton_Click;
+            cancelButton.MouseEnter += (sender, e) => RaiseEvent(OnCursorOverCancel);
+            cancelButton.MouseLeave += (sender, e) => RaiseEvent(OnCursorLeaveCancel);
             
         }
 
@@ -121,9 +151,9 @@ namespace Valnenix.PowerControls.SharePoint
         /// page at or beyond numPages throws, including page 0 when no pages were added. A negative
         /// page hides every page and activates none.
         /// </summary>
-        private void SetCurrentPage(short page)
+        private void SetCurrentPage(int page)
         {
-            short iii;
+            int iii;
             if (page < numPages)
             {
                 for (iii = 0; iii < numPages; iii++)
@@ -160,9 +190,9 @@ namespace Valnenix.PowerControls.SharePoint
 
         }
 
-        private short GoBack()
+        private int GoBack()
         {
-            short newPage = -1;
+            int newPage = -1;
             if (curPage < NumPages && curPage >= 0)
             {
                 newPage = wizardPages[curPage].OnWizardBack();
@@ -174,7 +204,7 @@ namespace Valnenix.PowerControls.SharePoint
             {
                 if (curPage > 0)
                 {
-                    CurPage = (short)(curPage - 1);
+                    CurPage = curPage - 1;
                 }
             } 
             else if (newPage > 0 && newPage < NumPages)
@@ -184,9 +214,9 @@ namespace Valnenix.PowerControls.SharePoint
             return curPage;
         }
 
-        private short GoAhead()
+        private int GoAhead()
         {
-            short newPage = -1;
+            int newPage = -1;
             if (curPage < numPages && curPage >= 0)
             {
                 wizardPages[curPage].PageSkipped = false;
@@ -208,7 +238,7 @@ namespace Valnenix.PowerControls.SharePoint
                 }
                 else if (curPage < numPages - 1)
                 {
-                    CurPage = (short)(curPage + 1);
+                    CurPage = curPage + 1;
                 }
             }
             else if (newPage > 0 && newPage < numPages)
@@ -218,9 +248,9 @@ namespace Valnenix.PowerControls.SharePoint
             return curPage;
         }
 
-        private short SkipPage()
+        private int SkipPage()
         {
-            short newPage = -1;
+            int newPage = -1;
             if (curPage < numPages && curPage >= 0)
             {
                 wizardPages[curPage].PageSkipped = true;
@@ -233,7 +263,7 @@ namespace Valnenix.PowerControls.SharePoint
             {   // Next Page
                 if (curPage < numPages - 1)
                 {
-                    CurPage = (short)(curPage + 1);
+                    CurPage = curPage + 1;
                 }
             }
             else if (newPage > 0 && newPage < numPages)
@@ -274,9 +304,9 @@ namespace Valnenix.PowerControls.SharePoint
 			return new Size(width, height);
 		}
 
-        public short AddPage(short index, WizardPageBase item)
+        public int AddPage(int index, WizardPageBase item)
         {
-            short result = index;
+            int result = index;
             try
             {
                 // Insert throws for an index below 0 or above the count. The -1 result then leaves
@@ -319,6 +349,27 @@ namespace Valnenix.PowerControls.SharePoint
             GoAhead();
             SetVisibilityAndAccessibilityOfStartupCheckbox();
         }
+
+	    private void cancelButton_Click(object sender, EventArgs e)
+	    {
+	        EventHandler handler = OnCancelClicked;
+	        if (handler != null)
+	        {
+	            handler(this, e);
+	        }
+	        else
+	        {
+	            DialogResult = DialogResult.Cancel;
+	        }
+	    }
+
+	    private void RaiseEvent(EventHandler handler)
+	    {
+	        if (handler != null)
+	        {
+	            handler(this, EventArgs.Empty);
+	        }
+	    }
 
 	    private void skipButton_Click(object sender, EventArgs e)
 	    {

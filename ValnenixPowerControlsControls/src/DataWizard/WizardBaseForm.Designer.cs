@@ -1,4 +1,4 @@
-namespace Valnenix.PowerControls.SharePoint
+namespace Valnenix.PowerControls.Controls.DataWizard
 {
     partial class WizardBaseForm
     {
