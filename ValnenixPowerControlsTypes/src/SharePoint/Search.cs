@@ -95,11 +95,11 @@ namespace Valnenix.PowerControls.Types.SharePoint.Search_classes
     /// </summary>
     public class SharePointSearchCriteria : SearchCriteria
     {
-        public SharePointSearchCriteria(string searchForWordsText, string excludeWordsText, bool searchInResults,
+        public SharePointSearchCriteria(string searchForWordsText, string excludeWordsText, bool includeSubFolders,
                                         string createdByText, string modifiedByText, string itemTypeText,
                                         FieldsToSearch searchIn, DateTime? createdOnOrAfter, DateTime? createdOnOrBefore,
                                         DateTime? modifiedOnOrAfter, DateTime? modifiedOnOrBefore, string geolocationString,
-                                        object scopeInformation, bool includeSubFolders, ISearchTempPathProvider tempPathProvider)
+                                        object scopeInformation, bool searchInResults, ISearchTempPathProvider tempPathProvider)
         {
             SearchForWordsText = searchForWordsText;
             ExcludeWordsText = excludeWordsText;

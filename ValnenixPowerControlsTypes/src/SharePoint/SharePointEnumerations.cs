@@ -57,13 +57,12 @@ namespace Valnenix.PowerControls.Types.SharePoint.Enumerations
     }
 
     /// <summary>
-    /// The list whose pages a copy filters (read from a setting by name).
+    /// Whether a copy filters the pages list by its id (read from a setting by name).
     /// </summary>
     public enum FilterPagesListId
     {
-        None,
-        Pages,
-        SitePages
+        Disabled,
+        Enabled
     }
 
     /// <summary>

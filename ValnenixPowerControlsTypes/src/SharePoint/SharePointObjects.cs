@@ -286,7 +286,7 @@ namespace Valnenix.PowerControls.Types.SharePoint
     {
         public CopyDataOptions(object copyOptions, string dirName, string leafName, string targetSiteCollectionUrl,
                                bool existingTargetSiteCollection, IEnumerable<Guid> supportedWebParts,
-                               IEnumerable<string> supportedMasterPages, object pagesRegexLookUps, string tempCopyPath,
+                               IEnumerable<string> supportedMasterPages, IEnumerable<string> pagesRegexLookUps, string tempCopyPath,
                                bool deleteTemporaryCopyData, long chunkSizeInBytes, int manifestObjectsPerFile,
                                int contentTypeBatchSize, int fieldBatchSize, bool showWarningsInCopyProgress,
                                FilterPagesListId filterPagesListId, bool disableExperienceDowngradeCopy,
@@ -322,7 +322,7 @@ namespace Valnenix.PowerControls.Types.SharePoint
         public bool ExistingTargetSiteCollection { get; set; }
         public IEnumerable<Guid> SupportedWebParts { get; private set; }
         public IEnumerable<string> SupportedMasterPages { get; private set; }
-        public object PagesRegexLookUps { get; private set; }
+        public IEnumerable<string> PagesRegexLookUps { get; private set; }
         public string TempCopyPath { get; private set; }
         public bool DeleteTemporaryCopyData { get; private set; }
         public long ChunkSizeInBytes { get; private set; }
