@@ -19,7 +19,7 @@ namespace Valnenix.Controls.Licensing
         private readonly Label editionLabel = new Label { AutoSize = true, Location = new Point(12, 48) };
         private readonly Label clsActiveLabel = new Label { AutoSize = true, Location = new Point(12, 68) };
         private readonly GroupBox detailsGroup = new GroupBox { Location = new Point(12, 90), Size = new Size(456, 220), Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right };
-        private readonly TextBox detailsTextBox = new TextBox { Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Vertical, Dock = DockStyle.Fill };
+        private readonly TextBox detailsTextBox = new TextBox { Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Vertical, Location = new Point(8, 18), Size = new Size(440, 194), Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right, TabStop = false };
         private readonly Label licenseLabel = new Label { AutoSize = true, Location = new Point(12, 322) };
         private readonly HistoryComboBox licenseComboBox = new HistoryComboBox { Location = new Point(12, 340), Size = new Size(370, 21), Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right };
         private readonly Button browseButton = new Button { Text = "&Browse...", Location = new Point(392, 339), Size = new Size(76, 23), Anchor = AnchorStyles.Top | AnchorStyles.Right };

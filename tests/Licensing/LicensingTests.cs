@@ -13,6 +13,7 @@ using ApplicationId = Valnenix.CLM.SharedTypes.ApplicationIds.ApplicationId;
 using Valnenix.CLM.SharedTypes.ClientErrorCodes;
 using Valnenix.CLM.SharedTypes.PowerControlsAgents;
 using Valnenix.CLM.Tokeniser;
+using Valnenix.Controls.Licensing;
 using Xunit;
 
 namespace Valnenix.Tests.Licensing
@@ -177,14 +178,11 @@ namespace Valnenix.Tests.Licensing
                 {
                     closer.Tick += (sender, e) =>
                     {
-                        foreach (Form open in Application.OpenForms)
+                        var messageBox = OpenMessageBox();
+                        if (messageBox != null)
                         {
-                            if (open != form)
-                            {
-                                messageBoxes++;
-                                open.Close();
-                                return;
-                            }
+                            messageBoxes++;
+                            messageBox.Close();
                         }
                     };
                     closer.Start();
@@ -200,9 +198,74 @@ namespace Valnenix.Tests.Licensing
             }
         }
 
+        [Fact]
+        public void LicenseDialog_ShowsWhyTheProductRefuses_AndDoesNotKeepAnInvalidKey()
+        {
+            string details = null;
+            int step = 0, messageBoxes = 0;
+            bool licenseHasChanged = true;
+            ClientErrorCode agentState = ClientErrorCode.Pass;
+            DialogResult result;
+            using (var driver = new System.Windows.Forms.Timer { Interval = 200 })
+            {
+                driver.Tick += (sender, e) =>
+                {
+                    LicenseInformationForm dialog = null;
+                    foreach (Form open in Application.OpenForms)
+                    {
+                        dialog = dialog ?? open as LicenseInformationForm;
+                    }
+                    var messageBox = OpenMessageBox();
+                    if (dialog == null)
+                    {
+                        return;
+                    }
+                    if (step == 0)
+                    {
+                        step = 1;
+                        details = Field<TextBox>(dialog, "detailsTextBox").Text;
+                        Field<ComboBox>(dialog, "licenseComboBox").Text = "AAAA-BBBB-CCCC-DDDD";
+                        dialog.BeginInvoke(new Action(() => Field<Button>(dialog, "okButton").PerformClick()));
+                    }
+                    else if (step == 1 && messageBox != null)
+                    {
+                        step = 2;
+                        messageBoxes++;
+                        messageBox.Close();
+                    }
+                    else if (step == 2 && messageBox == null)
+                    {
+                        step = 3;
+                        dialog.BeginInvoke(new Action(() => Field<Button>(dialog, "cancelButton").PerformClick()));
+                    }
+                };
+                driver.Start();
+                result = licensing.ShowLicenseDialog(null, out agentState, out licenseHasChanged);
+            }
+
+            Assert.Equal(DialogResult.Cancel, result);
+            Assert.Contains(Expander.ExpandTokenisedString(TokenisedStrings.STR_ERR_LIC_BAD), details);
+            Assert.Equal(1, messageBoxes);
+            Assert.False(licenseHasChanged);
+            Assert.Equal(ClientErrorCode.AgentNotAvailable, agentState);
+            Assert.Equal(ClientErrorCode.MissingLicenseFile, licensing.GeneralLicenseCheck(null));
+        }
+
+        private static Form OpenMessageBox()
+        {
+            foreach (Form open in Application.OpenForms)
+            {
+                if (open.GetType().FullName.Contains("MessageBox"))
+                {
+                    return open;
+                }
+            }
+            return null;
+        }
+
         private static T Field<T>(Form form, string name)
         {
-            return (T)typeof(LicenseCodeRequest).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+            return (T)form.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
         }
 
         private static void Set(Form form, string textBox, string text)
