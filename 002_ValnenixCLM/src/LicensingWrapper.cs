@@ -184,7 +184,7 @@ namespace Valnenix.CLM
                 catch (LicensingException e)
                 {
                     Logger.MethodEnd(methodName, e);
-                    // Every LicensingException collapses to LicensingFailure; the specific error
+                    // Every LicensingException collapses to Fail; the specific error
                     // code is only written to the log.
                     return ClientErrorCode.Fail;
                 }

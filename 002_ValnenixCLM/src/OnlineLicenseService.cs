@@ -50,7 +50,7 @@ namespace Valnenix.CLM
                 var serviceLicenseStatus = 
                     new LicensorServiceCertificateDecorator(_licensor).GetLicenseInformation(license, LicenseInformationFlags.Status).LicenseStatus;
 
-                // A null status is logged as unknown to the service and keeps UnknownFatalError.
+                // A null status is logged as unknown to the service and keeps OnlineLicenseNoCommunication.
                 if (serviceLicenseStatus != null)
                 {
                     switch (serviceLicenseStatus.Value)
@@ -273,7 +273,7 @@ namespace Valnenix.CLM
 
                 if (response.IsSuccessful)
                 {
-                    // A successful reply with no status maps to OnlineGracePeriodDoesNotExist
+                    // A successful reply with no status maps to GracePeriodNotExists
                     // rather than to an error code.
                     resultErrorCode = response.Status.HasValue
                         ? GracePeriodStatusToClientErrorCode(response.Status.Value)
@@ -296,7 +296,7 @@ namespace Valnenix.CLM
 
         /// <summary>
         /// Converts the service's grace-period status into the client error code that names it. Any
-        /// value outside the four known ones becomes FlexeraCommunicationFatalError.
+        /// value outside the four known ones becomes Fail.
         /// </summary>
         private ClientErrorCode GracePeriodStatusToClientErrorCode(GracePeriodStatus status)
         {
@@ -560,7 +560,7 @@ namespace Valnenix.CLM
                 if (ret.IsSuccessful)
                 {
                     // Both the outer reply and its LicensedBytes part must report success. Either
-                    // failure yields UnknownFatalError with all three outputs left null.
+                    // failure yields OnlineLicenseNoCommunication with all three outputs left null.
                     if (ret.LicensedBytes.IsSuccessful)
                     {
                         // Unlike the ulong-returning byte methods, these outputs keep null for
@@ -602,7 +602,7 @@ namespace Valnenix.CLM
                 var ret = new LicensorServiceCertificateDecorator(_licensor).GetLicenseInformation(licenseId, LicenseInformationFlags.PeriodInformation).LicensedPeriod;
                 if (ret.IsSuccessful)
                 {
-                    // A license that activates on first use reports NotActivatedYet. This check
+                    // A license that activates on first use reports ActivationRequired. This check
                     // runs before any output is assigned, so remainingDays, startDate and
                     // expirationDate stay null and isLicenseUnlimited stays false.
                     if (ret.EnforcementType == PeriodEnforcementType.ActivationOnFirstUse)
@@ -626,7 +626,7 @@ namespace Valnenix.CLM
                             startDate = expirationDate.Value.AddDays(-(ret.SubscriptionLength.Value));
                         }
                     }
-                    // This check runs after the outputs are filled. So ActivationDateNotReached
+                    // This check runs after the outputs are filled. So OnlineLicenseFutureActivation
                     // still comes back with remaining days, expiration date and start date set.
                     // Only an explicit false means "not activated"; a null IsLicenseActivated
                     // falls through to Success.
@@ -672,8 +672,8 @@ namespace Valnenix.CLM
                     remainingGracePeriod = ret.RemainingGracePeriod;
                     gracePeriodLength = ret.GracePeriod;
                     startDate = ret.StartDate;
-                    // Here a missing status is reported as UnknownFatalError. GetGracePeriodStatus
-                    // treats the same missing status as OnlineGracePeriodDoesNotExist, so the two
+                    // Here a missing status is reported as OnlineLicenseNoCommunication. GetGracePeriodStatus
+                    // treats the same missing status as GracePeriodNotExists, so the two
                     // methods disagree on purpose-neutral input and callers must not assume one
                     // mapping.
                     if (ret.Status != null)
@@ -719,8 +719,8 @@ namespace Valnenix.CLM
             {
                 var response = new LicensorServiceCertificateDecorator(_licensor).Activate(encryptedLicenseId);
 
-                // A refused activation maps to FlexeraCommunicationFatalError. Only unrecognised
-                // statuses and exceptions give UnknownFatalError, which keeps the two cases apart.
+                // A refused activation maps to Fail. Only unrecognised
+                // statuses and exceptions give OnlineLicenseNoCommunication, which keeps the two cases apart.
                 switch (response)
                 {
                     case ActivationStatus.Activated:

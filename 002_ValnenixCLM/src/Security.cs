@@ -705,8 +705,8 @@ namespace Valnenix.CLM
         }
 
         /// <summary>
-        /// Succeeded means an online license. OtherError means a readable local license, and
-        /// LocalInvalidLicense means the license ID could not be read. 'enforced' mirrors the
+        /// Pass means an online license. Fail means a readable local license, and
+        /// InvalidLicenseFile means the license ID could not be read. 'enforced' mirrors the
         /// online flag.
         /// </summary>
         public ClientErrorCode CheckIfLicenseIsOnline(out bool enforced)
@@ -815,7 +815,7 @@ namespace Valnenix.CLM
         }
 
         /// <summary>
-        /// Only online licenses have data here. Any other case gives OtherError with 0 days, null
+        /// Only online licenses have data here. Any other case gives Fail with 0 days, null
         /// dates and not unlimited.
         /// </summary>
         public ClientErrorCode GetOnlineExpirationInfo(out double daysRemaining, out DateTime? startDate,
@@ -861,7 +861,7 @@ namespace Valnenix.CLM
         /// <summary>
         /// -1, -1.0 and an empty string are the "unknown" values, used on error and for any field
         /// the server leaves empty. A local license throws inside the try and so comes back as
-        /// OtherError.
+        /// Fail.
         /// </summary>
         public ClientErrorCode GetGracePeriodFullInformation(out int gracePeriodLength, out double remainingGracePeriod,
             out string startDateString)
@@ -1343,7 +1343,7 @@ namespace Valnenix.CLM
                 {
                     if (isOnlineLicense)
                     {
-                        // Throws for a null list, which the catch below turns into OtherError.
+                        // Throws for a null list, which the catch below turns into Fail.
                         var hashedMailboxIds = HashGuids(mailboxIds);
                         var onlineLicenseService = new OnlineLicenseService(_client);
 
@@ -1427,7 +1427,7 @@ namespace Valnenix.CLM
 
         /// <summary>
         /// Online licenses only. A local license or an unreadable ID throws inside the try and
-        /// comes back as OtherError with an empty string.
+        /// comes back as Fail with an empty string.
         /// </summary>
         public ClientErrorCode GetGracePeriodStartDateAsString(out string startDateString)
         {
@@ -1559,7 +1559,7 @@ namespace Valnenix.CLM
         }
 
         /// <summary>
-        /// Online licenses only. Local licenses give OtherError.
+        /// Online licenses only. Local licenses give Fail.
         /// </summary>
         public ClientErrorCode GetGracePeriodStatus()
         {
@@ -1602,8 +1602,8 @@ namespace Valnenix.CLM
         }
 
         /// <summary>
-        /// Succeeded only when the file reports the limit as enforced and the database fits within
-        /// it. Every other case gives OtherError.
+        /// Pass only when the file reports the limit as enforced and the database fits within
+        /// it. Every other case gives Fail.
         /// </summary>
         public ClientErrorCode CheckTerabyteLimit(Guid databaseGuid, ulong databaseSize)
         {
@@ -1695,7 +1695,7 @@ namespace Valnenix.CLM
         /// <summary>
         /// Reports whether a SharePoint database of the given size fits the online terabyte
         /// capacity, without registering it. An already registered database at its current size
-        /// needs no capacity figures. Every failure becomes OtherError.
+        /// needs no capacity figures. Every failure becomes Fail.
         /// </summary>
         public ClientErrorCode CheckSpDatabase(Guid databaseId, ulong databaseSize, out SizeFormat totalCapacity, out SizeFormat currentlyUsedCapacity,
             out SizeFormat additionalNeededCapacity)
@@ -1739,7 +1739,7 @@ namespace Valnenix.CLM
                     }
 
                     // .Value throws when the server omits a capacity, and the catch below turns
-                    // that into OtherError.
+                    // that into Fail.
                     totalCapacity = SizeFormat.ConvertFromBytes(licTotalCapacity.Value);
                     currentlyUsedCapacity = SizeFormat.ConvertFromBytes(licCurrentlyUsedCapacity.Value);
 
@@ -1789,7 +1789,7 @@ namespace Valnenix.CLM
                                 }
 
                                 // Any result other than the handled ones is rejected, and the
-                                // catch below reports it as OtherError.
+                                // catch below reports it as Fail.
                                 throw new ArgumentException($"Invalid ClientErrorCode returned - {result}");
                             }
                     }
@@ -1810,7 +1810,7 @@ namespace Valnenix.CLM
         /// <summary>
         /// Registers a new database, or updates one registered with a smaller size. Any other
         /// result from the check, including a database already registered at its size, gives
-        /// OtherError. Communication failures give LICCommunicationError.
+        /// Fail. Communication failures give OnlineLicenseNoCommunication.
         /// </summary>
         public ClientErrorCode ProcessSpDatabase(Guid databaseId, ulong databaseSize)
         {
@@ -1908,7 +1908,7 @@ namespace Valnenix.CLM
 
         /// <summary>
         /// Activates only online licenses. A local license or an unreadable ID comes back as
-        /// OtherError. This member does not check for disposal.
+        /// Fail. This member does not check for disposal.
         /// </summary>
         public ClientErrorCode ActivateLicense()
         {
