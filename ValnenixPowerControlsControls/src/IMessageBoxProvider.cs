@@ -1,6 +1,6 @@
 using System.Windows.Forms;
 
-namespace Valnenix.PowerControls.Sql
+namespace Valnenix.PowerControls
 {
     public interface IMessageBoxProvider
     {
