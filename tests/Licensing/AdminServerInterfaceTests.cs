@@ -69,6 +69,40 @@ namespace Valnenix.Tests.Licensing
         }
 
         [Fact]
+        public void ServiceInformation_ParsesItsOwnEncoding_AndRefusesAnEntryThatDoesNotParse()
+        {
+            ServiceInformation parsed;
+            Assert.True(ServiceInformation.PCASFromString(new ServiceInformation("Audit", "2.1", 7, true).ToString(), out parsed));
+            Assert.Equal("Audit", parsed.Name);
+            Assert.Equal("2.1", parsed.Version);
+            Assert.Equal(7u, parsed.ID);
+            Assert.True(parsed.Mandatory);
+            Assert.True(parsed.ServiceIDIsValid());
+
+            Assert.False(ServiceInformation.PCASFromString("[yes];[seven];[Audit];[2.1]", out parsed));
+            Assert.False(parsed.ServiceIDIsValid());
+        }
+
+        [Fact]
+        public void Result_SucceedsOnlyWithoutCodeOrMessage_AndACodeHidesTheMessage()
+        {
+            Assert.True(Result.OK.IsSuccessful);
+            Assert.Equal("OK", Result.OK.ToString());
+
+            var failed = new Result("disk full");
+            Assert.True(failed.Failed);
+            Assert.Equal("disk full", failed.GetErrorDescription());
+
+            var coded = new Result(12, 5);
+            Assert.True(coded.Failed);
+            Assert.Equal("Unknown error code:5", coded.GetErrorDescription());
+            Assert.Equal(12u, coded.GetEventNumber());
+
+            Assert.Equal("The permission refusals have changed.", new RefusalsDelta(true).Message);
+            Assert.Equal("", new RefusalsDelta(false).Message);
+        }
+
+        [Fact]
         public void OemDummyUI_RefusesASecondPageUntilTheFirstIsDestroyed()
         {
             var ui = new OEMDummyUI();
