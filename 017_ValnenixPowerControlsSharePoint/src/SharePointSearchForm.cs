@@ -1634,7 +1634,7 @@ namespace Valnenix.PowerControls.SharePoint
 			// any further.
 			if (ddSearchIn.SelectedIndex > 0)	// Only needs to check for one of the search properties
 			{
-				var agents = new List<PowerControlsAgent> {PowerControlsAgent.Search};
+				var agents = new List<PowerControlsAgent> {PowerControlsAgent.AdvancedSearchSharePoint};
 				if (!SharePointClmSecurity.ValidateLicensing(this, StringExpander.ExpandTokenisedString(Resources.STR_AGENT_ADVANCED_SEARCH_SHAREPOINT), agents))
 				{
 					// Revert to default if validation fails
@@ -1666,7 +1666,7 @@ namespace Valnenix.PowerControls.SharePoint
 					scopes.Add(new ScopeInformation(new SharePointSearcher(myCurrentSearchResults.SearchResults.Items), ""));
 				}
 
-				var cloudAgents = new List<PowerControlsAgent> {PowerControlsAgent.CloudAccessSp, PowerControlsAgent.Search};
+				var cloudAgents = new List<PowerControlsAgent> {PowerControlsAgent.CloudAccessSp, PowerControlsAgent.AdvancedSearchSharePoint};
 				// Content searches also need both agents here. A failure returns before any state
 				// has changed.
 				if (searchCriteria.SearchInFields == FieldsToSearch.PropertiesAndContentSingle ||
@@ -2033,7 +2033,7 @@ namespace Valnenix.PowerControls.SharePoint
 					ddSearchIn.SelectedIndex = 0;
 					return;
 				}
-				var agents = new List<PowerControlsAgent> {PowerControlsAgent.Search};
+				var agents = new List<PowerControlsAgent> {PowerControlsAgent.AdvancedSearchSharePoint};
 				if (!SharePointClmSecurity.ValidateLicensing(this, StringExpander.ExpandTokenisedString(Resources.STR_AGENT_ADVANCED_SEARCH_SHAREPOINT), agents))
 				{
 					// Revert to default if base validation fails
