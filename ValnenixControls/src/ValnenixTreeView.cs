@@ -130,10 +130,14 @@ namespace Valnenix.Controls
             }
         }
 
+        /// <summary>
+        /// Raises BeforeExpand, then (unless a handler cancelled) loads the node's children.
+        /// </summary>
         protected override void OnBeforeExpand(TreeViewCancelEventArgs e)
         {
+            base.OnBeforeExpand(e);
             ValnenixTreeNode node = e.Node as ValnenixTreeNode;
-            if (node != null && !node.ChildrenLoaded)
+            if (!e.Cancel && node != null && !node.ChildrenLoaded)
             {
                 using (new CursorScope(this))
                 {
@@ -143,7 +147,6 @@ namespace Valnenix.Controls
                     }
                 }
             }
-            base.OnBeforeExpand(e);
         }
 
         protected override void OnNodeMouseDoubleClick(TreeNodeMouseClickEventArgs e)
