@@ -63,7 +63,8 @@ namespace Valnenix.Tests.Types
             Assert.True(Geolocation.Validate("47.64, -122.13"));
             Assert.False(Geolocation.Validate("91,0"));
             Assert.False(Geolocation.Validate("10;20"));
-            Assert.False(Geolocation.Validate(""));
+            // The search form passes its hidden, empty geolocation box through the same check.
+            Assert.True(Geolocation.Validate(""));
         }
     }
 }

@@ -356,7 +356,8 @@ namespace Valnenix.PowerControls.Types.SharePoint.Search_classes
     }
 
     /// <summary>
-    /// Checks a geolocation search text: "latitude,longitude" in decimal degrees.
+    /// Checks a geolocation search text: "latitude,longitude" in decimal degrees, or empty (no
+    /// location searched for).
     /// </summary>
     public static class Geolocation
     {
@@ -364,7 +365,7 @@ namespace Valnenix.PowerControls.Types.SharePoint.Search_classes
         {
             if (string.IsNullOrWhiteSpace(text))
             {
-                return false;
+                return true;
             }
             string[] parts = text.Split(',');
             double latitude, longitude;
