@@ -185,11 +185,6 @@ namespace Valnenix.Controls
             get { return myCompletionRaised; }
         }
 
-        public bool IsHeld
-        {
-            get { return !myNotHeld.WaitOne(0); }
-        }
-
         public ReadOnlyCollection<ProgressItem> ProgressInfo
         {
             get

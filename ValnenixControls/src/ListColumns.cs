@@ -30,7 +30,7 @@ namespace Valnenix.Controls
     /// <summary>
     /// One column of a list provider. Two columns are the same column when their names match.
     /// </summary>
-    public class ListColumn : IListColumn, IComparable<ListColumn>
+    public class ListColumn : IListColumn
     {
         public ListColumn(string name)
             : this(name, name, true, int.MaxValue)
@@ -62,11 +62,6 @@ namespace Valnenix.Controls
         public ListColumn Clone()
         {
             return new ListColumn(Name, DisplayName, Visible, DisplayIndex, ColumnType, ImageIndex);
-        }
-
-        public int CompareTo(ListColumn other)
-        {
-            return DisplayIndex.CompareTo(other.DisplayIndex);
         }
 
         public override bool Equals(object obj)

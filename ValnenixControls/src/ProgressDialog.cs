@@ -281,14 +281,6 @@ namespace Valnenix.Controls
             set { myModal = value; }
         }
 
-        /// <summary>
-        /// The report collected so far.
-        /// </summary>
-        public string ReportText
-        {
-            get { return myReport.Text; }
-        }
-
         protected override void OnProgress(ProgressUpdatedEventArgs e)
         {
             base.OnProgress(e);

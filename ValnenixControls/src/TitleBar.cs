@@ -14,7 +14,6 @@ namespace Valnenix.Controls
         private readonly Label myLabel;
         private string myPrefix = string.Empty;
         private string myText = string.Empty;
-        private bool mySelected;
 
         public TitleBar()
         {
@@ -54,24 +53,10 @@ namespace Valnenix.Controls
         }
 
         /// <summary>
-        /// The full caption shown.
-        /// </summary>
-        public string Caption
-        {
-            get { return myLabel.Text; }
-        }
-
-        public bool Selected
-        {
-            get { return mySelected; }
-        }
-
-        /// <summary>
         /// Shows the bar in the active caption colours when selected, else in the inactive ones.
         /// </summary>
         public void SetSelection(bool selected)
         {
-            mySelected = selected;
             myLabel.BackColor = selected ? SystemColors.ActiveCaption : SystemColors.InactiveCaption;
             myLabel.ForeColor = selected ? SystemColors.ActiveCaptionText : SystemColors.InactiveCaptionText;
         }

@@ -288,7 +288,7 @@ namespace Valnenix.Controls
         /// <summary>
         /// Sorts by the column, ascending first and flipping on each further request.
         /// </summary>
-        public void SortByColumn(string columnName)
+        private void SortByColumn(string columnName)
         {
             SortOrder order = SortOrder.Ascending;
             if (myListProvider.SortedColumnName == columnName && myListProvider.SortedOrder == SortOrder.Ascending)
@@ -426,7 +426,7 @@ namespace Valnenix.Controls
         /// <summary>
         /// Asks the owner for the rows' menu and shows it.
         /// </summary>
-        public void ShowContextMenu(Point location)
+        private void ShowContextMenu(Point location)
         {
             DataGridContextMenuNeededEventArgs args = new DataGridContextMenuNeededEventArgs();
             OnContextMenuNeeded(args);
