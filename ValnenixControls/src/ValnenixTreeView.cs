@@ -192,6 +192,9 @@ namespace Valnenix.Controls
             node.ContextMenuStrip = null;
             OnContextMenuNeeded(new TreeViewContextMenuNeededEventArgs(node));
             ContextMenuStrip menu = node.ContextMenuStrip;
+            // The tree shows the menu itself; left on the node, the framework would show it
+            // again on the node's next right-click.
+            node.ContextMenuStrip = null;
             if (menu == null)
             {
                 return;
