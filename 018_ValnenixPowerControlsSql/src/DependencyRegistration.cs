@@ -5,7 +5,6 @@ using Valnenix.Data.MsDbBakFile;
 using Valnenix.Data.MsDbFile;
 using Valnenix.Data.MsSql;
 using Valnenix.Data.Sql;
-using Valnenix.Data.SqlLib.Streaming;
 using Valnenix.Diagnostics.Extensions;
 using Valnenix.Help.HelpProvider;
 using Valnenix.Logging;
@@ -16,7 +15,9 @@ using Valnenix.PowerControls.Types;
 using Valnenix.PowerControls.Types.SQL;
 using Valnenix.PowerControls.Types.SQL.DbFile;
 using Valnenix.PowerControls.Sql.Properties;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Injection;
+using Unity.Lifetime;
 
 namespace Valnenix.PowerControls.Sql
 {
@@ -68,7 +69,7 @@ namespace Valnenix.PowerControls.Sql
             container.RegisterType<DefaultLauncherProvider>(new ContainerControlledLifetimeManager());
             // The constructor is fixed explicitly: the launcher is resolved from the container,
             // and the help subfolder token is expanded once, at registration.
-            container.RegisterType<Help.HelpProvider.IHelpProvider, HtmlHelpProvider>(new ContainerControlledLifetimeManager(),
+            container.RegisterType<Valnenix.Help.HelpProvider.IHelpProvider, HtmlHelpProvider>(new ContainerControlledLifetimeManager(),
                 new InjectionConstructor(typeof(DefaultLauncherProvider), StringExpander.ExpandTokenisedString(Resources.STR_HELP_SUBFOLDER)));
             container.AddExtension(new LoggingExtension());
         }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Valnenix.CLM.SharedTypes.Rules;
-using PostSharp.Aspects;
 
 namespace Valnenix.PowerControls.Sql
 {

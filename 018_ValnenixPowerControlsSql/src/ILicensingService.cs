@@ -12,7 +12,7 @@ namespace Valnenix.PowerControls.Sql
         /// warningAllowed sets whether a warning-level result is accepted; isStartupCheck marks the
         /// check made at startup.
         /// </summary>
-        bool FullLicenseCheck(IWin32Window parentWindow, string agentInactiveHeading, List<PowerControlsAgent> additionalAgentsToCheck, bool warningAllowed, bool isStartupCheck);
+        bool FullLicenseCheck(IWin32Window parentWindow, string agentInactiveHeading, List<PowerControlsAgent> additionalAgentsToCheck = null, bool warningAllowed = true, bool isStartupCheck = false);
 
         /// <summary>
         /// licenseFileHasChanged tells the caller to re-check the licence after the dialog closes.

@@ -139,16 +139,16 @@ namespace Valnenix.PowerControls.Sql
             string result = string.Empty;
             switch (objectType)
             {
-                case PowerControlsObjectType.SqlDatastore:
+                case PowerControlsObjectType.DataStore:
                     result = StringExpander.ExpandTokenisedString(Resources.STR_PROCESS_DATASTORES_LOWERCASE);
                     break;
                 case PowerControlsObjectType.SqlTableCollection:
                     result = StringExpander.ExpandTokenisedString(Resources.STR_PROCESS_SQL_TABLE_COLLECTIONS_LOWERCASE);
                     break;
-                case PowerControlsObjectType.SqlTable:
+                case PowerControlsObjectType.Table:
                     result = StringExpander.ExpandTokenisedString(Resources.STR_PROCESS_SQL_TABLES_LOWERCASE);
                     break;
-                case PowerControlsObjectType.SqlRow:
+                case PowerControlsObjectType.TableRow:
                     result = StringExpander.ExpandTokenisedString(Resources.STR_PROCESS_SQL_ROWS_LOWERCASE);
                     break;
                 default:
@@ -163,16 +163,16 @@ namespace Valnenix.PowerControls.Sql
             string result = string.Empty;
             switch (objectType)
             {
-                case PowerControlsObjectType.SqlDatastore:
+                case PowerControlsObjectType.DataStore:
                     result = StringExpander.ExpandTokenisedString(Resources.STR_PROCESS_DATASTORE);
                     break;
                 case PowerControlsObjectType.SqlTableCollection:
                     result = StringExpander.ExpandTokenisedString(Resources.STR_PROCESS_SQL_TABLE_COLLECTION);
                     break;
-                case PowerControlsObjectType.SqlTable:
+                case PowerControlsObjectType.Table:
                     result = StringExpander.ExpandTokenisedString(Resources.STR_PROCESS_SQL_TABLE);
                     break;
-                case PowerControlsObjectType.SqlRow:
+                case PowerControlsObjectType.TableRow:
                     result = StringExpander.ExpandTokenisedString(Resources.STR_PROCESS_SQL_ROW);
                     break;
                 default:
@@ -187,16 +187,16 @@ namespace Valnenix.PowerControls.Sql
             string result = string.Empty;
             switch (objectType)
             {
-                case PowerControlsObjectType.SqlDatastore:
+                case PowerControlsObjectType.DataStore:
                     result = StringExpander.ExpandTokenisedString(Resources.STR_PROCESS_DATASTORE_LOWERCASE);
                     break;
                 case PowerControlsObjectType.SqlTableCollection:
                     result = StringExpander.ExpandTokenisedString(Resources.STR_PROCESS_SQL_TABLE_COLLECTION_LOWERCASE);
                     break;
-                case PowerControlsObjectType.SqlTable:
+                case PowerControlsObjectType.Table:
                     result = StringExpander.ExpandTokenisedString(Resources.STR_PROCESS_SQL_TABLE_LOWERCASE);
                     break;
-                case PowerControlsObjectType.SqlRow:
+                case PowerControlsObjectType.TableRow:
                     result = StringExpander.ExpandTokenisedString(Resources.STR_PROCESS_SQL_ROW_LOWERCASE);
                     break;
                 default:

@@ -30,7 +30,7 @@ namespace Valnenix.PowerControls.Sql
                     }
                     break;
 
-                case PowerControlsObjectType.TreeViewDatabaseConnectionFolder:
+                case PowerControlsObjectType.SqlDatabaseInstance:
                     {
                         result = (int)TreeViewImages.OpenFolder;
                     }
@@ -38,14 +38,14 @@ namespace Valnenix.PowerControls.Sql
 
                 // Tables and views deliberately share one icon; adding a separate view icon means
                 // splitting this case.
-                case PowerControlsObjectType.TreeViewTable:
-                case PowerControlsObjectType.TreeViewView:
+                case PowerControlsObjectType.Table:
+                case PowerControlsObjectType.SqlView:
                     {
                         result = (int)TreeViewImages.Table;
                     }
                     break;
 
-                case PowerControlsObjectType.TreeViewGoodDatabase:
+                case PowerControlsObjectType.DataStore:
                     {
                         result = (int)TreeViewImages.Database;
                     }

@@ -1,33 +1,24 @@
 #region using
-using DockControls;
 using Valnenix.Config.ConfigLoader.Types;
 using Valnenix.Controls;
-using Valnenix.Controls.Sql;
 using Valnenix.Data;
 using Valnenix.Data.MsDbBakFile;
 using Valnenix.Data.MsDbFile;
+using Valnenix.Data.Sql;
 using Valnenix.Data.SqlLib;
-using Valnenix.Diagnostics.Logging;
-using Valnenix.Diagnostics.Logging.Logs;
 using Valnenix.Help.HelpProvider;
 using Valnenix.Help.HelpProvider.Exceptions;
+using Valnenix.PowerControls.Controls;
 using Valnenix.PowerControls.Controls.DataWizard;
-using Valnenix.PowerControls.Controls.Dockable.Base;
 using Valnenix.PowerControls.IocTools.DependencyInjection;
-using Valnenix.PowerControls.Sql.BreakIntoTransactionsDialog;
-using Valnenix.PowerControls.Sql.BulkCopyError;
+using DependencyInjection = Valnenix.PowerControls.IocTools.DependencyInjection;
 using Valnenix.PowerControls.Sql.DataWizard;
-using Valnenix.PowerControls.Sql.Encryption;
 using Valnenix.PowerControls.Sql.Enumerations;
-using Valnenix.PowerControls.Sql.Licensing;
 using Valnenix.PowerControls.Sql.ProcessManager;
 using Valnenix.PowerControls.Sql.Properties;
 using Valnenix.PowerControls.Types;
 using Valnenix.PowerControls.Types.SQL;
-using Valnenix.PowerControls.Types.SQL.CopyConstraints;
 using Valnenix.PowerControls.Types.SQL.Export.CSV;
-using Valnenix.PowerControls.Types.SQL.Io;
-using Valnenix.PowerControls.Types.SQL.MsBak;
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
@@ -35,10 +26,7 @@ using System.Data.SqlTypes;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using Valnenix.Licensing;
-using Valnenix.PowerControls.Sql.Providers;
 #endregion
-using UtilityFunctions;
 
 namespace Valnenix.PowerControls.Sql
 {
@@ -222,7 +210,7 @@ namespace Valnenix.PowerControls.Sql
 
             // Labels are set on the returned state after the operation starts; progress keys
             // raised before this point find no mapping.
-            var opState = this.ProcessManager.OpenSourceAsync(dbConnectionString);
+            var opState = this.ProcessManager.OpenSourceAsync(dbConnectionString, null);
 
             // Set the labels in order to display the appropriate messages while calling OpenSource
             opState.ProgressLabelMappings = labels;
@@ -462,7 +450,7 @@ namespace Valnenix.PowerControls.Sql
             {
                 // For copying, only columns of exactly UnsupportedBinarySqlType are flagged;
                 // export passes a wider test of any unsupported column.
-                proceed = this.CheckAndPromptForUnsupportedBinaryColumns(sourceTable, ci => ci.Type.Equals(typeof(UnsupportedBinarySqlType)), Valnenix.PowerControls.Types.Enumerations.ProcessType.CopyClipBoard);
+                proceed = this.CheckAndPromptForUnsupportedBinaryColumns(sourceTable, ci => ci.Type.Equals(typeof(UnsupportedBinarySqlType)), Valnenix.PowerControls.Types.Enumerations.ProcessType.Copy);
             }
             if (proceed)
                 proceed = this.CheckAndPromptForReferentialIntegrityConstraints(sourceTable);
@@ -495,7 +483,7 @@ namespace Valnenix.PowerControls.Sql
                 SQLCopyDataOptions options = new SQLCopyDataOptions();
                 options.NewTableName = newTableName;
 
-                SqlProcessManager.PasteObject(Valnenix.PowerControls.Types.Enumerations.ProcessType.CopyClipBoard, sourceTable, targetObject, options,
+                SqlProcessManager.PasteObject(Valnenix.PowerControls.Types.Enumerations.ProcessType.Copy, sourceTable, targetObject, options,
                     this);
             }
         }

@@ -1,29 +1,20 @@
-using Valnenix.Cls;
 using Valnenix.Config.ConfigLoader.Types;
 using Valnenix.CLM.SharedTypes.PowerControlsAgents;
 using Valnenix.Controls;
-using Valnenix.Data.MsBakFile;
+using Valnenix.General.RAII;
 using Valnenix.Data.MsDbFile;
-using Valnenix.Data.PcSql;
 using Valnenix.Data.Sql;
 using Valnenix.Data.SqlLib;
-using Valnenix.Data.Streaming;
 using Valnenix.Diagnostics.Aop.ExceptionHandler;
-using Valnenix.Encryption;
-using Valnenix.Extensions.Configuration.Brand.Pc;
 using Valnenix.PowerControls.Controls;
-using Valnenix.PowerControls.HelpProvider;
 using Valnenix.PowerControls.IocTools;
 using Valnenix.PowerControls.IocTools.DependencyInjection;
-using Valnenix.PowerControls.MessageBoxes;
-using Valnenix.PowerControls.Sql.Data.DataImport;
 using Valnenix.PowerControls.Sql.ProcessManager;
 using Valnenix.PowerControls.Sql.Properties;
 using Valnenix.PowerControls.Types;
 using Valnenix.PowerControls.Types.Enumerations;
+using Valnenix.PowerControls.Types.Exceptions;
 using Valnenix.PowerControls.Types.SQL;
-using Valnenix.Types.Application;
-using Valnenix.Types.Logging;
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
@@ -32,7 +23,6 @@ using System.Linq;
 using System.Security.Principal;
 using System.Windows.Forms;
 using IPcContainer = Valnenix.PowerControls.IocTools.DependencyInjection.IPcContainer;
-using ProgressInfo = Valnenix.Data.Streaming.ProgressInfo;
 
 namespace Valnenix.PowerControls.Sql
 {
@@ -83,18 +73,18 @@ namespace Valnenix.PowerControls.Sql
             if (IocTools.DependencyInjection.Container.Instance.Resolve<ILicensingService>().FullLicenseCheck(this,
                 StringExpander.ExpandTokenisedString(Resources.STR_AGENT_UMBRELLA_SQL), requiredAgents, false, false))
             {
-                var fcType = FocusedControlType.Undefined;
+                var fcType = FocusedControlType.NotYetDefined;
                 // A null view leaves the type Undefined. Any view other than the source tree
                 // counts as the target tree.
                 if (tv != null)
                 {
                     if (tv.Equals(sourceTreeView))
                     {
-                        fcType = FocusedControlType.SourcesTree;
+                        fcType = FocusedControlType.SourceTree;
                     }
                     else
                     {
-                        fcType = FocusedControlType.TargetsTree;
+                        fcType = FocusedControlType.TargetTree;
                     }
                 }
                 try
@@ -164,16 +154,16 @@ namespace Valnenix.PowerControls.Sql
         [ExceptionHandler(typeof(DateTimeExceptionHandler))]
         private void ShowSearchForm(ValnenixTreeView tv, ValnenixTreeNode node)
         {
-            var fcType = FocusedControlType.Undefined;
+            var fcType = FocusedControlType.NotYetDefined;
             if (tv != null)
             {
                 if (tv.Equals(sourceTreeView))
                 {
-                    fcType = FocusedControlType.SourcesTree;
+                    fcType = FocusedControlType.SourceTree;
                 }
                 else
                 {
-                    fcType = FocusedControlType.TargetsTree;
+                    fcType = FocusedControlType.TargetTree;
                 }
             }
 
@@ -186,16 +176,16 @@ namespace Valnenix.PowerControls.Sql
         [ExceptionHandler(typeof(DateTimeExceptionHandler))]
         private void PromptAndCloseStore(ValnenixTreeView tv, PowerControlsTreeNode node)
         {
-            var fcType = FocusedControlType.Undefined;
+            var fcType = FocusedControlType.NotYetDefined;
             if (tv != null)
             {
                 if (tv.Equals(sourceTreeView))
                 {
-                    fcType = FocusedControlType.SourcesTree;
+                    fcType = FocusedControlType.SourceTree;
                 }
                 else
                 {
-                    fcType = FocusedControlType.TargetsTree;
+                    fcType = FocusedControlType.TargetTree;
                 }
             }
 
@@ -217,16 +207,16 @@ namespace Valnenix.PowerControls.Sql
         [ExceptionHandler(typeof(DateTimeExceptionHandler))]
         private void PromptAndCloseAllStores(ValnenixTreeView tv)
         {
-            var fcType = FocusedControlType.Undefined;
+            var fcType = FocusedControlType.NotYetDefined;
             if (tv != null)
             {
                 if (tv.Equals(sourceTreeView))
                 {
-                    fcType = FocusedControlType.SourcesTree;
+                    fcType = FocusedControlType.SourceTree;
                 }
                 else
                 {
-                    fcType = FocusedControlType.TargetsTree;
+                    fcType = FocusedControlType.TargetTree;
                 }
             }
 
@@ -351,7 +341,7 @@ namespace Valnenix.PowerControls.Sql
             // A null grid does nothing. Any grid other than the source grid is treated as the
             // targets grid.
             if (dgv == null) return;
-            var fcType = (dgv.Equals(sourceDataGridView)) ? FocusedControlType.SourcesDataGrid : FocusedControlType.TargetsDataGrid;
+            var fcType = (dgv.Equals(sourceDataGridView)) ? FocusedControlType.SourceGrid : FocusedControlType.TargetGrid;
             if (AllowSelectAll(fcType))
             {
                 dgv.SelectAll();
@@ -364,17 +354,17 @@ namespace Valnenix.PowerControls.Sql
         private void RefreshDataGridView(ValnenixDataGridView dgv)
         {
 
-            var fcType = FocusedControlType.Undefined;
+            var fcType = FocusedControlType.NotYetDefined;
             ValnenixTreeView tv = null;
             // A null or unmatched grid falls back to the targets grid and target tree.
             if (dgv != null && dgv.Equals(sourceDataGridView))
             {
-                fcType = FocusedControlType.SourcesDataGrid;
+                fcType = FocusedControlType.SourceGrid;
                 tv = sourceTreeView;
             }
             else
             {
-                fcType = FocusedControlType.TargetsDataGrid;
+                fcType = FocusedControlType.TargetGrid;
                 tv = targetTreeView;
             }
 
@@ -386,7 +376,7 @@ namespace Valnenix.PowerControls.Sql
                     // The grid is reloaded from the list provider of the selected node, so with no
                     // node selected the grid is left as it is.
                     var listProvider = tn.ListProvider;
-                    LoadItemsIntoDataGrid(fcType == FocusedControlType.SourcesDataGrid, listProvider);
+                    LoadItemsIntoDataGrid(fcType == FocusedControlType.SourceGrid, listProvider);
                 }
             }
         }
@@ -446,15 +436,15 @@ namespace Valnenix.PowerControls.Sql
         [ExceptionHandler(typeof(DateTimeExceptionHandler))]
         private void RefreshTreeView(ValnenixTreeView tv)
         {
-            var fcType = FocusedControlType.Undefined;
+            var fcType = FocusedControlType.NotYetDefined;
             // A null view is treated as the target tree.
             if (tv != null && tv.Equals(sourceTreeView))
             {
-                fcType = FocusedControlType.SourcesTree;
+                fcType = FocusedControlType.SourceTree;
             }
             else
             {
-                fcType = FocusedControlType.TargetsTree;
+                fcType = FocusedControlType.TargetTree;
             }
 
             if (AllowRefresh(fcType))

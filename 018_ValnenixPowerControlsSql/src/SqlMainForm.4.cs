@@ -15,10 +15,6 @@ using Valnenix.Data.SqlLib;
 using Valnenix.Logging;
 using Valnenix.PowerControls.Controls;
 using Valnenix.PowerControls.Controls.DataWizard;
-using Valnenix.PowerControls.Controls.Find;
-using Valnenix.PowerControls.Controls.RegistrationWizard;
-using Valnenix.PowerControls.Controls.Security;
-using Valnenix.PowerControls.Controls.StoreProperties.SQLite;
 using Valnenix.PowerControls.IocTools.DependencyInjection;
 using Valnenix.PowerControls.Sql.Help;
 using Valnenix.PowerControls.Sql.ProcessManager;
@@ -28,10 +24,7 @@ using Valnenix.PowerControls.Types.EventArguments;
 using Valnenix.PowerControls.Types.Exceptions;
 using Valnenix.PowerControls.Types.SQL;
 
-using CLM;
-using CLM.SharedTypes;
 
-using Valnenix.Extensions.Diagnostics;
 
 namespace Valnenix.PowerControls.Sql
 {
@@ -123,7 +116,7 @@ namespace Valnenix.PowerControls.Sql
 
             if (targetNode != null)
             {
-               Operations pasteOperation = Operations.NotYetDefined;
+               Operations pasteOperation = Operations.None;
 
                // The type test is on ValnenixTreeNode but the cast is to PowerControlsTreeNode; a
                // ValnenixTreeNode that is not a PowerControlsTreeNode gives a null sourceNode

@@ -118,7 +118,7 @@ namespace Valnenix.PowerControls.Sql
             {
                 // This function will create the the instance node in the tree
                 // and then add the database to the instance node.
-                ValnenixTreeNode instanceNode = AddInstanceNodeToTree(sourceTreeView, ds.FullDisplayName, ds.Key);
+                ValnenixTreeNode instanceNode = AddInstanceNodeToTree(sourceTreeView, ds.FullDisplayName, ds.Key, null);
                 AddStoreToTree(instanceNode, ds as IPowerControlsObject, true);
             }
             catch (Exception ex)
@@ -323,12 +323,12 @@ namespace Valnenix.PowerControls.Sql
 
         private void sourceTreeView_AfterSelect(object sender, TreeViewEventArgs e)
         {
-            TreeViewAfterSelectOperations(e, FocusedControlType.SourcesControl, sourceTitleBar);
+            TreeViewAfterSelectOperations(e, FocusedControlType.SourceTree, sourceTitleBar);
         }
 
         private void targetTreeView_AfterSelect(object sender, TreeViewEventArgs e)
         {
-            TreeViewAfterSelectOperations(e, FocusedControlType.SqlServersControl, targetTitleBar);
+            TreeViewAfterSelectOperations(e, FocusedControlType.TargetTree, targetTitleBar);
         }
 
         private void TreeViewAfterSelectOperations(TreeViewEventArgs e, FocusedControlType controlType, TitleBar titleBar)
@@ -356,7 +356,7 @@ namespace Valnenix.PowerControls.Sql
 
             // The first argument is true only for the sources tree, so the same grid loader serves
             // both trees.
-            LoadItemsIntoDataGrid(controlType == FocusedControlType.SourcesControl, iListProvider);
+            LoadItemsIntoDataGrid(controlType == FocusedControlType.SourceTree, iListProvider);
 
             UpdateMenusAndToolbars(controlType);
         }
@@ -367,9 +367,9 @@ namespace Valnenix.PowerControls.Sql
             // is requested, so they follow the current focus and selection.
             if (e.Node is PowerControlsRootNode)
             {
-                sourcesNodeCloseAllStoresMenuItem.Enabled = AllowCloseAllStores(FocusedControlType.SourcesControl);
-                sourcesNodeSaveLicensingInformationMenuItem.Enabled = AllowSaveLicensingInformation(FocusedControlType.SourcesControl);
-                sourcesNodeFindMenuItem.Enabled = AllowFind(FocusedControlType.SourcesControl);
+                sourcesNodeCloseAllStoresMenuItem.Enabled = AllowCloseAllStores(FocusedControlType.SourceTree);
+                sourcesNodeSaveLicensingInformationMenuItem.Enabled = AllowSaveLicensingInformation(FocusedControlType.SourceTree);
+                sourcesNodeFindMenuItem.Enabled = AllowFind(FocusedControlType.SourceTree);
                 e.Node.ContextMenuStrip = sourcesNodeContextMenuStrip;
             }
             else
@@ -380,18 +380,18 @@ namespace Valnenix.PowerControls.Sql
                     // Object types other than those listed get no context menu assigned here.
                     switch (pcTreeNode.PcObject.ObjectType)
                     {
-                        case PowerControlsObjectType.SqlDataStore:
-                            sourceNodeCloseStoreMenuItem.Enabled = AllowCloseStore(FocusedControlType.SourcesControl);
-                            sourceNodeExportMenuItem.Enabled = AllowExport(FocusedControlType.SourcesControl);
-                            sourceNodeFindMenuItem.Enabled = AllowFind(FocusedControlType.SourcesControl);
-                            sourceNodePropertiesMenuItem.Enabled = AllowProperties(FocusedControlType.SourcesControl);
+                        case PowerControlsObjectType.DataStore:
+                            sourceNodeCloseStoreMenuItem.Enabled = AllowCloseStore(FocusedControlType.SourceTree);
+                            sourceNodeExportMenuItem.Enabled = AllowExport(FocusedControlType.SourceTree);
+                            sourceNodeFindMenuItem.Enabled = AllowFind(FocusedControlType.SourceTree);
+                            sourceNodePropertiesMenuItem.Enabled = AllowProperties(FocusedControlType.SourceTree);
                             e.Node.ContextMenuStrip = sourceNodeContextMenuStrip;
                             break;
-                        case PowerControlsObjectType.SqlTable:
+                        case PowerControlsObjectType.Table:
                         case PowerControlsObjectType.SqlView:
-                            sourceListFolderNodeFindMenuItem.Enabled = AllowFind(FocusedControlType.SourcesControl);
-                            sourceListFolderNodeCopyMenuItem.Enabled = AllowCopy(FocusedControlType.SourcesControl);
-                            sourceListFolderNodeExportMenuItem.Enabled = AllowExport(FocusedControlType.SourcesControl);
+                            sourceListFolderNodeFindMenuItem.Enabled = AllowFind(FocusedControlType.SourceTree);
+                            sourceListFolderNodeCopyMenuItem.Enabled = AllowCopy(FocusedControlType.SourceTree);
+                            sourceListFolderNodeExportMenuItem.Enabled = AllowExport(FocusedControlType.SourceTree);
                             e.Node.ContextMenuStrip = sourceListFolderNodeContextMenuStrip;
                             break;
                     }
@@ -471,8 +471,8 @@ namespace Valnenix.PowerControls.Sql
         {
             if (e.Node is PowerControlsRootNode)
             {
-                targetsNodeCloseAllStoresMenuItem.Enabled = AllowCloseAllStores(FocusedControlType.SqlServersControl);
-                targetsNodeRefreshMenuItem.Enabled = AllowRefresh(FocusedControlType.SqlServersControl);
+                targetsNodeCloseAllStoresMenuItem.Enabled = AllowCloseAllStores(FocusedControlType.TargetTree);
+                targetsNodeRefreshMenuItem.Enabled = AllowRefresh(FocusedControlType.TargetTree);
                 e.Node.ContextMenuStrip = targetsNodeContextMenuStrip;
             }
             else
@@ -486,20 +486,20 @@ namespace Valnenix.PowerControls.Sql
 
                     switch (pcTreeNode.PcObject.ObjectType)
                     {
-                        case PowerControlsObjectType.SqlDataStore:
-                            targetSqlStorePasteMenuItem.Enabled = AllowPaste(FocusedControlType.SqlServersControl, sqlClipboard.ClipboardData);
-                            targetSqlStoreCloseStoreMenuItem.Enabled = AllowCloseStore(FocusedControlType.SqlServersControl);
-                            targetSqlStoreRefreshMenuItem.Enabled = AllowRefresh(FocusedControlType.SqlServersControl);
+                        case PowerControlsObjectType.DataStore:
+                            targetSqlStorePasteMenuItem.Enabled = AllowPaste(FocusedControlType.TargetTree, sqlClipboard.ClipboardData);
+                            targetSqlStoreCloseStoreMenuItem.Enabled = AllowCloseStore(FocusedControlType.TargetTree);
+                            targetSqlStoreRefreshMenuItem.Enabled = AllowRefresh(FocusedControlType.TargetTree);
                             e.Node.ContextMenuStrip = targetSqlStoreContextMenuStrip;
                             break;
-                        case PowerControlsObjectType.SqlTable:
+                        case PowerControlsObjectType.Table:
                         case PowerControlsObjectType.SqlView:
-                            targetSqlObjectPasteMenuItem.Enabled = AllowPaste(FocusedControlType.SqlServersControl, sqlClipboard.ClipboardData);
-                            targetSqlObjectRefreshMenuItem.Enabled = AllowRefresh(FocusedControlType.SqlServersControl);
+                            targetSqlObjectPasteMenuItem.Enabled = AllowPaste(FocusedControlType.TargetTree, sqlClipboard.ClipboardData);
+                            targetSqlObjectRefreshMenuItem.Enabled = AllowRefresh(FocusedControlType.TargetTree);
                             e.Node.ContextMenuStrip = targetSqlObjectContextMenuStrip;
                             break;
                         case PowerControlsObjectType.SqlDatabaseInstance:
-                            targetSqlDatabaseInstanceRefreshMenuStrip.Enabled = AllowRefresh(FocusedControlType.SqlServersControl);
+                            targetSqlDatabaseInstanceRefreshMenuStrip.Enabled = AllowRefresh(FocusedControlType.TargetTree);
                             e.Node.ContextMenuStrip = targetSqlDatabaseInstanceContextMenuStrip;
                             break;
                     }

@@ -1,6 +1,6 @@
 using System.ComponentModel;
 using System.Windows.Forms;
-using Microsoft.Practices.Unity;
+using Unity;
 using Valnenix.Controls;
 using Valnenix.Help.HelpProvider;
 using Valnenix.PowerControls.Controls;
@@ -88,7 +88,7 @@ namespace Valnenix.PowerControls.Sql
 
         private void sourceDataGridCopyMenuItem_Click(object sender, Sys.EventArgs e)
         {
-            AllowCopy (Types.FocusedControlType.SourceDataGridView);
+            AllowCopy (Types.FocusedControlType.SourceGrid);
         }
 
         private void sourceDataGridSelectAllMenuItem_Click(object sender, Sys.EventArgs e)
@@ -160,8 +160,8 @@ namespace Valnenix.PowerControls.Sql
             var count = sourceDataGridView.SelectedRowCount;
             // Enabled states are recomputed each time the menu opens, so they follow the current
             // selection.
-            sourceDataGridCopyMenuItem.Enabled = AllowCopy (Types.FocusedControlType.SourceDataGridView);
-            sourceDataGridExportMenuItem.Enabled = AllowExport (Types.FocusedControlType.SourceDataGridView);
+            sourceDataGridCopyMenuItem.Enabled = AllowCopy (Types.FocusedControlType.SourceGrid);
+            sourceDataGridExportMenuItem.Enabled = AllowExport (Types.FocusedControlType.SourceGrid);
 
             args.MenuStrip = sourceDataGridContextMenuStrip;
         }
@@ -219,7 +219,7 @@ namespace Valnenix.PowerControls.Sql
             if (sourceTreeView.Focused)
                 CopyNodeToClipboard(sourceTreeView, sourceTreeView.SelectedNode as ValnenixTreeNode);
             else if (sourceDataGridView.Focused)
-                AllowCopy(Valnenix.PowerControls.Types.FocusedControlType.SourceDataGridView);
+                AllowCopy(Valnenix.PowerControls.Types.FocusedControlType.SourceGrid);
         }
 
         private void exportToolStripMenuItem_Click(object sender, Sys.EventArgs e)
@@ -312,22 +312,22 @@ namespace Valnenix.PowerControls.Sql
         {
             // Each Enter handler passes its own control type so menus and toolbars match the
             // control that gained focus.
-            UpdateMenusAndToolbars (Types.FocusedControlType.SourceTreeView);
+            UpdateMenusAndToolbars (Types.FocusedControlType.SourceTree);
         }
 
         private void targetTreeView_Enter(object sender, Sys.EventArgs e)
         {
-            UpdateMenusAndToolbars (Types.FocusedControlType.TargetTreeView);
+            UpdateMenusAndToolbars (Types.FocusedControlType.TargetTree);
         }
 
         private void sourceDataGridView_Enter(object sender, Sys.EventArgs e)
         {
-            UpdateMenusAndToolbars (Types.FocusedControlType.SourceDataGridView);
+            UpdateMenusAndToolbars (Types.FocusedControlType.SourceGrid);
         }
 
         private void targetDataGridView_Enter(object sender, Sys.EventArgs e)
         {
-            UpdateMenusAndToolbars (Types.FocusedControlType.TargetDataGridView);
+            UpdateMenusAndToolbars (Types.FocusedControlType.TargetGrid);
         }
 
         private void ActiveControl_Leave(object sender, Sys.EventArgs e)

@@ -5,27 +5,12 @@ using System.Diagnostics.CodeAnalysis;
 using System.Windows.Forms;
 
 using Valnenix.Controls;
-using Valnenix.Core;
 using Valnenix.Data;
-using Valnenix.Media.Image;
 using Valnenix.Utilities;
-using Valnenix.Utilities.CustomExceptions;
-using Valnenix.Utilities.Configuration;
-using Valnenix.Utilities.Configuration.License;
 using Valnenix.Utilities.Logging;
-using Valnenix.Utilities.Streams;
-using Valnenix.Persistence;
-using Valnenix.Persistence.CustomExceptions;
-using Valnenix.Persistence.Filter;
-using PC.Shared;
-using Valnenix.Persistence.Streams;
-using Valnenix.Persistence.Streams.Sql;
-using Valnenix.Persistence.SupportClasses; 
 
-using Designer = Valnenix.PowerControls.Sql.Designer;
 using Resources  = Valnenix.PowerControls.Sql.Properties.Resources;
 using Settings = Valnenix.PowerControls.Sql.Properties.Settings;
-using StreamResources = Valnenix.Persistence.Properties.Resources;
 
 namespace Valnenix.PowerControls.Sql
 {

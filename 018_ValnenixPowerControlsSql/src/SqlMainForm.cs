@@ -7,22 +7,18 @@ using Valnenix.PowerControls.Sql.Properties;
 using Valnenix.PowerControls.Sql.ProcessManager;
 using Valnenix.PowerControls.Types.SQL;
 using Valnenix.Controls;
-using Valnenix.PowerControls.Dialogs.DataGridList;
 using Valnenix.Config.ConfigLoader.Types;
 using Valnenix.PowerControls.Controls;
 using Valnenix.Help.HelpProvider;
-using Valnenix.PowerControls.Dialogs;
 using Valnenix.PowerControls.Types;
 using Valnenix.Data.Sql;
 using Valnenix.Logging;
-using CLM;
-using ListOperation = Valnenix.PowerControls.Sql.Enumerations.ListOperation;
 using FormPreference = Valnenix.PowerControls.Sql.Enumerations.FormPreference;
 using Valnenix.PowerControls.IocTools;
+using DependencyInjection = Valnenix.PowerControls.IocTools.DependencyInjection;
 
-using CLM.SharedTypes;
 
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace Valnenix.PowerControls.Sql
 {
@@ -217,11 +213,11 @@ namespace Valnenix.PowerControls.Sql
             {
                 if (tv.Equals(this.sourceTreeView))
                 {
-                    retVal = FocusedControlType.SourceNode;
+                    retVal = FocusedControlType.SourceTree;
                 }
                 else
                 {
-                    retVal = FocusedControlType.TargetNode;
+                    retVal = FocusedControlType.TargetTree;
                 }
             }
             return retVal;

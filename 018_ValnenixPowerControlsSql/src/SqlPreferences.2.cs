@@ -66,6 +66,7 @@ namespace Valnenix.PowerControls.Sql
             // btnOk
             // 
             resources.ApplyResources( this.btnOk, "btnOk" );
+            this.btnOk.DialogResult = System.Windows.Forms.DialogResult.OK;
             this.btnOk.Name = "btnOk";
             this.btnOk.UseVisualStyleBackColor = true;
             // 

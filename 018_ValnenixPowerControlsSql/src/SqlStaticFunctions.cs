@@ -92,7 +92,7 @@ namespace Valnenix.PowerControls.Sql
             var result = true;
             switch (DirectoryUtilities.IsValidPath(tempPath, FileAccess.ReadWrite))
             {
-                case ValidPathResult.AccessFailed:
+                case ValidPathResult.InvalidPathFormat:
                     {
                         var caption = StringExpander.ExpandTokenisedString(Resources.STR_CAPTION_INVALIDTEMPPATH);
                         var message = StringExpander.ExpandTokenisedString(Resources.STR_PROMPT_INVALIDPATH);
@@ -100,7 +100,7 @@ namespace Valnenix.PowerControls.Sql
                         result = false;
                         break;
                     }
-                case ValidPathResult.DoesNotExist:
+                case ValidPathResult.PathDoesNotExist:
                     {
                         try
                         {
@@ -125,7 +125,7 @@ namespace Valnenix.PowerControls.Sql
                         }
                     }
                     break;
-                case ValidPathResult.NotAccessible:
+                case ValidPathResult.UnauthorizedAccess:
                     {
                         var caption = StringExpander.ExpandTokenisedString(Resources.STR_CAPTION_ACCESSDENIED);
                         var message = StringExpander.ExpandTokenisedString(Resources.STR_PROMPT_PATHACCESSDENIED);

@@ -5,9 +5,10 @@ using System.Diagnostics;
 using System.ComponentModel;
 using System.IO;
 using System.Reflection;
-using Microsoft.Practices.Unity;
+using Unity;
 using Valnenix.Config.ConfigLoader.Types;
 using Valnenix.PowerControls.IocTools;
+using DependencyInjection = Valnenix.PowerControls.IocTools.DependencyInjection;
 
 namespace Valnenix.PowerControls.Sql
 {

@@ -12,7 +12,6 @@ namespace Valnenix.PowerControls.Sql.DataWizard
     using Valnenix.PowerControls.Sql.ProcessManager;
     using Valnenix.PowerControls.Sql.Properties;
 
-    using PostSharp.Patterns.Diagnostics;
     
     /// <summary>
     /// Defines abstract/base implementation of source file selection.
@@ -170,7 +169,7 @@ namespace Valnenix.PowerControls.Sql.DataWizard
 
             // On any preprocessor error the stored key is cleared, so the next validation asks for
             // it again.
-            if (preprocessorResult.ValidationResult != PreprocessValidationResult.NoError)
+            if (preprocessorResult.ValidationResult != PreprocessorValidationResult.Valid)
             {
                 returnValue = false;
                 keyFilePath = null;

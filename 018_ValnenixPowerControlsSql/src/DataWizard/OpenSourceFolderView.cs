@@ -6,10 +6,11 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
-using IO = System.IO;
 
 namespace Valnenix.PowerControls.Sql.DataWizard
 {
+    using IO = System.IO;
+
     public class OpenSourceFolderView : OpenSourceBaseView
     {
         #region Private Data Members

@@ -6,8 +6,9 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using Microsoft.Practices.Unity;
+using Unity;
 using Valnenix.Controls;
+using Valnenix.General.RAII;
 using Valnenix.Logging;
 using Valnenix.PowerControls.Controls.DataWizard;
 using Valnenix.Data.Sql;
@@ -15,6 +16,7 @@ using Valnenix.Help.HelpProvider;
 using Valnenix.Config.ConfigLoader.Types;
 using Valnenix.PowerControls.Types;
 using Valnenix.PowerControls.IocTools;
+using DependencyInjection = Valnenix.PowerControls.IocTools.DependencyInjection;
 using Valnenix.PowerControls.Sql.Properties;
 using Valnenix.PowerControls.Types.SQL;
 

@@ -19,6 +19,15 @@ namespace Valnenix.PowerControls.Sql.DataWizard
 
       private OpenTargetPage openSqlTargetPage;
 
+      /// <summary>
+      /// The target page's authentication choices, in the order of its combo items.
+      /// </summary>
+      public enum AUTHENTICATION_TYPE
+      {
+         AUTHTYPE_SYSTEM = 0,
+         AUTHTYPE_SQL = 1
+      }
+
 
       /// <summary>
       /// Required designer variable.
@@ -43,23 +52,23 @@ namespace Valnenix.PowerControls.Sql.DataWizard
          // Scales the designer size to the current screen DPI from a 96 DPI base.
          Size = GetComponentSizeForCurrentDPI(this, 96d, 96d);
 
-         AddPage((int)WizardPage.OpenSourcePage, openSqlSourcePage);
-         AddPage((int)WizardPage.OpenTargetPage, openSqlTargetPage);
+         AddPage((int)SqlWizardPages.OpenSourcePage, openSqlSourcePage);
+         AddPage((int)SqlWizardPages.OpenTargetPage, openSqlTargetPage);
 
          // Each path shows only the pages it needs: import walks from source to target, open and
          // upgrade finish on the source page, and open server uses only the target page.
          switch (path)
          {
             case WizardPath.ImportDatabase:
-               StartupPage = (int)WizardPage.OpenSourcePage;
-               FinishPage = (int)WizardPage.OpenTargetPage;
+               StartupPage = (int)SqlWizardPages.OpenSourcePage;
+               FinishPage = (int)SqlWizardPages.OpenTargetPage;
                break;
             case WizardPath.OpenDatabase:
             case WizardPath.Upgrade:
-               StartupPage = FinishPage = (int)WizardPage.OpenSourcePage;
+               StartupPage = FinishPage = (int)SqlWizardPages.OpenSourcePage;
                break;
             case WizardPath.OpenServer:
-               StartupPage = FinishPage = (int)WizardPage.OpenTargetPage;
+               StartupPage = FinishPage = (int)SqlWizardPages.OpenTargetPage;
                break;
          }
       }
@@ -69,7 +78,7 @@ namespace Valnenix.PowerControls.Sql.DataWizard
       {
          // While the target page is showing, Cancel stops the running server check instead of
          // closing, so the dialog stays open until the user cancels again.
-         if (CurPage == (int)WizardPage.OpenTargetPage)
+         if (CurPage == (int)SqlWizardPages.OpenTargetPage)
          {
             openSqlTargetPage.CancelServerConnectionValidation();
          }
@@ -90,7 +99,7 @@ namespace Valnenix.PowerControls.Sql.DataWizard
       {
          // Leaving the Cancel button restores the wait cursor only while a check is still running
          // and not being cancelled; otherwise the arrow set on hover stays.
-         if (CurPage == (int)WizardPage.OpenTargetPage && openSqlTargetPage.IsServerValidationInProgressAndNotCancelling)
+         if (CurPage == (int)SqlWizardPages.OpenTargetPage && openSqlTargetPage.IsServerValidationInProgressAndNotCancelling)
          {
             Cursor = Cursors.WaitCursor;
          }
@@ -101,7 +110,7 @@ namespace Valnenix.PowerControls.Sql.DataWizard
       {
          // Closing the form while a server check runs would leave it going with no page to report
          // to, so it is cancelled first; a check already cancelling is left alone.
-         if (CurPage == (int)WizardPage.OpenTargetPage && openSqlTargetPage.IsServerValidationInProgressAndNotCancelling)
+         if (CurPage == (int)SqlWizardPages.OpenTargetPage && openSqlTargetPage.IsServerValidationInProgressAndNotCancelling)
          {
             openSqlTargetPage.CancelServerConnectionValidation();
          }

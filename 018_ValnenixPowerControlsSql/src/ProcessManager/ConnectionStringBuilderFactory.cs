@@ -2,11 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Data.Common;
 using System.Linq;
-using Microsoft.Practices.Unity;
+using Unity;
 using Valnenix.Data.Sql;
 using Valnenix.Data.SqlLib;
 using Valnenix.Logging;
 using Valnenix.PowerControls.IocTools;
+using DependencyInjection = Valnenix.PowerControls.IocTools.DependencyInjection;
 using Valnenix.PowerControls.Sql.Enumerations;
 using Valnenix.PowerControls.Sql.Properties;
 

@@ -2,7 +2,7 @@ using System;
 using System.Data;
 using System.Data.Common;
 using System.Data.SqlClient;
-using Microsoft.Practices.Unity;
+using Unity;
 using Valnenix.Controls;
 using Valnenix.Data.MsDbFile;
 using Valnenix.Data.MsSql;

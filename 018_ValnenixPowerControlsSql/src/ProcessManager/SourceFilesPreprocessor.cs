@@ -8,6 +8,7 @@ namespace Valnenix.PowerControls.Sql.ProcessManager
     using Valnenix.Data;
     using Valnenix.Logging;
     using Valnenix.PowerControls.IocTools;
+    using DependencyInjection = Valnenix.PowerControls.IocTools.DependencyInjection;
     using Valnenix.PowerControls.Sql.Enumerations;
     using Valnenix.PowerControls.Sql.Properties;
     using Valnenix.PowerControls.Types.SQL;

@@ -13,27 +13,21 @@ namespace Valnenix.PowerControls.Sql.ProcessManager
     using System.Text;
     using System.Windows.Forms;
 
-    using Converters;
     using Diagnostics.Aspects;
-    using Microsoft.Practices.Unity;
-    using Valnenix.Application.Sql.ConnectionStringsFactories;
+    using Unity;
     using Valnenix.Config.ConfigLoader.Types;
     using Valnenix.Controls;
     using Valnenix.Data.Sql;
     using Valnenix.Data.SqlLib;
-    using Valnenix.Data.SqlLib.Streaming;
     using Valnenix.Logging;
     using Valnenix.Help.HelpProvider;
-    using Valnenix.Media.Media;
     using Valnenix.PowerControls.Controls;
-    using Valnenix.PowerControls.Controls.ConnectionManager;
     using Valnenix.PowerControls.Controls.ProcessManager;
     using Valnenix.PowerControls.IocTools.DependencyInjection;
     using Valnenix.PowerControls.Types;
     using Valnenix.PowerControls.Types.Enumerations;
     using Valnenix.PowerControls.Types.EventArguments;
     using Valnenix.PowerControls.Types.Exceptions;
-    using Valnenix.PowerControls.Types.ProcessManager;
     using Valnenix.PowerControls.Types.SQL;
     using Valnenix.PowerControls.Types.SQL.DbFile;
     using Valnenix.PowerControls.Types.SQL.Enumerations;
@@ -41,7 +35,6 @@ namespace Valnenix.PowerControls.Sql.ProcessManager
 
     using Properties;
 
-    using SqlServerAccess;
 
     using DependencyInjection = Valnenix.PowerControls.IocTools.DependencyInjection;
 
@@ -134,13 +127,13 @@ namespace Valnenix.PowerControls.Sql.ProcessManager
         public IAsyncOperation OpenTargetAsync(DbConnectionStringBuilder connectionString, object userState)
         {
             return OpenStoreAndPutInCollection(
-                connectionString, OpenDataStoreUsage.ASTarget, userState);
+                connectionString, OpenDataStoreUsage.Target, userState);
         }
 
         public IAsyncOperation OpenSourceAsync(DbConnectionStringBuilder connectionString, object userState)
         {
             return OpenStoreAndPutInCollection(
-                connectionString, OpenDataStoreUsage.ASSource, userState);
+                connectionString, OpenDataStoreUsage.Source, userState);
         }
 
 
@@ -190,7 +183,7 @@ namespace Valnenix.PowerControls.Sql.ProcessManager
         public static SqlProcessStatus ExportObject(DatabaseTable sourceTable, IPowerControlsObject targetObject, SQLCopyDataOptions options, IWin32Window parentWindow)
         {
             return GetInstance().ProcessObject(
-                sourceTable, targetObject, options, ProcessType.ExportToCsv, parentWindow
+                sourceTable, targetObject, options, ProcessType.Export, parentWindow
                 );
         }
 
@@ -208,6 +201,7 @@ namespace Valnenix.PowerControls.Sql.ProcessManager
             string target_store_name = string.Empty;
             string target_folder_name = string.Empty;
 
+            processErrorStatus = SqlProcessStatus.Success;
             DetermineSourceReportStrings(source, ref sourceTable, ref source_store_name, ref source_folder_name);
 
             DetermineTargetReportStrings(targetObject, ref target_store_name, ref target_folder_name);
@@ -289,7 +283,7 @@ namespace Valnenix.PowerControls.Sql.ProcessManager
             // Both workers share the ProcessItemsDelegate signature, so ProcessItemsAsyncComplete
             // can end either one through the same cast.
             var processItemsDelegate =
-                processType == ProcessType.ExportToCsv
+                processType == ProcessType.Export
                     ? (ProcessItemsDelegate)ExportToCsv
                     : ProcessItemsWorker;
 
@@ -306,7 +300,7 @@ namespace Valnenix.PowerControls.Sql.ProcessManager
         private IAsyncOperation OpenStoreAndPutInCollection(DbConnectionStringBuilder connectionString,
             OpenDataStoreUsage usage, object userState)
         {
-            string caption = usage == OpenDataStoreUsage.ASTarget
+            string caption = usage == OpenDataStoreUsage.Target
                                   ? StringExpander.ExpandTokenisedString(Resources.STR_OPEN_TARGETSTORE_PROGRESSDLG_CAPTION)
                                   : StringExpander.ExpandTokenisedString(Resources.STR_CAPTION_OPENSOURCE);
 
@@ -337,14 +331,14 @@ namespace Valnenix.PowerControls.Sql.ProcessManager
                 return false;
             }
 
-            OpenStoreComplete(OpenDataStoreUsage.ASTarget, opInfo, null, connectionString, null, false);
+            OpenStoreComplete(OpenDataStoreUsage.Target, opInfo, null, connectionString, null, false);
             return true;
         }
 
         private void DataStoreIsOpened(string func, AsyncOperationInfo opInfo, DbConnectionStringBuilder connectionString)
         {
             _logger.Info(func + " Data Store already open");
-            OpenStoreComplete(OpenDataStoreUsage.ASTarget, opInfo, null, connectionString, new DataStoreOpenException("Data store already open"), false);
+            OpenStoreComplete(OpenDataStoreUsage.Target, opInfo, null, connectionString, new DataStoreOpenException("Data store already open"), false);
         }
 
         [Log, AspectLogFilter(LogAspectOptions.Trace)]
@@ -469,7 +463,7 @@ namespace Valnenix.PowerControls.Sql.ProcessManager
             opInfo.ProgressComplete();
 
             // Raise the async completed event.
-            if (usage == OpenDataStoreUsage.ASTarget)
+            if (usage == OpenDataStoreUsage.Target)
             {
                 OpenStoreCompletedFireEvent(OpenTargetCompleted, opInfo, targetDataStore, csb, exception, cancelled);
             }
@@ -762,6 +756,7 @@ namespace Valnenix.PowerControls.Sql.ProcessManager
             catch (Exception e)
             {
                 ReportFailure(func, e.Message);
+                processErrorStatus = SqlProcessStatus.CriticalError;
                 RaiseProcessItemsCompleted(opInfo, e, false);
             }
             finally
@@ -846,6 +841,7 @@ namespace Valnenix.PowerControls.Sql.ProcessManager
             catch (Exception e)
             {
                 ReportFailure(func, e.Message);
+                processErrorStatus = SqlProcessStatus.CriticalError;
                 RaiseProcessItemsCompleted(opInfo, e, false);
             }
             finally
@@ -1074,6 +1070,7 @@ namespace Valnenix.PowerControls.Sql.ProcessManager
                 //Report the errors encountered during the process
                 if (e.Error != null)
                 {
+                    processErrorStatus = SqlProcessStatus.CriticalError;
                     footer.AppendLine();
 
                     // The error text depends on the exception type. Out of memory and SQL
@@ -1260,7 +1257,7 @@ namespace Valnenix.PowerControls.Sql.ProcessManager
             }
             catch (SqlLibPrivateKeyFileException)
             {
-                returnValue = MsDbFileInfo.InfoResult.InvalidKeyForPrimaryFile;
+                returnValue = MsDbFileInfo.InfoResult.PrivateKeyNotFound;
             }
 
             return returnValue;

@@ -1,0 +1,107 @@
+using System;
+using System.Data.SqlClient;
+using System.IO;
+using System.Linq;
+using Valnenix.Data.MsSql;
+using Valnenix.Data.Sql;
+using Valnenix.PowerControls.IocTools.DependencyInjection;
+using Valnenix.PowerControls.Sql.ProcessManager;
+using Valnenix.PowerControls.Sql.Properties;
+using Valnenix.PowerControls.Types;
+using Valnenix.PowerControls.Types.Enumerations;
+using Valnenix.PowerControls.Types.SQL;
+using Xunit;
+
+namespace Valnenix.Tests.SqlProgram
+{
+    /// <summary>Issue 12: connecting to a target server, copying tables, refreshing.</summary>
+    [Collection("Sql")]
+    public class TargetCopyTests
+    {
+        private readonly SqlFixture fixture;
+
+        public TargetCopyTests(SqlFixture fixture)
+        {
+            this.fixture = fixture;
+        }
+
+        [Fact]
+        public void ServerListsItsDatabasesAndAnUnknownServerFailsAsUnreachable()
+        {
+            fixture.CreateServer("listing", "Alpha", "Beta");
+            var factory = Container.Instance.Resolve<IProvidersFactory>();
+            Assert.Equal(new[] { "Alpha", "Beta" }, factory.CreateDatabasesProvider("Data Source=listing;Integrated Security=True").GetDatabaseNames());
+            Assert.True(factory.CreateVersionInformationProvider("Data Source=listing;Integrated Security=True").IsSupported());
+
+            var unknown = Assert.Throws<SqlException>(() => factory.CreateDatabasesProvider("Data Source=nosuchserver;Integrated Security=True").GetDatabaseNames());
+            Assert.Equal(53, unknown.Number);
+            Assert.False(Container.Instance.Resolve<IDbConnectionChecker>().TryConnect("Data Source=nosuchserver;Initial Catalog=Alpha;Integrated Security=True"));
+        }
+
+        [Fact]
+        public void TableIsCopiedIntoTheTargetThenTheExistingTableIsLeftAlone()
+        {
+            var sourceFile = fixture.CreateSalesDatabase("CopySource.mdf");
+            var serverFolder = fixture.CreateServer("copyserver", "Target");
+            var source = SqlFixture.Open(SqlFixture.SourceBuilder(sourceFile)).DataStore;
+            var target = SqlFixture.Open(new SqlConnectionStringBuilder { DataSource = "copyserver", InitialCatalog = "Target", IntegratedSecurity = true }).DataStore;
+            try
+            {
+                var tables = source.GetChildren(PowerControlsObjectTypes.None).Cast<DatabaseTable>().ToList();
+                var customers = tables.First(t => t.TableName.Name == "Customers");
+                var orders = tables.First(t => t.TableName.Name == "Orders");
+                Assert.Equal(Operations.Paste, target.GetOperationsAllowed(Operations.Paste, customers));
+
+                var report = SqlFixture.RunWithReport(() => SqlProcessManager.PasteObject(ProcessType.Copy, customers, target, new SQLCopyDataOptions(), null));
+                SqlFixture.RunWithReport(() => SqlProcessManager.PasteObject(ProcessType.Copy, orders, target, new SQLCopyDataOptions(), null));
+
+                var targetFile = Path.Combine(serverFolder, "Target" + SqlServerStandIn.DatabaseFileExtension);
+                var copied = SqlFixture.Query(targetFile, "SELECT Id, Name, Balance, Photo FROM Customers ORDER BY Id");
+                Assert.Equal(2, copied.Count);
+                Assert.Equal("Ann", copied[0][1]);
+                Assert.Equal(new byte[] { 1, 2, 0xFF }, copied[0][3]);
+                Assert.Null(copied[1][2]);
+                Assert.Equal(3, SqlFixture.Query(targetFile, "SELECT * FROM Orders").Count);
+                Assert.Contains(string.Format(Resources.STR_COPY_INFO_SCHEMA_CREATED_FMT, "dbo.Customers"), report);
+                Assert.Contains(string.Format(Resources.STR_PROCESS_FOOTER_ALL_ROWS_PROCESSED, 2, Resources.STR_PROCESS_COPIED_LOWERCASE), report);
+
+                var again = SqlFixture.RunWithReport(() => SqlProcessManager.PasteObject(ProcessType.Copy, customers, target, new SQLCopyDataOptions(), null));
+                Assert.Contains(string.Format(Resources.STR_COPY_ERR_TABLE_EXISTS_ERROR_FMT, "dbo.Customers"), again);
+                Assert.Equal(2, SqlFixture.Query(targetFile, "SELECT * FROM Customers").Count);
+
+                SqlFixture.RunWithReport(() => SqlProcessManager.PasteObject(ProcessType.Copy, customers, target,
+                    new SQLCopyDataOptions { NewTableName = new TableName("Customers_1") }, null));
+                Assert.Equal(2, SqlFixture.Query(targetFile, "SELECT * FROM Customers_1").Count);
+            }
+            finally
+            {
+                SqlProcessManager.GetInstance().CloseStore(source.Key);
+                SqlProcessManager.GetInstance().CloseStore(target.Key);
+            }
+        }
+
+        [Fact]
+        public void ReopeningTheServerShowsATableAddedSinceTheLastLook()
+        {
+            var serverFolder = fixture.CreateServer("refreshserver", "Shop");
+            var builder = new SqlConnectionStringBuilder { DataSource = "refreshserver", IntegratedSecurity = true };
+            var manager = SqlProcessManager.GetInstance();
+            var opened = SqlFixture.Open(new SqlConnectionStringBuilder(builder.ConnectionString) { InitialCatalog = "Shop" });
+            Assert.Equal(new[] { "dbo.Existing" }, opened.DataStore.GetChildren(PowerControlsObjectTypes.None).Select(c => c.DisplayName));
+
+            SqlFixture.Execute(Path.Combine(serverFolder, "Shop" + SqlServerStandIn.DatabaseFileExtension), "CREATE TABLE Added (Id int)");
+            var builders = manager.GetConnectionStringBuilders(Container.Instance.Resolve<Valnenix.PowerControls.Sql.IInstanceKeyGenerator>().GetInstanceKey(builder)).ToList();
+            Assert.Single(builders);
+            manager.CloseStore(opened.DataStore.Key);
+            var reopened = SqlFixture.Open(builders[0]);
+            try
+            {
+                Assert.Equal(new[] { "dbo.Added", "dbo.Existing" }, reopened.DataStore.GetChildren(PowerControlsObjectTypes.None).Select(c => c.DisplayName));
+            }
+            finally
+            {
+                manager.CloseStore(reopened.DataStore.Key);
+            }
+        }
+    }
+}
