@@ -1,3 +1,6 @@
+
+using WaitCursor = Valnenix.General.RAII.WaitCursor;
+
 namespace Valnenix.PowerControls.SharePoint
 {
     using System;
@@ -20,6 +23,7 @@ namespace Valnenix.PowerControls.SharePoint
 
     using Resources = Valnenix.PowerControls.SharePoint.Properties.Resources;
     using System.Diagnostics;
+    using Valnenix.PowerControls.Controls.DataWizard;
 
     /// <summary>
     /// The Connect to ACTS page extends the wizard page base
@@ -173,7 +177,7 @@ namespace Valnenix.PowerControls.SharePoint
         /// <summary>
         /// Event handler, fired when the Next button is pressed.
         /// </summary>
-        public override short OnWizardNext()
+        public override int OnWizardNext()
         {
             const string method = "OpenACTSPage::OnWizardNext";
             Logger.MethodStart(method);
@@ -204,7 +208,7 @@ namespace Valnenix.PowerControls.SharePoint
         /// <summary>
         /// Event handler, fired when the Back button is pressed.
         /// </summary>
-        public override short OnWizardBack()
+        public override int OnWizardBack()
         {
             const string method = "OpenACTSPage::OnWizardBack";
             Logger.MethodStart(method);
@@ -216,7 +220,7 @@ namespace Valnenix.PowerControls.SharePoint
         /// <summary>
         /// Event handler, fired when the Skip button is pressed.
         /// </summary>
-        public override short OnWizardSkip()
+        public override int OnWizardSkip()
         {
             const string method = "OpenACTSPage::OnWizardSkip";
             Logger.MethodStart(method);

@@ -7,6 +7,7 @@ using Valnenix.Data.SharePoint;
 using Valnenix.Diagnostics;
 using Valnenix.Help.HelpProvider;
 using Valnenix.PowerControls.SharePoint.Properties;
+using Valnenix.PowerControls.Controls.DataWizard;
 
 #endregion
 
@@ -30,7 +31,7 @@ namespace Valnenix.PowerControls.SharePoint
 		/// Called when [wizard next].
 		/// </summary>
 		/// <returns></returns>
-		public override short OnWizardNext()
+		public override int OnWizardNext()
 		{
 			const string METHOD_NAME = "OpenSharePointSourcePage::OnWizardNext";
 			Logger.MethodStart(METHOD_NAME);

@@ -11,9 +11,9 @@ using Valnenix.Controls;
 using Valnenix.IO;
 using Valnenix.Config.ConfigLoader.Types;
 using Valnenix.PowerControls.Types.SharePoint;
-using Valnenix.PowerControls.SharePoint.Types;
 using Valnenix.Help.HelpProvider;
 using Valnenix.Data;
+using Valnenix.PowerControls.Controls.DataWizard;
 
 namespace Valnenix.PowerControls.SharePoint
 {
@@ -62,7 +62,7 @@ namespace Valnenix.PowerControls.SharePoint
 			appTempPathProvider = new AppTempPathProvider();
 		}
 
-		public override short OnWizardBack()
+		public override int OnWizardBack()
 		{
 			const string METHOD_NAME = "OpenSourcePage.OnWizardBack";
 			Logger.MethodStart(METHOD_NAME);
@@ -72,7 +72,7 @@ namespace Valnenix.PowerControls.SharePoint
 			return base.OnWizardBack();
 		}
 
-		public override short OnWizardSkip()
+		public override int OnWizardSkip()
 		{
 			const string METHOD_NAME = "OpenSourcePage.OnWizardSkip";
 			Logger.MethodStart(METHOD_NAME);
@@ -170,15 +170,15 @@ namespace Valnenix.PowerControls.SharePoint
 			bool result = true;
 
 			// Any result not handled here, including a valid path, leaves result true.
-			switch (tempPathToCheck.IsValidPath(FileAccess.ReadWrite))
+			switch (DirectoryUtilities.IsValidPath(tempPathToCheck, FileAccess.ReadWrite))
 			{
-				case ValidPathResult.InvalidPathCharacter:
+				case ValidPathResult.InvalidPathFormat:
 				{
 					MessageBox.Show(this, StringExpander.ExpandTokenisedString(Properties.Resources.STR_PROMPT_INVALIDPATH), StringExpander.ExpandTokenisedString(Properties.Resources.STR_CAPTION_INVALIDTEMPPATH), MessageBoxButtons.OK, MessageBoxIcon.Warning);
 					result = false;
 					break;
 				}
-				case ValidPathResult.MissingPath:
+				case ValidPathResult.PathDoesNotExist:
 				{
 					try
 					{
@@ -200,7 +200,7 @@ namespace Valnenix.PowerControls.SharePoint
 
 					break;
 				}
-				case ValidPathResult.AccessDenied:
+				case ValidPathResult.UnauthorizedAccess:
 				{
 					MessageBox.Show(this, StringExpander.ExpandTokenisedString(Properties.Resources.STR_PROMPT_PATHACCESSDENIED), StringExpander.ExpandTokenisedString(Properties.Resources.STR_CAPTION_ACCESSDENIED), MessageBoxButtons.OK, MessageBoxIcon.Warning);
 					result = false;
@@ -699,7 +699,7 @@ namespace Valnenix.PowerControls.SharePoint
 			cb.TempPath = tempFileComboBox.Text;            
 			// Logs are replayed only up to the backup when playLogs is set. Otherwise no logs are
 			// played.
-			cb.LogPlayMode = playLogs ? SqlLibLogPlayMode.LimitedToBackup : SqlLibLogPlayMode.NoLogs;
+			cb.LogPlayMode = playLogs ? SqlLibLogPlayMode.UntilEndOfFileSet : SqlLibLogPlayMode.None;
 
 			cb.DatabaseGuid = this.databaseGuid.ToString();
 			cb.PrimaryFile = this.primaryFile;

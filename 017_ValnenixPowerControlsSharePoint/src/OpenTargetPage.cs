@@ -16,6 +16,8 @@ using Valnenix.Config.ConfigLoader.Types;
 
 using Valnenix.CLM.SharedTypes.PowerControlsAgents;
 using Valnenix.PowerControls.SharePoint.Properties;
+using Valnenix.PowerControls.Controls.DataWizard;
+using WaitCursor = Valnenix.General.RAII.WaitCursor;
 
 namespace Valnenix.PowerControls.SharePoint
 {
@@ -165,7 +167,7 @@ namespace Valnenix.PowerControls.SharePoint
         /// <summary>
         /// This event is called when the user clicks the next button.
         /// </summary>
-        public override short OnWizardNext()
+        public override int OnWizardNext()
         {
             const string methodName = "OpenTargetPage::OnWizardNext";
             Logger.MethodStart(methodName);
@@ -256,7 +258,7 @@ namespace Valnenix.PowerControls.SharePoint
         /// <summary>
         /// This event is called when the user clicks the back button.
         /// </summary>
-        public override short OnWizardBack()
+        public override int OnWizardBack()
         {
             const string methodName = "OpenTargetPage::OnWizardBack";
             Logger.MethodStart(methodName);
@@ -267,7 +269,7 @@ namespace Valnenix.PowerControls.SharePoint
         #endregion
 
         #region OnWizardSkip
-        public override short OnWizardSkip()
+        public override int OnWizardSkip()
         {
             const string methodName = "OpenTargetPage::OnWizardSkip";
             Logger.MethodStart(methodName);

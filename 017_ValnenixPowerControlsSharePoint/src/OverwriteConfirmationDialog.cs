@@ -81,10 +81,10 @@ namespace Valnenix.PowerControls.SharePoint {
         {
             switch (copyStatus)
             {
-                case SharePointProcessStatus.ActiveExists:
+                case SharePointProcessStatus.Duplicate:
                     messageLabel.Text = string.Format(StringExpander.ExpandTokenisedString(Valnenix.PowerControls.SharePoint.Properties.Resources.STR_DUPLICATE_ITEM_MESSAGE), itemName);
                     break;
-                case SharePointProcessStatus.InRecycleBin:
+                case SharePointProcessStatus.DuplicateRecycleBin:
                     messageLabel.Text = string.Format(StringExpander.ExpandTokenisedString(Valnenix.PowerControls.SharePoint.Properties.Resources.STR_DUPLICATE_ITEM_IN_RECYCLE_BIN_MESSAGE), itemName);
                     break;
             }

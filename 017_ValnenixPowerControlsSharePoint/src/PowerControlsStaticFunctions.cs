@@ -25,7 +25,8 @@ using Valnenix.PowerControls.Types;
 using Valnenix.PowerControls.Types.Enumerations;
 using Valnenix.PowerControls.Types.Exceptions;
 using Valnenix.PowerControls.Types.SharePoint;
-using Service.Types;
+using Valnenix.PowerControls.SharePoint.Service.Types;
+using WaitCursor = Valnenix.General.RAII.WaitCursor;
 
 namespace Valnenix.PowerControls.SharePoint
 {
@@ -420,6 +421,14 @@ namespace Valnenix.PowerControls.SharePoint
                     p.StartInfo.UseShellExecute = true;
                     p.StartInfo.FileName = file;
                     p.StartInfo.ErrorDialog = true;
+                    // Mono's shell execute runs the file itself; outside Windows the desktop's
+                    // default launcher opens it (it takes the path with forward slashes).
+                    if (Environment.OSVersion.Platform == PlatformID.Unix || Environment.OSVersion.Platform == PlatformID.MacOSX)
+                    {
+                        p.StartInfo.UseShellExecute = false;
+                        p.StartInfo.FileName = "xdg-open";
+                        p.StartInfo.Arguments = "\"" + file.Replace('\\', '/') + "\"";
+                    }
                     p.Start();
                 }
             }

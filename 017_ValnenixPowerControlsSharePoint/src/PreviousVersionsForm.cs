@@ -5,20 +5,14 @@ using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 
-using CommonTypes = Valnenix.Types;
 using Valnenix.Controls;
 
-using Valnenix.Clipboard.SharePoint;
 using Valnenix.Help.HelpProvider;
-using Valnenix.Media;
 using SharePointTypes=Valnenix.PowerControls.Types;
 
-using Message = Valnenix.Controls.Message;
 using Valnenix.PowerControls.Types;
 using Valnenix.PowerControls.SharePoint;
 using Valnenix.PowerControls.SharePoint.ProcessManager;
-using Valnenix.DataManagement.DataSource;
-using Valnenix.DataManagement.EventArguments;
 using Valnenix.Diagnostics;
 
 namespace Valnenix.PowerControls.SharePoint

@@ -13,6 +13,7 @@ using Valnenix.Data.SharePoint;
 using Valnenix.Config.ConfigLoader.Types;
 using System.Runtime.InteropServices;
 using Valnenix.Branding.PCSPBrandConfig;
+using PCSPBrandConfig = Valnenix.Branding.PCSPBrandConfig;
 using Valnenix.Diagnostics;
 
 namespace Valnenix.PowerControls.SharePoint
@@ -52,8 +53,15 @@ namespace Valnenix.PowerControls.SharePoint
                     // there is no single window to pick, so this copy just exits.
                     if (1 == numberOfAlreadyRunningInstances)
                     {
-                        ShowWindowAsync(previousInstanceMainWindowHandle, SW_RESTORE);
-                        SetForegroundWindow(previousInstanceMainWindowHandle);
+                        try
+                        {
+                            ShowWindowAsync(previousInstanceMainWindowHandle, SW_RESTORE);
+                            SetForegroundWindow(previousInstanceMainWindowHandle);
+                        }
+                        catch (Exception ex) when (ex is DllNotFoundException || ex is EntryPointNotFoundException)
+                        {
+                            // No user32 under Mono: the other copy's window can't be raised.
+                        }
                     }
                     // Leaving here still runs the finally block, so the process manager and logger
                     // are closed even in a copy that never showed a window.
@@ -141,16 +149,14 @@ namespace Valnenix.PowerControls.SharePoint
             previousInstanceMainWindowHandle = IntPtr.Zero;
 
             Process currentProcess = Process.GetCurrentProcess();
-            // Reading MainModule can throw for processes this one cannot inspect. Such an
-            // exception reaches Main's outer try, which has no catch.
-            string currentProcessKey = currentProcess.MainModule.FileVersionInfo.CompanyName + currentProcess.MainModule.FileVersionInfo.ProductName;
+            string currentProcessKey = GetProcessKey(currentProcess);
 
             foreach (Process p in Process.GetProcessesByName(currentProcess.ProcessName))
             {
-                string pKey = p.MainModule.FileVersionInfo.CompanyName + p.MainModule.FileVersionInfo.ProductName;
+                string pKey = GetProcessKey(p);
 
                 if (currentProcess.Id != p.Id &&
-                    pKey == currentProcessKey)
+                    pKey != null && pKey == currentProcessKey)
                 {
                     if (null == previousInstanceProcess)
                     {
@@ -163,6 +169,25 @@ namespace Valnenix.PowerControls.SharePoint
             }
 
             return numberOfAlreadyRunningInstances;
+        }
+
+        /// <summary>
+        /// Company and product name of a process's main module, or null for a process that can't
+        /// be inspected (another user's, or one that has ended), which is then not counted. Under
+        /// Mono the main module is the runtime, so copies match by process name, which Mono takes
+        /// from the program's assembly.
+        /// </summary>
+        private static string GetProcessKey(Process process)
+        {
+            try
+            {
+                FileVersionInfo versionInfo = process.MainModule.FileVersionInfo;
+                return versionInfo.CompanyName + versionInfo.ProductName;
+            }
+            catch (Exception ex) when (ex is System.ComponentModel.Win32Exception || ex is InvalidOperationException || ex is NotSupportedException)
+            {
+                return null;
+            }
         }
     }
 }

@@ -7,7 +7,7 @@ using Valnenix.CLM.SharedTypes.PowerControlsAgents;
 using Valnenix.Config.ConfigLoader.Types;
 using Valnenix.Diagnostics;
 using Valnenix.PowerControls.SharePoint.RBS.Framework.RBSCommon;
-using Valnenix.PowerControls.SharePoint.RBS.Framework.RBSCommon.RBSCommonSupport;
+using static Valnenix.PowerControls.SharePoint.RBS.Framework.RBSCommon.RBSCommonSupport;
 
 namespace Valnenix.PowerControls.SharePoint
 {

@@ -185,13 +185,13 @@ namespace Valnenix.PowerControls.SharePoint
         /// <param name="e">EventArgs, Event arguments.</param>
         private void buyNowButton_Click(object sender, System.EventArgs e)
         {
-            PowerControls.PowerControlsStaticFunctions.LaunchBuyOnline(this);
+            PowerControlsStaticFunctions.LaunchBuyOnline(this);
         }
 
         private void feedbackLinkLabel_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
             // The operation id tags the feedback with this dialog as its source.
-            Process.Start(PowerControls.PowerControlsStaticFunctions.GetFeedbackLink(UserFeedbackUrlGenerator.OperationId.SHAREPOINT_ABOUT).ToString());
+            Process.Start(PowerControlsStaticFunctions.GetFeedbackLink(UserFeedbackUrlGenerator.OperationId.SHAREPOINT_ABOUT).ToString());
         }
 
         /// <summary>

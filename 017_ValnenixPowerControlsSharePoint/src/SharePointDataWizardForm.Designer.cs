@@ -1,5 +1,6 @@
 using Valnenix.CLM.SharedTypes.PowerControlsAgents;
 using Valnenix.Help.HelpProvider;
+using Valnenix.PowerControls.Controls.DataWizard;
 
 namespace Valnenix.PowerControls.SharePoint
 {
@@ -20,6 +21,13 @@ namespace Valnenix.PowerControls.SharePoint
             : base(path)
         {
             InitializeComponent();
+            // The start-up box is kept in this program's settings (the base wizard is shared).
+            ShowOnStartupChecked = Properties.Settings.Default.RunWizardOnStartUp;
+            FormClosing += (sender, e) =>
+            {
+                Properties.Settings.Default.RunWizardOnStartUp = ShowOnStartupChecked;
+                Properties.Settings.Default.Save();
+            };
             InitilizePages(helpProvider);
             AddPage(0, openSourcePage);
             AddPage(1, openTargetPage);

@@ -1,3 +1,4 @@
+using JetBrains.Annotations;
 using System.Diagnostics.CodeAnalysis;
 using Valnenix.PowerControls.Controls;
 using Enumerations = Valnenix.PowerControls.Types.Enumerations;

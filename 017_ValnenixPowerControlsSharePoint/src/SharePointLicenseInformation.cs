@@ -55,9 +55,9 @@ namespace Valnenix.PowerControls.SharePoint
             string filePath = (string) connectionString["Primary File"];
             string guid = (string) connectionString["Database Guid"];
 
-            // Keeps only the name after the last backslash and drops the extension, e.g.
-            // "C:\Data\Sales.mdf" becomes "Sales".
-            string description = filePath.Substring(filePath.LastIndexOf("\\") + 1);
+            // Keeps only the file name and drops the extension, e.g. "C:\Data\Sales.mdf" becomes
+            // "Sales".
+            string description = Path.GetFileName(filePath);
             int lastPeriod = description.LastIndexOf(".");
             if (lastPeriod >= 0)
             {

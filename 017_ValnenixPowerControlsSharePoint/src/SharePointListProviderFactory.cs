@@ -1,3 +1,4 @@
+using JetBrains.Annotations;
 using Valnenix.PowerControls.Controls;
 using System.Diagnostics.CodeAnalysis;
 using Valnenix.PowerControls.Types;

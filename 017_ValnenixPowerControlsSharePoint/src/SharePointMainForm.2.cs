@@ -5,12 +5,14 @@ using Valnenix.Diagnostics;
 using Valnenix.Help.HelpProvider;
 using Valnenix.PowerControls.SharePoint.Properties;
 using Valnenix.PowerControls.SharePoint.ProcessManager;
+using Valnenix.PowerControls.Types.Exceptions;
 using Valnenix.PowerControls.Types.SharePoint;
 using System;
 using System.Collections.Generic;
 using System.Data.Common;
 using System.Diagnostics;
 using System.Windows.Forms;
+using Valnenix.PowerControls.Controls.DataWizard;
 
 namespace Valnenix.PowerControls.SharePoint
 {
@@ -497,7 +499,7 @@ namespace Valnenix.PowerControls.SharePoint
       do
       {
         //Retrieve new copy target information from database picker dialog...
-        SharePointContentDatabaseSelector dbSelectorForm = new SharePointContentDatabaseSelector((Types.SharePoint.SharePointWSDataStore)powerControlsObject, sourceSite, targetInformation, helpProvider, allowExistingSiteCollection: true);
+        SharePointContentDatabaseSelector dbSelectorForm = new SharePointContentDatabaseSelector((Types.SharePoint.SharePointWSDataStore)powerControlsObject, sourceSite, targetInformation, helpProvider, useErrorProvider: true);
 
         //If the user hit OK, continue with copy operation... otherwise return...
         if (dbSelectorForm.ShowDialog() == DialogResult.OK)

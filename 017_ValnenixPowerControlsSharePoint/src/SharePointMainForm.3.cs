@@ -8,23 +8,17 @@ using Valnenix.PowerControls.SharePoint.Properties;
 using Valnenix.PowerControls.Types;
 using Valnenix.PowerControls.Types.SharePoint;
 using Valnenix.Data.SqlLib;
-using Valnenix.Util.Logging;
-using Valnenix.PowerControls.Types.Comparer;
-using Valnenix.Data.QueryLib;
 using System.Runtime.InteropServices;
 using System.IO;
 using Valnenix.Diagnostics.Aop;
-using Valnenix.Diagnostics.Logging;
 using Valnenix.PowerControls.Controls;
 using Valnenix.CLM.SharedTypes;
 using Valnenix.Config.ConfigLoader.Types;
 using Valnenix.Data.SharePoint;
 using Valnenix.Help.HelpProvider;
-using License = CLM.CLS.PowerControls.SharePoint.License;
 using TraceLevel = System.Diagnostics.TraceLevel;
 using Valnenix.PowerControls.SharePoint.ProcessManager;
 using Valnenix.CLM.SharedTypes.PowerControlsAgents;
-using Valnenix.PowerControls.Types.Component;
 using Valnenix.IO;
 
 namespace Valnenix.PowerControls.SharePoint
@@ -198,7 +192,7 @@ namespace Valnenix.PowerControls.SharePoint
             manager.CountContentsCompleted +=
                 new SharePointProcessManager.CountContentsCompletedEvent(manager_CountContentsCompleted);
             var countContentsOperation = manager.CountContentsAsync(datastore,
-                                                 PowerControlsObjectTypes.List,
+                                                 PowerControlsObjectTypes.Lists,
                                                  true,
                                                  true,
                                                  true,

@@ -221,8 +221,8 @@ namespace Valnenix.PowerControls.SharePoint
 
 				if (ptn != null)
 				{
-					Enums.Operations allowedOps = ptn.PcObject.GetOperationsAllowed(Enums.Operations.Exporting);
-					if ((allowedOps & Enums.Operations.Exporting) == Enums.Operations.Exporting)
+					Enums.Operations allowedOps = ptn.PcObject.GetOperationsAllowed(Enums.Operations.Export);
+					if ((allowedOps & Enums.Operations.Export) == Enums.Operations.Export)
 					{
 						retVal = true;
 					}
@@ -307,18 +307,18 @@ namespace Valnenix.PowerControls.SharePoint
 						// A ValnenixTreeNode that is not a PowerControlsTreeNode becomes null here
 						// and is then dereferenced.
 						PowerControlsTreeNode spcPhysTreeNode = sourceObj as PowerControlsTreeNode;
-						allowedOps = ptn.PcObject.GetOperationsAllowed(Enums.Operations.Importing, spcPhysTreeNode.PcObject);
+						allowedOps = ptn.PcObject.GetOperationsAllowed(Enums.Operations.Paste, spcPhysTreeNode.PcObject);
 					}
 					else if (sourceObj is IPowerControlsObject)
 					{
-						allowedOps = ptn.PcObject.GetOperationsAllowed(Enums.Operations.Importing, (sourceObj as IPowerControlsObject));
+						allowedOps = ptn.PcObject.GetOperationsAllowed(Enums.Operations.Paste, (sourceObj as IPowerControlsObject));
 					}
 					else if (sourceObj is List<IPowerControlsObject>)
 					{
-						allowedOps = ptn.PcObject.GetOperationsAllowed(Enums.Operations.Importing, (sourceObj as List<IPowerControlsObject>));
+						allowedOps = ptn.PcObject.GetOperationsAllowed(Enums.Operations.Paste, (sourceObj as List<IPowerControlsObject>));
 					}
 
-					if ((allowedOps & Enums.Operations.Importing) == Enums.Operations.Importing)
+					if ((allowedOps & Enums.Operations.Paste) == Enums.Operations.Paste)
 					{
 						retVal = true;
 					}
@@ -386,8 +386,8 @@ namespace Valnenix.PowerControls.SharePoint
 					}
 					else
 					{
-						Enums.Operations ops = ptn.PcObject.GetOperationsAllowed(Enums.Operations.Copying);
-						if ((ops & Enums.Operations.Copying) == Enums.Operations.Copying)
+						Enums.Operations ops = ptn.PcObject.GetOperationsAllowed(Enums.Operations.Copy);
+						if ((ops & Enums.Operations.Copy) == Enums.Operations.Copy)
 						{
 							retVal = true;
 						}
@@ -439,7 +439,7 @@ namespace Valnenix.PowerControls.SharePoint
 					node = tv.SelectedNode as PowerControlsTreeNode;
 				}
 
-				if (node != null && node.PcObject.ObjectType == Enums.PowerControlsObjectType.Vault)
+				if (node != null && node.PcObject.ObjectType == Enums.PowerControlsObjectType.DataStore)
 				{
 					retVal = true;
 				}
@@ -511,7 +511,7 @@ namespace Valnenix.PowerControls.SharePoint
 					node = tv.SelectedNode as PowerControlsTreeNode;
 				}
 
-				if (node != null && node.PcObject.ObjectType == Enums.PowerControlsObjectType.Vault)
+				if (node != null && node.PcObject.ObjectType == Enums.PowerControlsObjectType.DataStore)
 				{
 					retVal = true;
 				}
@@ -547,7 +547,7 @@ namespace Valnenix.PowerControls.SharePoint
 					// We require that source store to be opened before saving the licensing info...
 					foreach (PowerControlsTreeNode node in rootNode.Nodes)
 					{
-						if (node.PcObject.ObjectType == Enums.PowerControlsObjectType.Vault)
+						if (node.PcObject.ObjectType == Enums.PowerControlsObjectType.DataStore)
 						{
 							retVal = true;
 							break;

@@ -18,8 +18,10 @@ using Valnenix.PowerControls.SharePoint.RBS.Framework.RBSCommon;
 using Valnenix.PowerControls.SharePoint.RBS.Framework.RBSPluginSystem;
 using Valnenix.PowerControls.SharePoint.Service.Types;
 using Valnenix.PowerControls.Types;
+using Valnenix.PowerControls.Types.Exceptions;
 using Valnenix.PowerControls.Types.EventArguments;
 using Valnenix.PowerControls.Types.SharePoint;
+using Enumerations = Valnenix.PowerControls.Types.Enumerations;
 
 namespace Valnenix.PowerControls.SharePoint
 {

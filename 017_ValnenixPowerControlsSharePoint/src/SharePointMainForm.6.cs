@@ -1,20 +1,15 @@
 using Valnenix.Branding.PCSPBrandConfig;
 using Valnenix.Config.ConfigLoader.Types;
 using Valnenix.Controls;
-using Valnenix.Controls.EventArguments;
 using Valnenix.Data.SharePoint;
 using Valnenix.Diagnostics;
 using Valnenix.Diagnostics.AOP;
 using Valnenix.PowerControls.Controls;
-using Valnenix.PowerControls.Public;
-using Valnenix.PowerControls.SharePoint.ClmServiceProvider;
-using Valnenix.PowerControls.SharePoint.DataBinders;
 using Valnenix.PowerControls.SharePoint.ProcessManager;
 using Valnenix.PowerControls.SharePoint.PropertiesDialogs;
 using Valnenix.PowerControls.Types;
-using Valnenix.PowerControls.Types.ConfigObjects;
+using Valnenix.PowerControls.Types.Exceptions;
 using Valnenix.PowerControls.Types.EventArguments;
-using Valnenix.PowerControls.Types.Events;
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
@@ -396,26 +391,26 @@ namespace Valnenix.PowerControls.SharePoint
                     // assigned.
                     switch (node.PcObject.ObjectType) 
                     {
-                        case Types.Enumerations.PowerControlsObjectType.DATA_NODE:
+                        case Types.Enumerations.PowerControlsObjectType.DataStoreProperties:
                         case Types.Enumerations.PowerControlsObjectType.DATA_ROOT:
                             // Do nothing for data nodes, they don't have menus.
                             break;
-                        case Types.Enumerations.PowerControlsObjectType.STORE:
+                        case Types.Enumerations.PowerControlsObjectType.DataStore:
                             sourceNodeCloseStoreMenuItem.Enabled = AllowCloseStore(PowerControlsStaticFunctions.FocusedControl.SourceTree);
                             sourceNodeExportMenuItem.Enabled = AllowExport(PowerControlsStaticFunctions.FocusedControl.SourceTree);
                             sourceNodeFindMenuItem.Enabled = AllowFind(PowerControlsStaticFunctions.FocusedControl.SourceTree);
                             sourceNodePropertiesMenuItem.Enabled = AllowProperties(PowerControlsStaticFunctions.FocusedControl.SourceTree);
                             e.Node.ContextMenuStrip = sourceNodeContextMenuStrip;
                             break;
-                        case Types.Enumerations.PowerControlsObjectType.SITE:
+                        case Types.Enumerations.PowerControlsObjectType.Site:
                             // The site menu only updates Export; its other items keep whatever
                             // state they already had.
                             e.Node.ContextMenuStrip = sourceSiteNodeContextMenuStrip;
                             sourceSiteNodeExportMenuItem.Enabled = AllowExport(PowerControlsStaticFunctions.FocusedControl.SourceTree);
                             break;
                         // Site roots and lists share one menu with find, copy and export.
-                        case Types.Enumerations.PowerControlsObjectType.SITE_ROOT:
-                        case Types.Enumerations.PowerControlsObjectType.LIST:
+                        case Types.Enumerations.PowerControlsObjectType.SiteCollection:
+                        case Types.Enumerations.PowerControlsObjectType.List:
                             sourceListFolderNodeFindMenuItem.Enabled = AllowFind(PowerControlsStaticFunctions.FocusedControl.SourceTree);
                             sourceListFolderNodeCopyMenuItem.Enabled = AllowCopy(PowerControlsStaticFunctions.FocusedControl.SourceTree);
                             sourceListFolderNodeExportMenuItem.Enabled = AllowExport(PowerControlsStaticFunctions.FocusedControl.SourceTree);
@@ -512,18 +507,18 @@ namespace Valnenix.PowerControls.SharePoint
                     SharePointClipboard clipboardInstance = SharePointClipboard.GetInstance();
                     switch (node.PcObject.ObjectType) 
                     {
-                        case Types.Enumerations.PowerControlsObjectType.DATA_NODE:
+                        case Types.Enumerations.PowerControlsObjectType.DataStoreProperties:
                         case Types.Enumerations.PowerControlsObjectType.DATA_ROOT:                        
                             break;
-                        case Types.Enumerations.PowerControlsObjectType.STORE:
+                        case Types.Enumerations.PowerControlsObjectType.DataStore:
                             targetNodeCloseStoreMenuItem.Enabled = AllowCloseStore(PowerControlsStaticFunctions.FocusedControl.TargetTree);
                             targetNodePasteMenuItem.Enabled = AllowPaste(PowerControlsStaticFunctions.FocusedControl.TargetTree, clipboardInstance.ClipboardData);
                             e.Node.ContextMenuStrip = targetNodeContextMenuStrip;
                             break;
                         // Sites, site roots and lists share one paste menu.
-                        case Types.Enumerations.PowerControlsObjectType.SITE:
-                        case Types.Enumerations.PowerControlsObjectType.SITE_ROOT:
-                        case Types.Enumerations.PowerControlsObjectType.LIST:
+                        case Types.Enumerations.PowerControlsObjectType.Site:
+                        case Types.Enumerations.PowerControlsObjectType.SiteCollection:
+                        case Types.Enumerations.PowerControlsObjectType.List:
                             targetSiteListFolderNodePasteMenuItem.Enabled = AllowPaste(PowerControlsStaticFunctions.FocusedControl.TargetTree, clipboardInstance.ClipboardData);
                             e.Node.ContextMenuStrip = targetSiteListFolderNodeContextMenuStrip;
                             break;
@@ -583,13 +578,13 @@ namespace Valnenix.PowerControls.SharePoint
                 PowerControlsTreeNode draggedNode = e.SourceData as PowerControlsTreeNode;
                 // A single dragged node must allow COPY, and the destination must allow DROP of
                 // that object.
-                if ((draggedNode.PcObject.GetOperationsAllowed(Types.Enumerations.Operations.COPY) & Types.Enumerations.Operations.COPY) == Types.Enumerations.Operations.COPY)
+                if ((draggedNode.PcObject.GetOperationsAllowed(Types.Enumerations.Operations.Copy) & Types.Enumerations.Operations.Copy) == Types.Enumerations.Operations.Copy)
                 {
                     if (e.DestinationNode is PowerControlsTreeNode)
                     {
                         PowerControlsTreeNode destinationNode = e.DestinationNode as PowerControlsTreeNode;
-                        if ((destinationNode.PcObject.GetOperationsAllowed(Types.Enumerations.Operations.DROP, draggedNode.PcObject) & Types.Enumerations.Operations.DROP)
-                            == Types.Enumerations.Operations.DROP)
+                        if ((destinationNode.PcObject.GetOperationsAllowed(Types.Enumerations.Operations.Paste, draggedNode.PcObject) & Types.Enumerations.Operations.Paste)
+                            == Types.Enumerations.Operations.Paste)
                         {
                             mainFormToolStripStatusLabel.Text = string.Format(StringExpander.ExpandTokenisedString(Properties.Resources.STR_DRAG_DROP_OK_STATUS),
                                 draggedNode.Text, destinationNode.Text);
@@ -619,7 +614,7 @@ namespace Valnenix.PowerControls.SharePoint
                 if (e.DestinationNode is PowerControlsTreeNode)
                 {
                     var destinationNode = e.DestinationNode as PowerControlsTreeNode;
-                    if ((destinationNode.PcObject.GetOperationsAllowed(Types.Enumerations.Operations.DROP, sourceData) & Types.Enumerations.Operations.DROP) == Types.Enumerations.Operations.DROP)
+                    if ((destinationNode.PcObject.GetOperationsAllowed(Types.Enumerations.Operations.Paste, sourceData) & Types.Enumerations.Operations.Paste) == Types.Enumerations.Operations.Paste)
                     {
                         mainFormToolStripStatusLabel.Text = string.Format(StringExpander.ExpandTokenisedString(Properties.Resources.STR_DRAG_DROP_OK_STATUS), 
                             StringExpander.ExpandTokenisedString(Properties.Resources.STR_SELECTED_ITEMS), 

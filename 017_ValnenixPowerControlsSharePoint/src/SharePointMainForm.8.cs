@@ -1,23 +1,14 @@
 using System.Windows.Forms;
 using Valnenix.PowerControls.SharePoint;
-using Valnenix.PowerControls.ContentExtractor;
-using Valnenix.PowerControls.Utilities;
 using Valnenix.PowerControls.SharePoint.Properties;
 using Valnenix.PowerControls;
 using Valnenix.Data.SharePoint;
 using Valnenix.PowerControls.Types.SharePoint;
-using Valnenix.PowerControls.SharePoint.ProgressGroups;
 using Valnenix.PowerControls.SharePoint.ProcessManager;
 using Valnenix.PowerControls.SharePoint.RBS.Framework.RBSCommon;
-using Valnenix.PowerControls.SharePoint.ProcessFramework;
-using Valnenix.PowerControls.SharePoint.Migration.GUI.Utilities;
-using Valnenix.RabbitBitSiteChecker.Migration.GUI;
-using CodeInvisible.WinForms;
 using Valnenix.Config.ConfigLoader.Types;
-using Valnenix.PowerControls.SharePoint.File;
 using Valnenix.PowerControls.SharePoint.RBS.Framework.RBSPluginSystem;
 using Valnenix.Diagnostics;
-using Valnenix.Data.SQLLib;
 using Valnenix.Branding.PCSPBrandConfig;
 
 namespace Valnenix.PowerControls.SharePoint

@@ -11,9 +11,6 @@ using Valnenix.Branding.PCSPBrandConfig;
 using Valnenix.Config.ConfigLoader.Types;
 using Valnenix.Config.ConfigLoader;
 using Valnenix.Controls;
-using Valnenix.Core;
-using Valnenix.Core.Doc;
-using Valnenix.Core.SharePoint;
 using Valnenix.Data;
 using Valnenix.Data.SharePoint;
 using Valnenix.Diagnostics;
@@ -27,9 +24,7 @@ using Valnenix.PowerControls.SharePoint.Properties;
 using Valnenix.PowerControls.Types;
 using Valnenix.PowerControls.Types.General;
 using Valnenix.PowerControls.Types.SharePoint;
-using Valnenix.Security.AmberIntegrator;
-using Valnenix.SharePoint.RBS.Framework.RBSCommon;
-using Valnenix.SharePoint.RBS.Framework.RBSPluginSystem;
+using Valnenix.PowerControls.Controls.DataWizard;
 
 namespace Valnenix.PowerControls.SharePoint
 {

@@ -1,6 +1,5 @@
 using Valnenix.Branding.PCSPBrandConfig;
 using Valnenix.Config.ConfigLoader.Types;
-using Valnenix.Control;
 using Valnenix.Controls;
 using Valnenix.Diagnostics;
 using Valnenix.Help.HelpProvider;

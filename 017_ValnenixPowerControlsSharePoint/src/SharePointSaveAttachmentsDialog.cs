@@ -304,7 +304,7 @@ namespace Valnenix.PowerControls.SharePoint
             // Only SharePointItem objects are accepted; any other ObjectType is logged and
             // rejected with ArgumentException. This check does not prove the object implements
             // ISharePointItem. If it does not, LoadAttachmentsList shows an empty list.
-            if (item.ObjectType == PowerControlsObjectType.SharePointItem)
+            if (item.ObjectType == PowerControlsObjectType.Item)
             {
                 this.item = item;
             }
@@ -461,13 +461,13 @@ namespace Valnenix.PowerControls.SharePoint
 
             switch (DirectoryUtilities.IsValidPath(saveAttachmentsHistoryCombo.Text, FileAccess.ReadWrite))
             {
-                case ValidPathResult.ContainsInvalidCharacters:
+                case ValidPathResult.InvalidPathFormat:
                     // Inform the user that the path he has given is invalid.
                     MessageBox.Show(this, StringExpander.ExpandTokenisedString(Resources.STR_PROMPT_INVALIDPATH),
                         StringExpander.ExpandTokenisedString(Resources.STR_INVALID_PATH), MessageBoxButtons.OK, MessageBoxIcon.Error);
                     pathIsValid = false;
                     break;
-                case ValidPathResult.Nonexistent:
+                case ValidPathResult.PathDoesNotExist:
                     // The two failures are reported differently. A declined prompt shows
                     // STR_CHOOSE_VALID_PATH_ERROR, while an exception during creation is logged
                     // and shows STR_CANNOT_CREATE_PATH_ERROR.
@@ -496,7 +496,7 @@ namespace Valnenix.PowerControls.SharePoint
                         pathIsValid = false;
                     }
                     break;
-                case ValidPathResult.Inaccessible:
+                case ValidPathResult.UnauthorizedAccess:
                     MessageBox.Show(this, StringExpander.ExpandTokenisedString(Resources.STR_INACCESSIBLE_PATH_ERROR),
                         StringExpander.ExpandTokenisedString(Resources.STR_CAPTION_ACCESSDENIED), MessageBoxButtons.OK, MessageBoxIcon.Error);
                     pathIsValid = false;

@@ -11,6 +11,7 @@ using Valnenix.General;
 using Valnenix.PowerControls.SharePoint.Properties;
 using Valnenix.PowerControls.Types;
 using Valnenix.PowerControls.Types.SharePoint;
+using WaitCursor = Valnenix.General.RAII.WaitCursor;
 
 namespace Valnenix.PowerControls.SharePoint
 {

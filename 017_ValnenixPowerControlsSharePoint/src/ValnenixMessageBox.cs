@@ -164,10 +164,9 @@ namespace Valnenix.PowerControls.SharePoint {
             {
                 // Attempt to predict the default dir and filename.
                 String s = (string)connectionString["Primary File"];
-                // Example: "C:\Data\Site.mdf" gives "Site.mdf" and then "Site". With no backslash,
-                // LastIndexOf returns -1, so the whole value is kept. With no dot, the extension
-                // step is skipped.
-                String filename = s.Substring(s.LastIndexOf("\\") + 1);
+                // Example: "C:\Data\Site.mdf" gives "Site.mdf" and then "Site". With no dot, the
+                // extension step is skipped.
+                String filename = System.IO.Path.GetFileName(s);
                 int dotIdx = filename.LastIndexOf(".");
                 if (dotIdx >= 0)
                     filename = filename.Substring(0, dotIdx);
@@ -197,7 +196,7 @@ namespace Valnenix.PowerControls.SharePoint {
                 filepath = saveFileDialog1.FileName;
                 // The directory is remembered before the write, so it is kept even if saving
                 // fails. Example: "C:\Out\a.txt" stores "C:\Out".
-                Settings.Default.LastSavedDatabaseGuidFileDirectory = filepath.Substring(0, filepath.LastIndexOf("\\"));
+                Settings.Default.LastSavedDatabaseGuidFileDirectory = System.IO.Path.GetDirectoryName(filepath);
                 SharePointLicenseInformation.SaveGuidInformationToFile(filepath, connectionString, true);
             }
             catch

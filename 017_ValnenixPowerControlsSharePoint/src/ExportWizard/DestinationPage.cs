@@ -13,6 +13,7 @@ using Valnenix.CLM.SharedTypes;
 using Valnenix.Config.ConfigLoader.Types;
 using Valnenix.PowerControls.SharePoint.Properties;
 using Valnenix.PowerControls.Types.SharePoint.Enumerations;
+using Valnenix.PowerControls.Controls.DataWizard;
 
 namespace Valnenix.PowerControls.SharePoint.ExportWizard
 {
@@ -170,7 +171,7 @@ namespace Valnenix.PowerControls.SharePoint.ExportWizard
 		/// at that point.  Returns the index of the next page in the set to activate.
 		/// </summary>
 		/// <returns>Index of the page to seek to next.</returns>
-		public override short OnWizardNext()
+		public override int OnWizardNext()
 		{
 			const string methodName = "DestinationPage.OnWizardNext";
 			Logger.MethodStart(methodName);
@@ -206,7 +207,7 @@ namespace Valnenix.PowerControls.SharePoint.ExportWizard
 		/// at that point.  Returns the index of the next page in the set to activate.
 		/// </summary>
 		/// <returns>Index of the page to seek to next.</returns>
-		public override short OnWizardBack()
+		public override int OnWizardBack()
 		{
 			string methodName = "DestinationPage.OnWizardBack";
 			Logger.MethodStart(methodName);
@@ -221,7 +222,7 @@ namespace Valnenix.PowerControls.SharePoint.ExportWizard
 		/// index of the the page to seek to next.
 		/// </summary>
 		/// <returns>Index of the page to seek to next.</returns>
-		public override short OnWizardSkip()
+		public override int OnWizardSkip()
 		{
 			string methodName = "DestinationPage.OnWizardSkip";
 			Logger.MethodStart(methodName);
@@ -357,7 +358,7 @@ namespace Valnenix.PowerControls.SharePoint.ExportWizard
 			switch (result)
 			{
 				// Empty path
-				case ValidPathResult.EmptyPath:
+				case ValidPathResult.InvalidPathFormat:
 					MessageBox.Show(this, StringExpander.ExpandTokenisedString(Resources.STR_PROMPT_INVALIDPATH),
 						StringExpander.ExpandTokenisedString(Resources.STR_INVALID_EXPORT_PATH_CAPTION),
 						MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -365,7 +366,7 @@ namespace Valnenix.PowerControls.SharePoint.ExportWizard
 					break;
 
 				// Missing path (but valid)
-				case ValidPathResult.MissingPath:
+				case ValidPathResult.PathDoesNotExist:
 					try
 					{
 						if (CreateExportPath())
@@ -393,7 +394,7 @@ namespace Valnenix.PowerControls.SharePoint.ExportWizard
 					break;
 
 				// Access denied
-				case ValidPathResult.AccessDenied:
+				case ValidPathResult.UnauthorizedAccess:
 					MessageBox.Show(this, StringExpander.ExpandTokenisedString(Resources.STR_INACCESSIBLE_EXPORT_PATH_ERROR),
 						StringExpander.ExpandTokenisedString(Resources.STR_CAPTION_ACCESSDENIED),
 						MessageBoxButtons.OK, MessageBoxIcon.Error);

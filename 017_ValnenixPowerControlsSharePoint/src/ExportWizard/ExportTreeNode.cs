@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
 using Valnenix.Controls;
-using Valnenix.Clients.Gui.CommonObjectModel;
 using Valnenix.Diagnostics;
 using Valnenix.PowerControls.Controls;
 using Valnenix.PowerControls.Types;

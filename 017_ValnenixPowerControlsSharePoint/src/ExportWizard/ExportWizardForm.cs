@@ -4,23 +4,19 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.IO;
 
-using Valnenix.Clients.Gui.CommonObjectModel;
 using Valnenix.CLM.SharedTypes;
 using Valnenix.Controls;
 using Valnenix.Diagnostics;
 using Valnenix.Help.HelpProvider;
 using Valnenix.IO;
-using Valnenix.PowerControls.Importer;
-using Valnenix.PowerControls.SharePoint.Common;
 using Valnenix.PowerControls.SharePoint.Properties;
 using Valnenix.PowerControls.Types.SharePoint.Enumerations;
-using Valnenix.PowerControls.Utils;
-using Valnenix.UI.GenericUserControl;
 using Valnenix.Config.ConfigLoader.Types;
 
 using Valnenix.PowerControls.Types;
 using System.Drawing;
 using System.Windows.Forms;
+using Valnenix.PowerControls.Controls.DataWizard;
 
 namespace Valnenix.PowerControls.SharePoint.ExportWizard
 {
@@ -137,7 +133,7 @@ namespace Valnenix.PowerControls.SharePoint.ExportWizard
 					break;
 
 				// Show destination page only
-				case ExportWizardPath.ExportPageOnly:
+				case ExportWizardPath.DestinationOnly:
 					// Starting and finishing on the destination page skips selection, for callers
 					// that already know the export root.
 					StartupPage = (int)WizardPages.Destination;

@@ -5,12 +5,12 @@ using System.ComponentModel;
 using Valnenix.Controls;
 using Valnenix.Config.ConfigLoader.Types;
 using Valnenix.PowerControls;
-using Valnenix.PowerControls.Controls.UserControls;
 using Valnenix.PowerControls.Types;
 using Valnenix.PowerControls.Types.Enumerations;
 using Valnenix.PowerControls.Types.SharePoint.Enumerations;
 using Valnenix.Help.HelpProvider;
 using System.Linq;
+using Valnenix.PowerControls.Controls.DataWizard;
 
 namespace Valnenix.PowerControls.SharePoint.ExportWizard
 {
@@ -60,14 +60,14 @@ namespace Valnenix.PowerControls.SharePoint.ExportWizard
             // back to this page with Back keeps the user's checks.
             if (!initialized)
             {
-                // The checkbox stays hidden and unchecked unless an ExportSubfolders option
+                // The checkbox stays hidden and unchecked unless an ExportSubFolders option
                 // exists. If several such options exist, the last one wins.
                 exportSubfoldersCheckBox.Visible = false;
                 exportSubfoldersCheckBox.Checked = false;
 
                 foreach (ExportOption option in ((ExportWizardForm)WizardMain).ExportOptions.Options)
                 {
-                    if (option.Flag == ExportFlags.ExportSubfolders)
+                    if (option.Flag == ExportFlags.ExportSubFolders)
                     {
                         exportSubfoldersCheckBox.Visible = true;
                         exportSubfoldersCheckBox.Checked = option.Check;
@@ -109,7 +109,7 @@ namespace Valnenix.PowerControls.SharePoint.ExportWizard
             Logger.MethodEnd(METHOD_NAME);
         }
 
-        public override short OnWizardNext()
+        public override int OnWizardNext()
         {
             const string METHOD_NAME = ME + "OnWizardNext";
             Logger.MethodStart(METHOD_NAME);
@@ -127,7 +127,7 @@ namespace Valnenix.PowerControls.SharePoint.ExportWizard
             }
         }
 
-        public override short OnWizardBack()
+        public override int OnWizardBack()
         {
             const string METHOD_NAME = ME + "OnWizardBack";
             Logger.MethodStart(METHOD_NAME);
@@ -136,7 +136,7 @@ namespace Valnenix.PowerControls.SharePoint.ExportWizard
             return base.OnWizardBack();
         }
 
-        public override short OnWizardSkip()
+        public override int OnWizardSkip()
         {
             const string METHOD_NAME = ME + "OnWizardSkip";
             Logger.MethodStart(METHOD_NAME);
@@ -185,7 +185,7 @@ namespace Valnenix.PowerControls.SharePoint.ExportWizard
             // Cancel included.
             foreach (ExportOption option in ((ExportWizardForm)WizardMain).ExportOptions.Options)
             {
-                if (option.Flag == ExportFlags.ExportSubfolders)
+                if (option.Flag == ExportFlags.ExportSubFolders)
                 {
                     option.Check = exportSubfoldersCheckBox.Checked;
                 }

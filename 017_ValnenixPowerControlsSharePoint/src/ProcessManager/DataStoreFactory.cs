@@ -6,7 +6,6 @@ using Valnenix.Data.SharePoint;
 using Valnenix.Diagnostics;
 using Valnenix.PowerControls.Types;
 using Valnenix.PowerControls.Types.SharePoint;
-using TS = Valnenix.PowerControls.Types;
 
 namespace Valnenix.PowerControls.SharePoint.ProcessManager
 {

@@ -7,26 +7,22 @@ using System.Text;
 using System.Windows.Forms;
 using Valnenix.Config.ConfigLoader.Types;
 using Valnenix.Controls;
-using Valnenix.Controls.Types;
 using Valnenix.Data;
 using Valnenix.Data.SharePoint;
 using Valnenix.Diagnostics;
 using Valnenix.Help.HelpProvider;
 using Valnenix.PowerControls.Controls.ProcessManager;
-using Valnenix.PowerControls.SharePoint.CopyCount;
 using Valnenix.PowerControls.SharePoint.ExportWizard;
-using Valnenix.PowerControls.SharePoint.Logging;
 using Valnenix.PowerControls.SharePoint.Properties;
 using Valnenix.PowerControls.Types;
+using Valnenix.PowerControls.Types.Exceptions;
 using Valnenix.PowerControls.Types.Enumerations;
 using Valnenix.PowerControls.Types.EventArguments;
-using Valnenix.PowerControls.Types.ProcessManager;
 using Valnenix.PowerControls.Types.SharePoint;
 using Valnenix.PowerControls.Types.SharePoint.CopyManager;
 using Valnenix.PowerControls.Types.SharePoint.Enumerations;
 using Valnenix.PowerControls.Types.SharePoint.ExportManager;
 using Valnenix.PowerControls.Types.SharePoint.Search_classes;
-using PC.SharePoint.Service.Types.InitializeFromDatabase;
 
 namespace Valnenix.PowerControls.SharePoint.ProcessManager
 {
@@ -161,7 +157,7 @@ namespace Valnenix.PowerControls.SharePoint.ProcessManager
       }
 
       public IAsyncOperation OpenTargetAsync(DbConnectionStringBuilder connectionString,
-                                              object userState)
+                                              object userState = null)
       {
          const String M = "SharePointProcessManager::OpenTargetAsync";
          Logger.MethodStart(M);
@@ -174,7 +170,7 @@ namespace Valnenix.PowerControls.SharePoint.ProcessManager
       }
 
       public IAsyncOperation OpenSourceAsync(DbConnectionStringBuilder connectionString,
-                                             object userState)
+                                             object userState = null)
       {
          const String M = "SharePointProcessManager::OpenSourceAsync";
          Logger.MethodStart(M);
@@ -1223,12 +1219,12 @@ namespace Valnenix.PowerControls.SharePoint.ProcessManager
                               }
                            }
 
-                           if (currentObject.ObjectType == PowerControlsObjectType.ListItem &&
+                           if (currentObject.ObjectType == PowerControlsObjectType.Item &&
                                PowerControlsObjectTypes.ListItems == (PowerControlsObjectTypes.ListItems & types))
                            {
                               counts.NumberOfItems++;
                            }
-                           else if (currentObject.ObjectType == PowerControlsObjectType.HiddenListItem &&
+                           else if (currentObject.ObjectType == PowerControlsObjectType.HiddenItem &&
                                     PowerControlsObjectTypes.HiddenListItems == (PowerControlsObjectTypes.HiddenListItems & types))
                            {
                               counts.NumberOfHiddenItems++;
@@ -1397,7 +1393,7 @@ namespace Valnenix.PowerControls.SharePoint.ProcessManager
                }
                // List items in one folder share a DisplayPath but have their own names, so item
                // names are ignored here and only containers are told apart by name.
-               if (lastDisplayName != null && pcObject.ObjectType != PowerControlsObjectType.ListItem && lastDisplayName != pcObject.DisplayName)
+               if (lastDisplayName != null && pcObject.ObjectType != PowerControlsObjectType.Item && lastDisplayName != pcObject.DisplayName)
                {
                   multipleFolders = true;
                }
@@ -1408,7 +1404,7 @@ namespace Valnenix.PowerControls.SharePoint.ProcessManager
             // lastDisplayName keeps the name of the last non-item, so items between two containers
             // do not reset it. For example, List "A", an item, then List "B", all on one path,
             // gives multiple folders.
-            if (pcObject.ObjectType != PowerControlsObjectType.ListItem)
+            if (pcObject.ObjectType != PowerControlsObjectType.Item)
             {
                lastDisplayName = pcObject.DisplayName;
             }
@@ -1596,7 +1592,7 @@ namespace Valnenix.PowerControls.SharePoint.ProcessManager
                      exportWizardPath = ExportWizardPath.DestinationOnly;
                   }
                   break;
-               case PowerControlsObjectType.ListItem:
+               case PowerControlsObjectType.Item:
                   exportFlags |= ExportFlags.MaintainMessagePath;
                   break;
                default:
@@ -1607,7 +1603,7 @@ namespace Valnenix.PowerControls.SharePoint.ProcessManager
          {
             // Any non-item in the selection makes it a folder-style export. An empty selection
             // counts as items only, because Any returns false.
-            if ((source as List<IPowerControlsObject>).Any(item => item.ObjectType != PowerControlsObjectType.ListItem))
+            if ((source as List<IPowerControlsObject>).Any(item => item.ObjectType != PowerControlsObjectType.Item))
             {
                exportFlags |= ExportFlags.ExportSubFolders;
             }
@@ -1634,6 +1630,9 @@ namespace Valnenix.PowerControls.SharePoint.ProcessManager
          string insertTokenPlaceholder = "?";
 
          exportOptionList.Add(new ExportOption(insertTokenPlaceholder, ExportFlags.InsertTokens, true));
+
+         // The destination page reads the current-version option and exports that version by default.
+         exportOptionList.Add(new ExportOption(insertTokenPlaceholder, ExportFlags.ExportCurrentVersion, true));
 
          // A one-version export does not offer the all-versions option at all.
          if (!oneVersionOnly)
@@ -2025,8 +2024,8 @@ namespace Valnenix.PowerControls.SharePoint.ProcessManager
       {
          // Only list items and hidden list items update the status line and time estimate;
          // containers do not.
-         if (e.PowerControlsObjectType == PowerControlsObjectType.ListItem ||
-             e.PowerControlsObjectType == PowerControlsObjectType.HiddenListItem)
+         if (e.PowerControlsObjectType == PowerControlsObjectType.Item ||
+             e.PowerControlsObjectType == PowerControlsObjectType.HiddenItem)
          {
             string statusString = string.Format(StringExpander.ExpandTokenisedString(Resources.STR_PROCESSING_ITEM_STATUS), e.LeafName, e.DirName);
             UpdateStatusAndTimeRemaining(e, statusString);
@@ -2090,8 +2089,8 @@ namespace Valnenix.PowerControls.SharePoint.ProcessManager
             case PowerControlsObjectType.HiddenFolder:
                ReportProgress(e);
                break;
-            case PowerControlsObjectType.ListItem:
-            case PowerControlsObjectType.HiddenListItem:
+            case PowerControlsObjectType.Item:
+            case PowerControlsObjectType.HiddenItem:
                if (e is CopyUpdateProgressArgs)
                {
                   CopyUpdateProgressArgs cue = e as CopyUpdateProgressArgs;
@@ -2143,8 +2142,8 @@ namespace Valnenix.PowerControls.SharePoint.ProcessManager
             case PowerControlsObjectType.HiddenFolder:
                ReportProgress(e);
                break;
-            case PowerControlsObjectType.ListItem:
-            case PowerControlsObjectType.HiddenListItem:
+            case PowerControlsObjectType.Item:
+            case PowerControlsObjectType.HiddenItem:
                if (e is CopyUpdateProgressArgs)
                {
                   CopyUpdateProgressArgs cue = e as CopyUpdateProgressArgs;
@@ -2245,10 +2244,10 @@ namespace Valnenix.PowerControls.SharePoint.ProcessManager
             case PowerControlsObjectType.HiddenFolder:
                formatString =StringExpander.ExpandTokenisedString(Resources.STR_COPY_HEADER_HIDDEN_FOLDERS_TO_PROCESS_FMT);
                break;
-            case PowerControlsObjectType.ListItem:
+            case PowerControlsObjectType.Item:
                formatString =StringExpander.ExpandTokenisedString(Resources.STR_COPY_HEADER_ITEMS_TO_PROCESS_FMT);
                break;
-            case PowerControlsObjectType.HiddenListItem:
+            case PowerControlsObjectType.HiddenItem:
                formatString = StringExpander.ExpandTokenisedString(Resources.STR_COPY_HEADER_HIDDEN_ITEMS_TO_PROCESS_FMT);
                break;
             default:
@@ -2333,8 +2332,8 @@ namespace Valnenix.PowerControls.SharePoint.ProcessManager
             if (processInfo.ProcessedNumberOfItems != processInfo.InitialNumberOfItems ||
                 processInfo.ProcessedNumberOfHiddenItems != processInfo.InitialNumberOfHiddenItems)
             {
-               numError = processInfo.GetFailureCount(PowerControlsObjectType.ListItem, SharePointProcessStatus.UnsupportedWebConfigModification);
-               numError += processInfo.GetFailureCount(PowerControlsObjectType.HiddenListItem, SharePointProcessStatus.UnsupportedWebConfigModification);
+               numError = processInfo.GetFailureCount(PowerControlsObjectType.Item, SharePointProcessStatus.UnsupportedWebConfigModification);
+               numError += processInfo.GetFailureCount(PowerControlsObjectType.HiddenItem, SharePointProcessStatus.UnsupportedWebConfigModification);
 
                // A count of one uses the singular text, more than one uses the formatted count,
                // and zero adds nothing; every section below follows this rule.
@@ -2354,8 +2353,8 @@ namespace Valnenix.PowerControls.SharePoint.ProcessManager
             if (processInfo.ProcessedNumberOfItems != processInfo.InitialNumberOfItems ||
                 processInfo.ProcessedNumberOfHiddenItems != processInfo.InitialNumberOfHiddenItems)
             {
-               numError = processInfo.GetFailureCount(PowerControlsObjectType.ListItem, SharePointProcessStatus.UnsupportedVersionCopy);
-               numError += processInfo.GetFailureCount(PowerControlsObjectType.HiddenListItem, SharePointProcessStatus.UnsupportedVersionCopy);
+               numError = processInfo.GetFailureCount(PowerControlsObjectType.Item, SharePointProcessStatus.UnsupportedVersionCopy);
+               numError += processInfo.GetFailureCount(PowerControlsObjectType.HiddenItem, SharePointProcessStatus.UnsupportedVersionCopy);
 
                if (numError == 1)
                {
@@ -2373,8 +2372,8 @@ namespace Valnenix.PowerControls.SharePoint.ProcessManager
             if (processInfo.ProcessedNumberOfItems != processInfo.InitialNumberOfItems ||
                 processInfo.ProcessedNumberOfHiddenItems != processInfo.InitialNumberOfHiddenItems)
             {
-               numError = processInfo.GetFailureCount(PowerControlsObjectType.ListItem,SharePointProcessStatus.UnauthorizedUpgrade);
-               numError += processInfo.GetFailureCount(PowerControlsObjectType.HiddenListItem, SharePointProcessStatus.UnauthorizedUpgrade);
+               numError = processInfo.GetFailureCount(PowerControlsObjectType.Item,SharePointProcessStatus.UnauthorizedUpgrade);
+               numError += processInfo.GetFailureCount(PowerControlsObjectType.HiddenItem, SharePointProcessStatus.UnauthorizedUpgrade);
 
                if (numError == 1)
                {
@@ -2402,8 +2401,8 @@ namespace Valnenix.PowerControls.SharePoint.ProcessManager
          #endregion
 
          #region Workflow not copied
-         numError = processInfo.GetFailureCount(PowerControlsObjectType.ListItem, SharePointProcessStatus.UnsupportedWorkflow);
-         numError += processInfo.GetFailureCount(PowerControlsObjectType.HiddenListItem, SharePointProcessStatus.UnsupportedWorkflow);
+         numError = processInfo.GetFailureCount(PowerControlsObjectType.Item, SharePointProcessStatus.UnsupportedWorkflow);
+         numError += processInfo.GetFailureCount(PowerControlsObjectType.HiddenItem, SharePointProcessStatus.UnsupportedWorkflow);
          if (numError == 1)
          {
             sb.Append(StringExpander.ExpandTokenisedString(Resources.STR_COPY_FOOTER_ONE_ITEM_WORKFLOW_NOT_COPIED));
@@ -2416,8 +2415,8 @@ namespace Valnenix.PowerControls.SharePoint.ProcessManager
 
 
          #region Link with external url
-         numError = processInfo.GetWarningCount(PowerControlsObjectType.ListItem, SharePointProcessStatus.ExternalLink);
-         numError += processInfo.GetWarningCount(PowerControlsObjectType.HiddenListItem, SharePointProcessStatus.ExternalLink);
+         numError = processInfo.GetWarningCount(PowerControlsObjectType.Item, SharePointProcessStatus.ExternalLink);
+         numError += processInfo.GetWarningCount(PowerControlsObjectType.HiddenItem, SharePointProcessStatus.ExternalLink);
          if (numError == 1)
          {
             sb.Append(StringExpander.ExpandTokenisedString(Resources.STR_COPY_FOOTER_ONE_ITEM_CONTAINS_HTTP));
@@ -2431,8 +2430,8 @@ namespace Valnenix.PowerControls.SharePoint.ProcessManager
 
 
          #region Missing linked resource (e.g. image)
-         numError = processInfo.GetFailureCount(PowerControlsObjectType.ListItem, SharePointProcessStatus.LinkDoesNotExist);
-         numError += processInfo.GetFailureCount(PowerControlsObjectType.HiddenListItem, SharePointProcessStatus.LinkDoesNotExist);
+         numError = processInfo.GetFailureCount(PowerControlsObjectType.Item, SharePointProcessStatus.LinkDoesNotExist);
+         numError += processInfo.GetFailureCount(PowerControlsObjectType.HiddenItem, SharePointProcessStatus.LinkDoesNotExist);
          if (numError == 1)
          {
             sb.Append(StringExpander.ExpandTokenisedString(Resources.STR_COPY_FOOTER_ONE_ITEM_LINK_DOES_NOT_EXIST));
@@ -2445,8 +2444,8 @@ namespace Valnenix.PowerControls.SharePoint.ProcessManager
 
 
          #region Nonsupported webpart copied
-         numError = processInfo.GetWarningCount(PowerControlsObjectType.ListItem, SharePointProcessStatus.UnsupportedWebPartCopied);
-         numError += processInfo.GetWarningCount(PowerControlsObjectType.HiddenListItem, SharePointProcessStatus.UnsupportedWebPartCopied);
+         numError = processInfo.GetWarningCount(PowerControlsObjectType.Item, SharePointProcessStatus.UnsupportedWebPartCopied);
+         numError += processInfo.GetWarningCount(PowerControlsObjectType.HiddenItem, SharePointProcessStatus.UnsupportedWebPartCopied);
          if (numError == 1)
          {
             sb.Append(StringExpander.ExpandTokenisedString(Resources.STR_COPY_FOOTER_ONE_NON_SUPPORTED_WEB_PART_COPIED));
@@ -2459,8 +2458,8 @@ namespace Valnenix.PowerControls.SharePoint.ProcessManager
 
 
          #region Item contains missing page layout
-         numError = processInfo.GetWarningCount(PowerControlsObjectType.ListItem, SharePointProcessStatus.PublishingPageLayoutNotFound);
-         numError += processInfo.GetWarningCount(PowerControlsObjectType.HiddenListItem, SharePointProcessStatus.PublishingPageLayoutNotFound);
+         numError = processInfo.GetWarningCount(PowerControlsObjectType.Item, SharePointProcessStatus.PublishingPageLayoutNotFound);
+         numError += processInfo.GetWarningCount(PowerControlsObjectType.HiddenItem, SharePointProcessStatus.PublishingPageLayoutNotFound);
          if (numError == 1)
          {
             sb.Append(StringExpander.ExpandTokenisedString(Resources.STR_COPY_FOOTER_ONE_ITEMS_PAGE_LAYOUT_DOES_NOT_EXIST));

@@ -1,15 +1,11 @@
 using System;
 using System.Collections.Generic;
 using Valnenix.Controls;
-using Valnenix.PowerControls.Controls.Misc;
 using Valnenix.PowerControls.Controls.ProcessManager;
-using Valnenix.PowerControls.Controls.UserControls;
-using Valnenix.PowerControls.Properties;
 using Valnenix.PowerControls.SharePoint.ProcessManager;
 using Valnenix.PowerControls.Types;
 using Valnenix.PowerControls.Types.Enumerations;
 using Valnenix.PowerControls.Types.SharePoint.Enumerations;
-using PCProperties = Valnenix.PowerControls.Properties;
 using Types = Valnenix.PowerControls.Controls.ProcessManager;
 
 namespace Valnenix.PowerControls.SharePoint.ProcessManager

@@ -188,6 +188,12 @@ namespace Valnenix.PowerControls.SharePoint.Properties {
             }
         }
         
+        internal static string STR_AGENT_METALOGIX {
+            get {
+                return ResourceManager.GetString("STR_AGENT_METALOGIX", resourceCulture);
+            }
+        }
+        
         internal static string STR_AGENT_NOT_AVAILABLE_CAPTION {
             get {
                 return ResourceManager.GetString("STR_AGENT_NOT_AVAILABLE_CAPTION", resourceCulture);

@@ -19,8 +19,8 @@ namespace Valnenix.Data.SqlLib
 
         public string PrimaryFile
         {
-            get { return GetString("PrimaryFile"); }
-            set { this["PrimaryFile"] = value ?? string.Empty; }
+            get { return GetString("Primary File"); }
+            set { this["Primary File"] = value ?? string.Empty; }
         }
 
         public string TempPath
@@ -78,8 +78,8 @@ namespace Valnenix.Data.SqlLib
     {
         public string DatabaseGuid
         {
-            get { return GetString("DatabaseGuid"); }
-            set { this["DatabaseGuid"] = value ?? string.Empty; }
+            get { return GetString("Database Guid"); }
+            set { this["Database Guid"] = value ?? string.Empty; }
         }
 
         public bool ValidateFileSet
