@@ -40,8 +40,7 @@ namespace Valnenix.PowerControls.SharePoint.RBS.Framework.RBSCommon
         }
 
         /// <summary>
-        /// Gives every option its '-' prefix (a '/' prefix is accepted too), takes the RBS
-        /// provider options out and returns the remaining arguments in their order.
+        /// Takes the RBS provider options out and returns the remaining arguments in their order.
         /// </summary>
         public static List<string> CommandLineArgumentPrescan(string[] args)
         {
@@ -49,11 +48,6 @@ namespace Valnenix.PowerControls.SharePoint.RBS.Framework.RBSCommon
             for (int i = 0; i < args.Length; i++)
             {
                 string arg = args[i];
-                if (arg.Length > 1 && arg[0] == '/')
-                {
-                    arg = "-" + arg.Substring(1);
-                }
-
                 if (string.Equals(arg, RbsOption, StringComparison.OrdinalIgnoreCase) && i + 1 < args.Length)
                 {
                     string setting = args[++i];
