@@ -51,6 +51,10 @@ namespace Valnenix.Tests.SqlProgram
                 Assert.Equal(new byte[] { 1, 2, 0xFF }, customers.GetValue(0, "Photo"));
                 Assert.Null(customers.GetValue(1, "Balance"));
 
+                var storeNode = Container.Instance.Resolve<Valnenix.PowerControls.Sql.ITreeControlsFactory>().CreateTreeNode(store);
+                storeNode.LoadChildren();
+                Assert.Equal(new[] { "dbo.Customers", "dbo.Orders", "dbo.OrderNotes" }, storeNode.Nodes.Cast<System.Windows.Forms.TreeNode>().Select(n => n.Text));
+
                 var tables = store.List;
                 tables.Load();
                 Assert.Equal(3, tables.GetRowCount());
