@@ -52,8 +52,15 @@ namespace Valnenix.PowerControls.Sql
                     // with several, it is ambiguous which to show and the launch just exits.
                     if (numberOfRunningInstances == 1)
                     {
-                        ShowWindowAsync(previousInstanceMainWindowHandle, SW_RESTORE);
-                        SetForegroundWindow(previousInstanceMainWindowHandle);
+                        try
+                        {
+                            ShowWindowAsync(previousInstanceMainWindowHandle, SW_RESTORE);
+                            SetForegroundWindow(previousInstanceMainWindowHandle);
+                        }
+                        catch (DllNotFoundException)
+                        {
+                            // No user32 (Mono on Linux): the other copy is left as it is.
+                        }
                     }
                     // Returning here still runs the finally block, so the process manager and
                     // logger are closed even on an early exit.
@@ -140,7 +147,7 @@ namespace Valnenix.PowerControls.Sql
             // process name is not counted.
             string currentProductName = currentProcess.MainModule.FileVersionInfo.CompanyName + currentProcess.MainModule.FileVersionInfo.ProductName;
 
-            Process[] processes = Process.GetProcessesByName(currentProcess.ProcessName);
+            Process[] processes = RunningCopies.GetProcessesByName(currentProcess.ProcessName);
             Process aProcess = null;
             previousInstanceMainWindowHandle = IntPtr.Zero;
 
