@@ -365,9 +365,9 @@ namespace Valnenix.General
 			/// implementing the IComparable interface.</returns>
 			public int CompareTo(acceleratorInfo rhs)
 			{
-				// rhs.diversity() is used because it recomputes the value when it has been zeroed;
-				// ties are broken by ordinal-culture text order.
-				int returnValue = myDiversity.CompareTo(rhs.diversity());
+				// diversity() recomputes the value when it has been zeroed, on both sides, so an
+				// entry compares equal to itself; ties are broken by ordinal-culture text order.
+				int returnValue = diversity().CompareTo(rhs.diversity());
 				if ( returnValue == 0 )
 				{
 					returnValue = myText.CompareTo(rhs.myText);
