@@ -1005,9 +1005,9 @@ namespace Valnenix.PowerControls.SharePoint
 
             try
             {
-                // The link is a .url shortcut file installed beside the assembly. Shell-starting
-                // it opens the default browser, so the address lives in that file.
-                System.Diagnostics.Process.Start(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + Path.DirectorySeparatorChar + "Product.url");
+                // The link is a .url shortcut file installed beside the assembly. The default
+                // launcher opens it in the browser, so the address lives in that file.
+                new DefaultLauncherProvider().Launch(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + Path.DirectorySeparatorChar + "Product.url");
             }
             catch (Exception exception)
             {
@@ -1027,7 +1027,7 @@ namespace Valnenix.PowerControls.SharePoint
 
             try
             {
-                System.Diagnostics.Process.Start(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + Path.DirectorySeparatorChar + "Valnenix.url");
+                new DefaultLauncherProvider().Launch(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + Path.DirectorySeparatorChar + "Valnenix.url");
             }
             catch (Exception exception)
             {
@@ -1047,7 +1047,7 @@ namespace Valnenix.PowerControls.SharePoint
 
             try
             {
-                System.Diagnostics.Process.Start(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + Path.DirectorySeparatorChar + "BuyOnline.url");
+                new DefaultLauncherProvider().Launch(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + Path.DirectorySeparatorChar + "BuyOnline.url");
             }
             catch (Exception exception)
             {

@@ -175,7 +175,7 @@ namespace Valnenix.PowerControls.SharePoint
         private void llblWebLink_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
             // launch the link location
-            Process.Start(StringExpander.ExpandTokenisedString(PCSPBrandConfig.BrandResourceWrapper.BrandSpecific.TextProvider.Texts.IDS_BRAND_HYPER));
+            new Valnenix.Help.HelpProvider.DefaultLauncherProvider().Launch(StringExpander.ExpandTokenisedString(PCSPBrandConfig.BrandResourceWrapper.BrandSpecific.TextProvider.Texts.IDS_BRAND_HYPER));
         }
 
         /// <summary>
@@ -191,7 +191,7 @@ namespace Valnenix.PowerControls.SharePoint
         private void feedbackLinkLabel_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
             // The operation id tags the feedback with this dialog as its source.
-            Process.Start(PowerControlsStaticFunctions.GetFeedbackLink(UserFeedbackUrlGenerator.OperationId.SHAREPOINT_ABOUT).ToString());
+            new Valnenix.Help.HelpProvider.DefaultLauncherProvider().Launch(PowerControlsStaticFunctions.GetFeedbackLink(UserFeedbackUrlGenerator.OperationId.SHAREPOINT_ABOUT).ToString());
         }
 
         /// <summary>
