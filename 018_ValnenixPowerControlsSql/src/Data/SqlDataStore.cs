@@ -132,7 +132,7 @@ namespace Valnenix.Data.Sql
 
         private DatabaseTable CreateTable(TableName tableName, Operations operations, PowerControlsObjectType type)
         {
-            return new DatabaseTable(Key, tableName, FullDisplayName + "\\" + DisplayName, new TableRowsList(tableName, columnProvider, rowProvider),
+            return new DatabaseTable(Key, tableName, DisplayName, new TableRowsList(tableName, columnProvider, rowProvider),
                                      operations, type);
         }
 
