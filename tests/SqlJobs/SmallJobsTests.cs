@@ -172,6 +172,28 @@ namespace Valnenix.Tests.SqlJobs
             var fromFolder = OpenWizardFromCommandLine("-sourcefolder", fixture.Folder);
             Assert.Equal(new[] { fixture.Folder }, fromFolder.Item1);
             Assert.Equal(new[] { fixture.Folder }, fromFolder.Item3);
+
+            // -o: the wizard takes the file (past the no-logs warning) and closes by itself; the
+            // open then stops at the licence check.
+            var parser = new SqlCmdLineArgumentParser();
+            parser.ParseArgumentsToValues(new[] { "-sourcefile", fixture.CreateSalesDatabase("Auto Open.mdf"), "-o" });
+            string refusal = null;
+            Settings.Default.ShowWarningNoLogsSpecified = true;
+            Ui.Run(ui =>
+            {
+                ui.When<Form>(warning => warning.Text == StringExpander.ExpandTokenisedString(Resources.STR_CAPTION_MISSINGLOGFILES),
+                              warning => Descendants(warning).OfType<Button>().Single(b => b.DialogResult == DialogResult.OK).PerformClick());
+                ui.When<ValnenixMessageBox>(box =>
+                {
+                    refusal = Field<TextBox>(box, "messageText").Text;
+                    box.Close();
+                });
+                using (var mainForm = CreateMainForm(parser.SourceFiles, parser.SourceFolder, parser.TempFilePath, parser.AutoOpenSource, Container.Instance.Resolve<IHelpProvider>()))
+                {
+                    Invoke(mainForm, "RunDataWizardOnLoad");
+                }
+            });
+            Assert.Equal(StringExpander.ExpandTokenisedString(Resources.STR_GENERIC_LICENSE_ERROR_MESSAGE), refusal);
         }
 
         [Fact]
@@ -261,6 +283,11 @@ namespace Valnenix.Tests.SqlJobs
             target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, args.Length == 0 ? null : args);
         }
 
+        private static IEnumerable<Control> Descendants(Control control)
+        {
+            return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+        }
+
         private static T Field<T>(object owner, string name)
         {
             for (var type = owner.GetType(); type != null; type = type.BaseType)
@@ -288,6 +315,7 @@ namespace Valnenix.Tests.SqlJobs
         /// </summary>
         private class Ui
         {
+            private Exception failure;
             private readonly Queue<Tuple<Func<Form, bool>, Action<Form>>> steps = new Queue<Tuple<Func<Form, bool>, Action<Form>>>();
 
             public static void Run(Action<Ui> body)
@@ -305,6 +333,8 @@ namespace Valnenix.Tests.SqlJobs
                             timer.Start();
                             body(ui);
                         }
+                        if (ui.failure != null)
+                            throw ui.failure;
                         Assert.Empty(ui.steps);
                     }
                     catch (Exception ex)
@@ -321,7 +351,12 @@ namespace Valnenix.Tests.SqlJobs
 
             public void When<T>(Action<T> step) where T : Form
             {
-                steps.Enqueue(Tuple.Create<Func<Form, bool>, Action<Form>>(form => form is T, form => step((T)form)));
+                When(form => form is T, step);
+            }
+
+            public void When<T>(Func<T, bool> match, Action<T> step) where T : Form
+            {
+                steps.Enqueue(Tuple.Create<Func<Form, bool>, Action<Form>>(form => form is T && match((T)form), form => step((T)form)));
             }
 
             /// <summary>Takes the text of the next message box and closes it.</summary>
@@ -346,7 +381,21 @@ namespace Valnenix.Tests.SqlJobs
                     // Run from the message loop, not inside this tick, so that the timer keeps
                     // ticking in a modal loop the step opens.
                     var step = steps.Dequeue().Item2;
-                    form.BeginInvoke((Action)(() => step(form)));
+                    form.BeginInvoke((Action)(() =>
+                    {
+                        try
+                        {
+                            step(form);
+                        }
+                        catch (Exception ex)
+                        {
+                            // Recorded for the test, and every window closed so that the test ends.
+                            failure = ex;
+                            steps.Clear();
+                            foreach (var open in Application.OpenForms.Cast<Form>().Reverse().ToList())
+                                open.Close();
+                        }
+                    }));
                 }
             }
         }
