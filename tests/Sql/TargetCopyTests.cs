@@ -81,6 +81,35 @@ namespace Valnenix.Tests.SqlProgram
         }
 
         [Fact]
+        public void UnsupportedColumnsStopTheCopyAndRowVersionsAreCopiedAsBinary()
+        {
+            var sourceFile = Path.Combine(fixture.Folder, "Unsupported.mdf");
+            SqlFixture.Execute(sourceFile,
+                "CREATE TABLE Variants (Id int, Value sql_variant)", "INSERT INTO Variants VALUES (1, 'a')",
+                "CREATE TABLE Versions (Id int, Stamp timestamp)", "INSERT INTO Versions VALUES (1, x'00000000000007D1')");
+            var serverFolder = fixture.CreateServer("unsupportedserver", "Target");
+            var source = SqlFixture.Open(SqlFixture.SourceBuilder(sourceFile)).DataStore;
+            var target = SqlFixture.Open(new SqlConnectionStringBuilder { DataSource = "unsupportedserver", InitialCatalog = "Target", IntegratedSecurity = true }).DataStore;
+            try
+            {
+                var tables = source.GetChildren(PowerControlsObjectTypes.None).Cast<DatabaseTable>().ToList();
+                var refused = SqlFixture.RunWithReport(() => SqlProcessManager.PasteObject(ProcessType.Copy, tables.First(t => t.TableName.Name == "Variants"), target, new SQLCopyDataOptions(), null));
+                var binary = SqlFixture.RunWithReport(() => SqlProcessManager.PasteObject(ProcessType.Copy, tables.First(t => t.TableName.Name == "Versions"), target, new SQLCopyDataOptions(), null));
+
+                var targetFile = Path.Combine(serverFolder, "Target" + SqlServerStandIn.DatabaseFileExtension);
+                Assert.Empty(SqlFixture.Query(targetFile, "SELECT name FROM sqlite_master WHERE name = 'Variants'"));
+                Assert.Contains(string.Format(Resources.STR_PROCESS_FOOTER_NONE_OBJECTS_PROCESSED, Resources.STR_PROCESS_SQL_TABLES_LOWERCASE, Resources.STR_PROCESS_COPIED_LOWERCASE), refused);
+                Assert.Contains(string.Format(Resources.STR_COPY_INFO_COLUMNS_COPIED_AS_BINARY_FMT, "dbo.Versions"), binary);
+                Assert.Equal(new byte[] { 0, 0, 0, 0, 0, 0, 7, 0xD1 }, SqlFixture.Query(targetFile, "SELECT Stamp FROM Versions").Single()[0]);
+            }
+            finally
+            {
+                SqlProcessManager.GetInstance().CloseStore(source.Key);
+                SqlProcessManager.GetInstance().CloseStore(target.Key);
+            }
+        }
+
+        [Fact]
         public void ReopeningTheServerShowsATableAddedSinceTheLastLook()
         {
             var serverFolder = fixture.CreateServer("refreshserver", "Shop");

@@ -129,7 +129,7 @@ namespace Valnenix.Data.Sql
                             var values = new object[columns.Count];
                             for (int i = 0; i < values.Length; i++)
                             {
-                                values[i] = reader.IsDBNull(i) ? null : reader.GetValue(i);
+                                values[i] = reader.IsDBNull(i) ? null : IsBinary(columns[i]) ? ReadBytes(reader, i) : reader.GetValue(i);
                             }
                             count++;
                             if (!action(values))
@@ -196,6 +196,19 @@ namespace Valnenix.Data.Sql
                     return written;
                 }
             });
+        }
+
+        private static bool IsBinary(ColumnInformation column)
+        {
+            return column.Type == typeof(byte[]) || column.Type == typeof(UnsupportedBinarySqlType);
+        }
+
+        /// <summary>A binary value as its bytes, whatever type the column is read as otherwise.</summary>
+        private static byte[] ReadBytes(DbDataReader reader, int ordinal)
+        {
+            var bytes = new byte[reader.GetBytes(ordinal, 0, null, 0, 0)];
+            reader.GetBytes(ordinal, 0, bytes, 0, bytes.Length);
+            return bytes;
         }
 
         public static string Quote(string name)

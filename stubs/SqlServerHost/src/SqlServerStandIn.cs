@@ -88,7 +88,7 @@ namespace Valnenix.Data.MsSql
             var file = SqlServerStandIn.GetDatabaseFile(new SqlConnectionStringBuilder(connectionString));
             var connection = new SqliteConnection("Data Source=" + file + ";Pooling=False");
             connection.Open();
-            return connection;
+            return new StandInConnection(connection);
         }
     }
 
