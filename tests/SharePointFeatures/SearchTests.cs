@@ -160,5 +160,76 @@ namespace Valnenix.Tests.SharePointFeatures
                 form.Dispose();
             }
         }
+
+        [Fact]
+        public void TheScopeDialogGivesEachStoreTheObjectsTickedUnderItAndItemTypesComeFromTheScope()
+        {
+            var tree = new ValnenixTreeView();
+            var root = new PowerControlsRootNode("Sources", null);
+            tree.AddNode(root, null);
+            root.AddNode(ControlsFactory.CreateTreeNode(store));
+            var provider = (ISearchProvider)store;
+            provider.Scope = new List<SearchItemInfo>();
+            var scopes = new List<ScopeInformation> { new ScopeInformation(provider, store.DisplayName) };
+
+            using (var dialog = new SharePointSearchScopeSelectionForm(root, scopes, true, new ImageList()))
+            {
+                dialog.Show();
+                var scopeTree = (ValnenixTreeView)typeof(SharePointSearchScopeSelectionForm)
+                    .GetField("tvScope", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
+                PowerControlsTreeNode documents = FindNode(scopeTree, (ValnenixTreeNode)scopeTree.Nodes[0], "Documents");
+                documents.Checked = true;
+                dialog.Controls.OfType<Button>().Single(b => b.Name == "btnOk").PerformClick();
+
+                Assert.Equal(DialogResult.OK, dialog.DialogResult);
+                Assert.Equal("Documents", provider.Scope.Single().PowerControlsObject.DisplayName);
+            }
+
+            // The search and the item types cover the ticked list only.
+            SharePointSearchResults results;
+            Assert.Equal(new[] { "Budget.txt" }, Search(scopes, Criteria("budget"), out results));
+
+            IEnumerable<string> contentTypes = null;
+            var completed = new ManualResetEvent(false);
+            SharePointProcessManager.GetContentTypesCompletedEvent onCompleted = e =>
+            {
+                contentTypes = e.ContentTypes;
+                completed.Set();
+            };
+            SharePointProcessManager manager = SharePointProcessManager.GetInstance();
+            SynchronizationContext previousContext = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
+            manager.GetContentTypesCompleted += onCompleted;
+            try
+            {
+                manager.GetContentTypesAsync(scopes.AsReadOnly(), null);
+                Assert.True(completed.WaitOne(30000));
+            }
+            finally
+            {
+                manager.GetContentTypesCompleted -= onCompleted;
+                SynchronizationContext.SetSynchronizationContext(previousContext);
+            }
+            Assert.Equal(new[] { "Document" }, contentTypes.ToArray());
+        }
+
+        private static PowerControlsTreeNode FindNode(ValnenixTreeView tree, ValnenixTreeNode node, string displayName)
+        {
+            var pcNode = node as PowerControlsTreeNode;
+            if (pcNode != null && pcNode.PcObject.DisplayName == displayName)
+            {
+                return pcNode;
+            }
+            ValnenixTreeView.LoadChildNodes(node, tree, null);
+            foreach (TreeNode child in node.Nodes)
+            {
+                PowerControlsTreeNode found = FindNode(tree, (ValnenixTreeNode)child, displayName);
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+            return null;
+        }
     }
 }

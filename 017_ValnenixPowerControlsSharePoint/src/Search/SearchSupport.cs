@@ -17,8 +17,9 @@ namespace Valnenix.ContentExtraction.FileContentExtractor
     }
 
     /// <summary>
-    /// Looks for the content-extraction library beside the program. No such library is served
-    /// here, so searching is reported as unavailable through the search form's own message.
+    /// Looks for the content-extraction library (Valnenix.ContentExtraction, which reads the text of
+    /// plain-text and Office Open XML documents) beside the program; without it the search form
+    /// reports searching as unavailable with its own message.
     /// </summary>
     public class SearchLibraryValidator : ISearchLibraryValidator
     {
