@@ -33,6 +33,19 @@ namespace Valnenix.Tests.SqlProgram
             Assert.Equal(new[] { "Alpha", "Beta" }, factory.CreateDatabasesProvider("Data Source=listing;Integrated Security=True").GetDatabaseNames());
             Assert.True(factory.CreateVersionInformationProvider("Data Source=listing;Integrated Security=True").IsSupported());
 
+            var instance = new SqlConnectionStringBuilder { DataSource = "listing", IntegratedSecurity = true };
+            var manager = SqlProcessManager.GetInstance();
+            Assert.True(manager.TryOpenServer(instance));
+            try
+            {
+                Assert.Equal(new[] { "Alpha", "Beta" }, manager.GetConnectionStringBiuldersByPartialKey("listing").Select(b => b.InitialCatalog).OrderBy(n => n));
+            }
+            finally
+            {
+                manager.CloseStore(Container.Instance.Resolve<IConnectionKeyGenerator>().CreateKeyFromConnectionStrBuilder(instance));
+            }
+            Assert.Empty(manager.GetConnectionStringBiuldersByPartialKey("listing"));
+
             var unknown = Assert.Throws<SqlException>(() => factory.CreateDatabasesProvider("Data Source=nosuchserver;Integrated Security=True").GetDatabaseNames());
             Assert.Equal(53, unknown.Number);
             Assert.False(Container.Instance.Resolve<IDbConnectionChecker>().TryConnect("Data Source=nosuchserver;Initial Catalog=Alpha;Integrated Security=True"));
