@@ -217,6 +217,47 @@ namespace Valnenix.Tests.SharePointSmallJobs
             Directory.Delete(folder, true);
         }
 
+        [Fact]
+        public void AutoOpenClosesTheSourceWizardByItselfAndOpensTheFiles()
+        {
+            using (var source = new Valnenix.Tests.SharePoint.SourceDatabase())
+            {
+                string temp = Path.Combine(source.Folder, "temp");
+                Directory.CreateDirectory(temp);
+                var parser = new CommandLineParser();
+                parser.ProcessCommandLineArguments(new[] { "-sourcefile", source.DataFile, "-sourcefile", source.LogFile, "-t", temp, "-a" });
+
+                using (var mainForm = new SharePointMainForm(parser.SourceFiles, parser.TempPath, parser.AutoOpenSource, true))
+                {
+                    // Nothing waits for the user: any window still open after a while is a failure.
+                    var leftOpen = new List<string>();
+                    var timer = new Timer { Interval = 3000 };
+                    timer.Tick += (s, e) =>
+                    {
+                        foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.Modal).ToList())
+                        {
+                            leftOpen.Add(form.GetType().Name);
+                            form.Close();
+                        }
+                    };
+                    timer.Start();
+                    try
+                    {
+                        // What the start timer runs once the licence check has passed.
+                        typeof(SharePointMainForm).GetMethod("RunSourceWizard", Private).Invoke(mainForm, new object[] { parser.SourceFiles, parser.TempPath });
+                    }
+                    finally
+                    {
+                        timer.Dispose();
+                        Valnenix.PowerControls.SharePoint.ProcessManager.SharePointProcessManager.GetInstance().CloseAllStores();
+                    }
+                    Assert.Empty(leftOpen);
+                    var sources = Field<Valnenix.Controls.ValnenixTreeView>(mainForm, "sourceTreeView").Nodes[0];
+                    Assert.Equal("WSS_Content", ((Valnenix.PowerControls.Controls.PowerControlsTreeNode)sources.Nodes.Cast<TreeNode>().Single()).PcObject.DisplayName);
+                }
+            }
+        }
+
         private static IEnumerable<Control> All(Control parent)
         {
             foreach (Control child in parent.Controls)
