@@ -12,23 +12,68 @@ using Xunit;
 namespace Valnenix.Tests.Controls
 {
     /// <summary>
-    /// Runs a test body on a thread with the Windows Forms synchronization context, as the
-    /// programs' UI thread has, and pumps its messages while waiting.
+    /// Runs a test body with a synchronization context that posts to the test's own thread
+    /// through a control (as the programs' UI thread does), and pumps its messages while
+    /// waiting. (Mono's WindowsFormsSynchronizationContext posts to the thread that made the
+    /// first one, and xunit may run tests on other threads; creating a form installs it.)
     /// </summary>
     internal static class Ui
     {
+        private sealed class ThreadContext : SynchronizationContext
+        {
+            private readonly Control myControl;
+
+            public ThreadContext(Control control)
+            {
+                myControl = control;
+            }
+
+            public override void Post(SendOrPostCallback d, object state)
+            {
+                myControl.BeginInvoke(d, state);
+            }
+
+            public override void Send(SendOrPostCallback d, object state)
+            {
+                myControl.Invoke(d, state);
+            }
+
+            public override SynchronizationContext CreateCopy()
+            {
+                return this;
+            }
+        }
+
+        [ThreadStatic]
+        private static ThreadContext ourContext;
+
         public static void Run(Action body)
         {
             SynchronizationContext previous = SynchronizationContext.Current;
-            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
-            try
+            using (Control marshal = new Control())
             {
-                body();
+                marshal.CreateControl();
+                IntPtr handle = marshal.Handle;
+                ourContext = new ThreadContext(marshal);
+                Install();
+                try
+                {
+                    body();
+                }
+                finally
+                {
+                    ourContext = null;
+                    SynchronizationContext.SetSynchronizationContext(previous);
+                }
             }
-            finally
-            {
-                SynchronizationContext.SetSynchronizationContext(previous);
-            }
+        }
+
+        /// <summary>
+        /// Puts the test thread's context back (creating a form replaces it).
+        /// </summary>
+        public static void Install()
+        {
+            SynchronizationContext.SetSynchronizationContext(ourContext);
         }
 
         public static void PumpUntil(Func<bool> condition)
@@ -52,6 +97,7 @@ namespace Valnenix.Tests.Controls
             form.Controls.Add(control);
             form.Show();
             Application.DoEvents();
+            Install();
             return form;
         }
     }
@@ -489,9 +535,7 @@ namespace Valnenix.Tests.Controls
         {
             Ui.Run(() =>
             {
-                using (Form form = new Form())
                 {
-                    form.Show();
                     int uiThread = Thread.CurrentThread.ManagedThreadId;
                     Manager manager = new Manager();
                     AsyncOperationInfo op = manager.CreateOperation("Opening", true, "state");
