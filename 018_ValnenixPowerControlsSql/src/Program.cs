@@ -57,7 +57,7 @@ namespace Valnenix.PowerControls.Sql
                             ShowWindowAsync(previousInstanceMainWindowHandle, SW_RESTORE);
                             SetForegroundWindow(previousInstanceMainWindowHandle);
                         }
-                        catch (DllNotFoundException)
+                        catch (Exception ex) when (ex is DllNotFoundException || ex is EntryPointNotFoundException)
                         {
                             // No user32 (Mono on Linux): the other copy is left as it is.
                         }

@@ -31,7 +31,12 @@ namespace Valnenix.PowerControls.Sql
                 {
                     continue;
                 }
-                var program = commandLine.Split('\0').Skip(1).FirstOrDefault(a => a.EndsWith(".exe", StringComparison.OrdinalIgnoreCase));
+                var arguments = commandLine.Split('\0');
+                // Only a Mono runtime started on the program counts, not a shell or launcher
+                // (xvfb-run, timeout) whose own command line names it.
+                if (!Path.GetFileName(arguments[0]).StartsWith("mono", StringComparison.Ordinal))
+                    continue;
+                var program = arguments.Skip(1).FirstOrDefault(a => a.EndsWith(".exe", StringComparison.OrdinalIgnoreCase));
                 if (program != null && string.Equals(Path.GetFileNameWithoutExtension(program), processName, StringComparison.OrdinalIgnoreCase))
                     found.Add(process);
             }
