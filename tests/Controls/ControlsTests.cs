@@ -153,7 +153,7 @@ namespace Valnenix.Tests.Controls
                 {
                     CountingNode store = new CountingNode("store");
                     tree.AddNode(store, null);
-                    Assert.Equal(1, store.Nodes.Count);
+                    Assert.Single(store.Nodes.Cast<TreeNode>());
                     Assert.Equal(0, store.Loads);
 
                     store.Expand();

@@ -113,7 +113,7 @@ namespace Valnenix.Tests.Controls
                     Assert.Equal(PowerControlsTreeNode.TreeChildTypes, second.AskedFor);
                     PowerControlsTreeNode siteNode = store.Nodes.OfType<PowerControlsTreeNode>().Single(n => n.PcObject == site);
                     Assert.Same(store.Tag, siteNode.Tag);
-                    Assert.Equal(1, siteNode.Nodes.Count);
+                    Assert.Single(siteNode.Nodes.Cast<TreeNode>());
 
                     StoreProvider provider = (StoreProvider)siteNode.ListProvider;
                     Assert.Same(site, provider.Shown);
@@ -151,16 +151,16 @@ namespace Valnenix.Tests.Controls
 
                     serverNode.AddNode(new PowerControlsTreeNode(database, factory, null, string.Empty));
                     serverNode.Expand();
-                    Assert.Equal(1, serverNode.Nodes.Count);
+                    Assert.Single(serverNode.Nodes.Cast<TreeNode>());
 
                     Folder empty = new Folder("remote");
                     PowerControlsTreeNode uncounted = new PowerControlsTreeNode(empty, factory, null, string.Empty) { CheckChildCountsWhenLoading = false };
                     tree.AddNode(uncounted, null);
                     Assert.Equal(1, uncounted.GetChildCount());
-                    Assert.Equal(1, uncounted.Nodes.Count);
+                    Assert.Single(uncounted.Nodes.Cast<TreeNode>());
                     uncounted.Expand();
                     Assert.Equal(1, empty.ChildRequests);
-                    Assert.Equal(0, uncounted.Nodes.Count);
+                    Assert.Empty(uncounted.Nodes);
                 }
             });
         }
