@@ -578,10 +578,10 @@ namespace Valnenix.PowerControls.SharePoint
                 try
                 {
                     savePath = saveFileDialog1.FileName;
-                    // The directory is remembered for next time by cutting at the last backslash:
-                    // for C:\out\ServerProperties.txt the saved value is C:\out.
+                    // The directory is remembered for next time: for C:\out\ServerProperties.txt
+                    // the saved value is C:\out.
                     Settings.Default.LastSavedDatabaseGuidFileDirectory =
-                        savePath.Substring(0, savePath.LastIndexOf("\\"));
+                        System.IO.Path.GetDirectoryName(savePath);
 
                     // Get the active storeData object
                     var rootNode = tv.SelectedNode as PowerControlsRootNode ?? tv.ContextNode as PowerControlsRootNode;

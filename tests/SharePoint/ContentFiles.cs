@@ -108,3 +108,39 @@ namespace Valnenix.Tests.SharePoint
         }
     }
 }
+
+namespace Valnenix.Tests.SharePoint
+{
+    /// <summary>A target farm (a folder per host under the farms root) with a web application and a site collection.</summary>
+    public sealed class TargetFarmFolder : IDisposable
+    {
+        public TargetFarmFolder()
+        {
+            Root = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "pcsp-farms-" + Guid.NewGuid().ToString("N"));
+            TargetFarm.RootFolder = Root;
+        }
+
+        public string Root { get; private set; }
+
+        /// <summary>Makes the farm of a host with a login, copy-service versions, a web application with "sites/" and a site collection.</summary>
+        public ContentFile AddFarm(string host, string login, string password, int copyServiceVersion, int copyServiceMaxVersion, string siteCollectionUrl, string title)
+        {
+            var connection = TargetFarm.CreateFarm(host);
+            ContentDatabaseSchema.Execute(connection, "INSERT INTO Farm (SharePointBuild, CompatibilityLevel, CopyServiceVersion, CopyServiceMaxVersion, LoginName, LoginPassword) VALUES ('16.0.10337.12109', 15, @p0, @p1, @p2, @p3)",
+                                          copyServiceVersion, copyServiceMaxVersion, login, password);
+            ContentDatabaseSchema.Execute(connection, "INSERT INTO WebApplications (Url, UsesClaims) VALUES (@p0, 1)", "http://" + host);
+            ContentDatabaseSchema.Execute(connection, "INSERT INTO ManagedPaths (WebApplicationUrl, Path, Explicit) VALUES (@p0, 'sites/', 0)", "http://" + host);
+            var file = new ContentFile(connection);
+            if (siteCollectionUrl != null)
+            {
+                file.AddSiteCollection(siteCollectionUrl, title);
+            }
+            return file;
+        }
+
+        public void Dispose()
+        {
+            try { System.IO.Directory.Delete(Root, true); } catch (System.IO.IOException) { }
+        }
+    }
+}

@@ -1685,6 +1685,13 @@ namespace Valnenix.PowerControls.SharePoint.ProcessManager
             {
                _processSessionInfo.OverwriteState = CopyOverwriteState.Overwrite;
             }
+            else
+            {
+               // With duplicate checking on, the user is asked about each duplicate until an
+               // "all" answer is given.
+               _processSessionInfo.OverwriteState = CopyOverwriteState.Always;
+               _processSessionInfo.OverwriteRecycleBinItemState = CopyOverwriteState.Always;
+            }
             // Each run starts by asking about missing site features, whatever was chosen in the
             // previous run.
             if (_processSessionInfo is SharePointProcessSessionInfo)
@@ -1927,6 +1934,8 @@ namespace Valnenix.PowerControls.SharePoint.ProcessManager
                   _processSessionInfo.ClearResults();
                   break;
                case SharePointProcessStatus.Duplicate:
+                  // Recorded so the report counts the duplicates left as they were.
+                  _processSessionInfo.AddUpdateStatus(e.ID, e.PowerControlsObjectType, e.ProcessStatus);
                   ProcessDuplicateObject(e);
                   break;
                case SharePointProcessStatus.DuplicateRecycleBin:

@@ -177,8 +177,15 @@ namespace Valnenix.PowerControls.Types.SharePoint
             Exception error = null;
             try
             {
-                BeginEvent?.Invoke(this, new ProcessBeginArgs(AsyncOperationInfo, options != null ? options.Counts : null));
-                Process(SharePointContentWalker.Sources(source), target, options);
+                List<IPowerControlsObject> sources = SharePointContentWalker.Sources(source);
+                if (options != null && options.Counts == null)
+                {
+                    // Only site copies and exports are counted before they start; the rest are
+                    // counted here so the report can tell what was done of how much.
+                    options.Counts = Count(sources);
+                }
+                BeginEvent?.Invoke(this, new ProcessBeginArgs(AsyncOperationInfo, options != null ? options.Counts : new PowerControlsObjectCounts()));
+                Process(sources, target, options);
             }
             catch (Exception ex)
             {
@@ -189,6 +196,55 @@ namespace Valnenix.PowerControls.Types.SharePoint
         }
 
         protected abstract void Process(List<IPowerControlsObject> sources, IPowerControlsObject target, ProcessDataOptions options);
+
+        /// <summary>The sites, lists, folders and items of the sources and of everything below them.</summary>
+        protected static PowerControlsObjectCounts Count(IEnumerable<IPowerControlsObject> sources)
+        {
+            var counts = new PowerControlsObjectCounts();
+            foreach (IPowerControlsObject source in sources)
+            {
+                CountObject(source, counts);
+            }
+            return counts;
+        }
+
+        private static void CountObject(IPowerControlsObject pcObject, PowerControlsObjectCounts counts)
+        {
+            switch (pcObject.ObjectType)
+            {
+                case PowerControlsObjectType.Site:
+                case PowerControlsObjectType.Web:
+                    counts.NumberOfSites++;
+                    break;
+                case PowerControlsObjectType.List:
+                    counts.NumberOfLists++;
+                    break;
+                case PowerControlsObjectType.HiddenList:
+                    counts.NumberOfHiddenLists++;
+                    break;
+                case PowerControlsObjectType.Folder:
+                    counts.NumberOfFolders++;
+                    break;
+                case PowerControlsObjectType.HiddenFolder:
+                    counts.NumberOfHiddenFolders++;
+                    break;
+                case PowerControlsObjectType.Item:
+                    counts.NumberOfItems++;
+                    return;
+                case PowerControlsObjectType.HiddenItem:
+                    counts.NumberOfHiddenItems++;
+                    return;
+            }
+            foreach (IPowerControlsObject item in SharePointContentWalker.Items(pcObject))
+            {
+                CountObject(item, counts);
+            }
+            foreach (IPowerControlsObject child in pcObject.GetChildren(PowerControlsObjectTypes.Sites | PowerControlsObjectTypes.Lists | PowerControlsObjectTypes.HiddenLists |
+                                                                         PowerControlsObjectTypes.Folders | PowerControlsObjectTypes.HiddenFolders))
+            {
+                CountObject(child, counts);
+            }
+        }
 
         protected virtual ProcessCompletedArgs CreateCompletedArgs(bool cancelled, Exception error)
         {

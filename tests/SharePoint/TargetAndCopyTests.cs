@@ -1,0 +1,193 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Security.Authentication;
+using Valnenix.Config.ConfigLoader.Types;
+using Valnenix.Data.SharePoint;
+using Valnenix.PowerControls.SharePoint;
+using Valnenix.PowerControls.SharePoint.ProcessManager;
+using Valnenix.PowerControls.SharePoint.Service.Types;
+using Valnenix.PowerControls.Types;
+using Valnenix.PowerControls.Types.Enumerations;
+using Valnenix.PowerControls.Types.EventArguments;
+using Valnenix.PowerControls.Types.SharePoint;
+using Valnenix.PowerControls.Types.SharePoint.Enumerations;
+using Xunit;
+using PCSPBrandConfig = Valnenix.Branding.PCSPBrandConfig;
+
+namespace Valnenix.Tests.SharePoint
+{
+    /// <summary>Checks the copy service's versions as the program does, with the program's own configuration file.</summary>
+    public class ProgramConfiguration : MarshalByRefObject
+    {
+        public bool IsActsVersionSupported(short serviceVersion, short serviceMaxVersion)
+        {
+            return PowerControlsStaticFunctions.IsActsVersionSupported(new HeartbeatResponse { TokenStatus = TokenStatus.Valid, ServiceVersion = serviceVersion, ServiceMaxVersion = serviceMaxVersion });
+        }
+
+        public static ProgramConfiguration InProgramDomain(out AppDomain domain)
+        {
+            string exe = typeof(SharePointClmSecurity).Assembly.Location;
+            domain = AppDomain.CreateDomain("pcsp-config", null, new AppDomainSetup { ApplicationBase = Path.GetDirectoryName(exe), ConfigurationFile = exe + ".config" });
+            return (ProgramConfiguration)domain.CreateInstanceFromAndUnwrap(typeof(ProgramConfiguration).Assembly.Location, typeof(ProgramConfiguration).FullName);
+        }
+    }
+
+    [Collection("StringExpander")]
+    public class TargetAndCopyTests : IClassFixture<SourceDatabase>, IDisposable
+    {
+        private readonly SourceDatabase source;
+        private readonly TargetFarmFolder farms = new TargetFarmFolder();
+        private readonly SharePointProcessManager manager = SharePointProcessManager.GetInstance();
+
+        public TargetAndCopyTests(SourceDatabase source)
+        {
+            this.source = source;
+            StringExpander.Init(PCSPBrandConfig.BrandResourceWrapper.BrandSpecific.TokenProvider);
+            using (farms.AddFarm("farm1", "contoso\\admin", "secret", 1, 2, "/sites/target", "Target")) { }
+        }
+
+        public void Dispose()
+        {
+            manager.CloseAllStores();
+            farms.Dispose();
+        }
+
+        private static SharePointWSConnectionStringBuilder Farm(string url, string password = "secret")
+        {
+            return new SharePointWSConnectionStringBuilder(url) { UserName = "contoso\\admin", Password = password };
+        }
+
+        [Fact]
+        public void AFarmOpensAndRefusesUnknownHostsWrongPasswordsAndOldCopyServices()
+        {
+            OpenStoreCompletedEventArgs opened = Wait.ForOpen(() => manager.OpenTargetAsync(Farm("http://farm1/sites/target")), true);
+            Assert.Null(opened.Error);
+            var store = (SharePointWSDataStore)opened.DataStore;
+            Assert.Equal("http://farm1/sites/target", store.TargetDataProvider.SiteCollectionUrl);
+            var root = (SharePointWSSite)store.GetChildren(PowerControlsObjectTypes.Sites).Single();
+            Assert.Equal("Target", root.DisplayName);
+            Assert.Equal(new Uri("http://farm1/sites/target"), root.Url);
+            TargetInformation information = store.TargetDataProvider.TargetInformation();
+            Assert.Equal(16, information.SharePointVersion.Major);
+            Assert.Equal("http://farm1", information.SiteWebApplication.Url);
+
+            // The wizard's checks: an unknown host doesn't answer (an invalid URL to the page), a
+            // wrong password is refused (an invalid user).
+            var provider = new SharePointWSDataStoreDataProvider();
+            var unknown = Assert.Throws<WebException>(() => provider.OpenConnection(Farm("http://nofarm/sites/target")));
+            Assert.Equal(WebExceptionStatus.NameResolutionFailure, unknown.Status);
+            Assert.Throws<AuthenticationException>(() => provider.OpenConnection(Farm("http://farm1/sites/target", "wrong")));
+            Assert.IsType<AuthenticationException>(Wait.ForOpen(() => manager.OpenTargetAsync(Farm("http://farm1/sites/other", "wrong")), true).Error);
+
+            // The copy-service heartbeat: versions 1-2 are what the program's configuration takes.
+            provider.OpenConnection(Farm("http://farm1/sites/target"));
+            HeartbeatResponse heartbeat = provider.Heartbeat();
+            Assert.Equal(TokenStatus.Valid, heartbeat.TokenStatus);
+            Assert.Equal(16, provider.GetSharePointVersion());
+            AppDomain domain;
+            ProgramConfiguration configuration = ProgramConfiguration.InProgramDomain(out domain);
+            try
+            {
+                Assert.True(configuration.IsActsVersionSupported(heartbeat.ServiceVersion, heartbeat.ServiceMaxVersion));
+                Assert.False(configuration.IsActsVersionSupported(3, 4));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+                provider.Dispose();
+            }
+        }
+
+        private IPowerControlsDataStore OpenSource()
+        {
+            return Wait.ForOpen(() => manager.OpenSourceAsync(source.ConnectionString())).DataStore;
+        }
+
+        private SharePointWSDataStore OpenTarget()
+        {
+            return (SharePointWSDataStore)Wait.ForOpen(() => manager.OpenTargetAsync(Farm("http://farm1/sites/target")), true).DataStore;
+        }
+
+        private static IPowerControlsObject Child(IPowerControlsObject parent, PowerControlsObjectTypes types, string name)
+        {
+            return parent.GetChildren(types).Single(c => c.DisplayName == name);
+        }
+
+        private static string Paste(object what, IPowerControlsObject onto, string answer = "skipButton")
+        {
+            using (var driver = new DialogDriver(answer))
+            {
+                var options = SharePointProcessManager.CreateProcessDataOptionsForCopy(new CopyOptions(), null, null, null, true);
+                SharePointProcessManager.PasteObject(ProcessType.Copy, what, onto, options, null);
+                Assert.False(driver.TimedOut, "a window of the copy waited for an answer");
+                return driver.Report;
+            }
+        }
+
+        [Fact]
+        public void ListsFoldersAndItemsAreCopiedAndDuplicatesAnsweredAsChosen()
+        {
+            IPowerControlsDataStore sourceStore = OpenSource();
+            SharePointWSDataStore target = OpenTarget();
+            var sourceSite = Child(sourceStore, PowerControlsObjectTypes.Sites, "HR");
+            var library = Child(sourceSite, PowerControlsObjectTypes.Lists, "Shared Documents");
+            var announcements = Child(sourceSite, PowerControlsObjectTypes.Lists, "Announcements");
+            var targetSite = target.GetChildren(PowerControlsObjectTypes.Sites).Single();
+
+            // Only sites and stores take lists.
+            Assert.Equal(Operations.Paste, targetSite.GetOperationsAllowed(Operations.Paste, library));
+            Assert.Equal(Operations.None, targetSite.GetOperationsAllowed(Operations.Paste, ContentItems(library).First()));
+            Assert.Equal(Operations.None, library.GetOperationsAllowed(Operations.Paste, announcements));
+
+            string report = Paste(new System.Collections.Generic.List<IPowerControlsObject> { library, announcements }, targetSite);
+            Assert.Contains("All items were copied.", report);
+
+            // Read back from the farm: the folders, the documents with their versions and fields.
+            var copiedLibrary = Child(targetSite, PowerControlsObjectTypes.Lists, "Shared Documents");
+            var reports = Child(Child(copiedLibrary, PowerControlsObjectTypes.Folders, "2024"), PowerControlsObjectTypes.Folders, "Reports");
+            Assert.Equal("Q1.txt", ((ContentItem)ContentItems(reports).Single()).LeafName);
+            var policy = (ContentItem)ContentItems(copiedLibrary).Single();
+            Assert.Equal(new[] { 512, 1024 }, policy.GetVersions().Select(v => v.UIVersion));
+            Assert.Equal("policy two", System.Text.Encoding.UTF8.GetString(policy.Content));
+            var welcome = (ContentItem)ContentItems(Child(targetSite, PowerControlsObjectTypes.Lists, "Announcements")).First();
+            Assert.Equal("Welcome to HR", welcome.Fields["Body"]);
+            Assert.Equal(new[] { "agenda.txt", "map.txt" }, welcome.GetAttachmentNames());
+
+            // The same document again: the question is asked, and each answer gives its result.
+            // Items are pasted as the clipboard holds them: as a list.
+            var sourcePolicy = ContentItems(library).Where(i => ((ContentItem)i).LeafName == "Policy.docx").ToList();
+            using (var farm = TargetFarm.CreateFarm("farm1"))
+            {
+                ContentDatabaseSchema.Execute(farm, "UPDATE ItemVersions SET Content = @p0 WHERE ListId = @p1", System.Text.Encoding.UTF8.GetBytes("changed"), ((ContentList)copiedLibrary).Id.ToString());
+            }
+            string skipped = Paste(sourcePolicy, copiedLibrary, "skipButton");
+            Assert.Equal("changed", Text(ContentItems(copiedLibrary).Single()));
+            Assert.True(skipped.Contains("One item already existed and was not copied."), skipped);
+
+            Paste(sourcePolicy, copiedLibrary, "overwriteButton");
+            Assert.Equal("policy two", Text(ContentItems(copiedLibrary).Single()));
+
+            Paste(sourcePolicy, copiedLibrary, "renameButton");
+            Assert.Equal(new[] { "Policy (1).docx", "Policy.docx" }, ContentItems(copiedLibrary).Select(i => ((ContentItem)i).LeafName).OrderBy(n => n));
+        }
+
+        private static System.Collections.Generic.List<IPowerControlsObject> ContentItems(IPowerControlsObject container)
+        {
+            var items = new System.Collections.Generic.List<IPowerControlsObject>();
+            IPowerControlsObject item;
+            if (container.GetFirstItem(out item, false))
+            {
+                do { items.Add(item); } while (container.GetNextItem(out item));
+            }
+            container.CloseItemGet();
+            return items;
+        }
+
+        private static string Text(IPowerControlsObject item)
+        {
+            return System.Text.Encoding.UTF8.GetString(((ContentItem)item).Content);
+        }
+    }
+}
