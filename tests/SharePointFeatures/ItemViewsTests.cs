@@ -247,7 +247,8 @@ namespace Valnenix.Tests.SharePointFeatures
         private FakeLauncher(string binFolder, string log)
         {
             string script = Path.Combine(binFolder, "xdg-open");
-            File.WriteAllText(script, "#!/bin/sh\n{ echo \"$1\"; cat \"$1\"; echo; } >> \"" + log + "\"\n");
+            // One write per launch, so launches that overlap do not mix their lines.
+            File.WriteAllText(script, "#!/bin/sh\nprintf '%s\\n%s\\n' \"$1\" \"$(cat \"$1\")\" >> \"" + log + "\"\n");
             using (var chmod = System.Diagnostics.Process.Start("chmod", "+x \"" + script + "\""))
             {
                 chmod.WaitForExit();
