@@ -180,11 +180,12 @@ namespace Valnenix.PowerControls.Controls
 
     /// <summary>
     /// The top node of a tree ("Sources", "Targets"). Each store node added under it gets the
-    /// next store number as its Tag.
+    /// next store number as its Tag, from 1 (the programs show "Source 1" and keep open item
+    /// windows by a number of 1 or more).
     /// </summary>
     public class PowerControlsRootNode : ValnenixTreeNode
     {
-        private int myNextStoreIndex;
+        private int myNextStoreIndex = 1;
 
         public PowerControlsRootNode(string text, IListProvider listProvider)
             : base(text)

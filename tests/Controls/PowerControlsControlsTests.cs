@@ -103,7 +103,7 @@ namespace Valnenix.Tests.Controls
                     root.AddNode(store);
                     root.Expand();
 
-                    Assert.Equal(1, ((TreeNodeInfo)store.Tag).StoreIndex);
+                    Assert.Equal(2, ((TreeNodeInfo)store.Tag).StoreIndex);
                     Assert.Equal("second.bak", store.Name);
                     Assert.Equal("second.bak".Length, store.ImageIndex);
                     Assert.Equal(0, second.ChildRequests);
@@ -117,7 +117,7 @@ namespace Valnenix.Tests.Controls
 
                     StoreProvider provider = (StoreProvider)siteNode.ListProvider;
                     Assert.Same(site, provider.Shown);
-                    Assert.Equal(1, provider.StoreIndex);
+                    Assert.Equal(2, provider.StoreIndex);
                     Assert.Same(provider, siteNode.ListProvider);
 
                     siteNode.Expand();
