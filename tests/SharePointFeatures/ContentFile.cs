@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.IO.Compression;
 using System.Text;
 using Mono.Data.Sqlite;
 using Valnenix.Data.SharePoint;
@@ -11,7 +12,8 @@ namespace Valnenix.Tests.SharePointFeatures
     /// <summary>
     /// A stand-in content database file in a folder of its own: site collection /sites/team with
     /// its site /sites/team/projects; the library "Shared Documents" holds Budget.txt (versions
-    /// 1.0 and 2.0) and, in its folder "Reports", Minutes.txt; the list "Tasks" of the projects
+    /// 1.0 and 2.0) and, in its folder "Reports", Minutes.txt and the Word document Forecast.docx;
+    /// the list "Tasks" of the projects
     /// site holds two items, the first with two attachments.
     /// </summary>
     internal sealed class ContentFile : IDisposable
@@ -81,12 +83,44 @@ namespace Valnenix.Tests.SharePointFeatures
                 Item(c, DocumentsId, 2, 1, "Minutes.txt", "Document");
                 Version(c, DocumentsId, 2, 512, "2024-02-01 12:00:00", "carol", "carol", "minutes of the planning meeting", "Meeting minutes", null);
 
+                Item(c, DocumentsId, 3, 1, "Forecast.docx", "Document");
+                Version(c, DocumentsId, 3, 512, "2024-02-20 10:00:00", "carol", "carol", null, "Forecast", null);
+                Exec(c, "UPDATE ItemVersions SET Content = @p1 WHERE ListId = @p0 AND ItemId = 3", DocumentsId.ToString(),
+                     WordDocument("Quarterly forecast for the board"));
+
                 Item(c, TasksId, 1, 0, "1_.000", "Task");
                 Version(c, TasksId, 1, 512, "2024-02-15 08:30:00", "dave", "dave", null, "Write report", "Open");
                 Item(c, TasksId, 2, 0, "2_.000", "Task");
                 Version(c, TasksId, 2, 512, "2024-04-01 16:00:00", "erin", "erin", null, "Review budget", "Done");
                 Exec(c, "INSERT INTO Attachments VALUES (@p0, 1, 'notes.txt', @p1)", TasksId.ToString(), Encoding.UTF8.GetBytes("note one"));
                 Exec(c, "INSERT INTO Attachments VALUES (@p0, 1, 'plan.txt', @p1)", TasksId.ToString(), Encoding.UTF8.GetBytes("plan two"));
+            }
+        }
+
+        /// <summary>A Word document (Office Open XML) holding one paragraph.</summary>
+        private static byte[] WordDocument(string text)
+        {
+            using (var stream = new MemoryStream())
+            {
+                using (var zip = new ZipArchive(stream, ZipArchiveMode.Create, true))
+                {
+                    Entry(zip, "[Content_Types].xml",
+                          "<?xml version=\"1.0\" encoding=\"UTF-8\"?><Types xmlns=\"http://schemas.openxmlformats.org/package/2006/content-types\">" +
+                          "<Default Extension=\"xml\" ContentType=\"application/xml\"/><Override PartName=\"/word/document.xml\" " +
+                          "ContentType=\"application/vnd.openxmlformats-officedocument.wordprocessingml.document.main+xml\"/></Types>");
+                    Entry(zip, "word/document.xml",
+                          "<?xml version=\"1.0\" encoding=\"UTF-8\"?><w:document xmlns:w=\"http://schemas.openxmlformats.org/wordprocessingml/2006/main\">" +
+                          "<w:body><w:p><w:r><w:t>" + text + "</w:t></w:r></w:p></w:body></w:document>");
+                }
+                return stream.ToArray();
+            }
+        }
+
+        private static void Entry(ZipArchive zip, string name, string text)
+        {
+            using (var writer = new StreamWriter(zip.CreateEntry(name).Open(), new UTF8Encoding(false)))
+            {
+                writer.Write(text);
             }
         }
 

@@ -102,6 +102,7 @@ namespace Valnenix.Tests.SharePointFeatures
             // A document's text only with "properties and content".
             Assert.Empty(SearchStore(Criteria("planning")));
             Assert.Equal(new[] { "Minutes.txt" }, SearchStore(Criteria("planning", "", null, null, FieldsToSearch.PropertiesAndContentMultiple)));
+            Assert.Equal(new[] { "Forecast.docx" }, SearchStore(Criteria("board", "", null, null, FieldsToSearch.PropertiesAndContentSingle)));
         }
 
         [Fact]
