@@ -258,6 +258,44 @@ namespace Valnenix.Tests.SharePointSmallJobs
             }
         }
 
+        [Fact]
+        public void SaveLicensingInformationWritesEachSourceDatabasesNameAndGuid()
+        {
+            string savedDirectory = Settings.Default.LastSavedDatabaseGuidFileDirectory;
+            var manager = Valnenix.PowerControls.SharePoint.ProcessManager.SharePointProcessManager.GetInstance();
+            using (var source = new Valnenix.Tests.SharePoint.SourceDatabase())
+            {
+                // Opened before any window exists: the open reports back on the window's thread.
+                var store = Valnenix.Tests.SharePoint.Wait.ForOpen(() => manager.OpenSourceAsync(source.ConnectionString())).DataStore;
+                var mainForm = new SharePointMainForm(null, string.Empty, false, true);
+                try
+                {
+                    var tree = Field<Valnenix.Controls.ValnenixTreeView>(mainForm, "sourceTreeView");
+                    // What the open handler does once the licence checks have passed.
+                    typeof(SharePointMainForm).GetMethod("AddStoreToTree", Private).Invoke(mainForm, new object[] { tree, store, false });
+                    // The Sources root, right-clicked.
+                    typeof(Valnenix.Controls.ValnenixTreeView).GetField("myContextNode", Private).SetValue(tree, tree.Nodes[0]);
+
+                    string file = Path.Combine(source.Folder, "licensing.txt");
+                    WhenShown<Form>(dialog =>
+                    {
+                        All(dialog).OfType<ComboBox>().Single(c => c.Text == "ServerProperties.txt").Text = file;
+                        All(dialog).OfType<Button>().Single(b => b.Text.Replace("&", "") == "Save").PerformClick();
+                    }, mainForm);
+                    typeof(SharePointMainForm).GetMethod("SaveLicensingInformationForSources", Private).Invoke(mainForm, new object[] { tree });
+
+                    Assert.Equal("WSS_Content|{" + source.DatabaseGuid + "}", File.ReadAllText(file).Trim());
+                    Assert.Equal(source.Folder, Settings.Default.LastSavedDatabaseGuidFileDirectory);
+                }
+                finally
+                {
+                    mainForm.Dispose();
+                    manager.CloseAllStores();
+                    Settings.Default.LastSavedDatabaseGuidFileDirectory = savedDirectory;
+                }
+            }
+        }
+
         private static IEnumerable<Control> All(Control parent)
         {
             foreach (Control child in parent.Controls)
