@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using Valnenix.Controls;
 using Valnenix.PowerControls.SharePoint;
@@ -15,7 +16,39 @@ namespace Valnenix.Tests.SharePoint
     /// </summary>
     public sealed class DialogDriver : IDisposable
     {
-        private readonly Timer timer = new Timer { Interval = 100 };
+        private readonly System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
+        private readonly Control marshal = new Control();
+        private readonly SynchronizationContext previousContext = SynchronizationContext.Current;
+
+        /// <summary>
+        /// Posts to this thread through a control, as the program's UI thread does. (Mono's
+        /// WinForms context posts to the thread that made the first control, and the tests may
+        /// run on other threads.)
+        /// </summary>
+        private sealed class ThreadContext : SynchronizationContext
+        {
+            private readonly Control control;
+
+            public ThreadContext(Control control)
+            {
+                this.control = control;
+            }
+
+            public override void Post(SendOrPostCallback d, object state)
+            {
+                control.BeginInvoke(d, state);
+            }
+
+            public override void Send(SendOrPostCallback d, object state)
+            {
+                control.Invoke(d, state);
+            }
+
+            public override SynchronizationContext CreateCopy()
+            {
+                return this;
+            }
+        }
         private readonly string answerButton;
         private readonly HashSet<Form> handled = new HashSet<Form>();
         private readonly DateTime deadline = DateTime.Now.AddSeconds(60);
@@ -23,6 +56,9 @@ namespace Valnenix.Tests.SharePoint
         public DialogDriver(string answerButton = "skipButton")
         {
             this.answerButton = answerButton;
+            marshal.CreateControl();
+            IntPtr handle = marshal.Handle;
+            SynchronizationContext.SetSynchronizationContext(new ThreadContext(marshal));
             timer.Tick += Tick;
             timer.Start();
         }
@@ -32,6 +68,8 @@ namespace Valnenix.Tests.SharePoint
         public string Report { get; private set; }
 
         public bool TimedOut { get; private set; }
+
+        public int MessageBoxesShown { get; private set; }
 
         private void Tick(object sender, EventArgs e)
         {
@@ -55,7 +93,9 @@ namespace Valnenix.Tests.SharePoint
                 }
                 if (form.GetType().Name.Contains("MessageBox") && form.Visible && handled.Add(form))
                 {
-                    Button yes = AllControls(form).OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == "Yes");
+                    MessageBoxesShown++;
+                    Button yes = AllControls(form).OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == "Yes")
+                                 ?? AllControls(form).OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == "OK");
                     if (yes != null)
                     {
                         form.BeginInvoke((Action)(() => yes.PerformClick()));
@@ -89,6 +129,8 @@ namespace Valnenix.Tests.SharePoint
         {
             timer.Stop();
             timer.Dispose();
+            SynchronizationContext.SetSynchronizationContext(previousContext);
+            marshal.Dispose();
         }
     }
 }

@@ -344,8 +344,11 @@ namespace Valnenix.Data.SharePoint
     }
 
     /// <summary>A list or library of a site.</summary>
-    public class ContentList : SharePointList, IPowerControlsList
+    public class ContentList : SharePointList, IPowerControlsList, Valnenix.Controls.ISupportAsyncOperationInfo
     {
+        /// <summary>The operation that loads the grid rows.</summary>
+        public Valnenix.Controls.AsyncOperationInfo AsyncOperationInfo { get; set; }
+
         private readonly Dictionary<string, object> row;
         private readonly ItemRows gridRows = new ItemRows();
         private IEnumerator<ContentItem> itemWalk;
@@ -466,8 +469,11 @@ namespace Valnenix.Data.SharePoint
     }
 
     /// <summary>A folder of a list.</summary>
-    public class ContentFolder : SharePointFolder, IPowerControlsList
+    public class ContentFolder : SharePointFolder, IPowerControlsList, Valnenix.Controls.ISupportAsyncOperationInfo
     {
+        /// <summary>The operation that loads the grid rows.</summary>
+        public Valnenix.Controls.AsyncOperationInfo AsyncOperationInfo { get; set; }
+
         private readonly Dictionary<string, object> row;
         private readonly ItemRows gridRows = new ItemRows();
         private IEnumerator<ContentItem> itemWalk;
@@ -586,8 +592,11 @@ namespace Valnenix.Data.SharePoint
     /// An item or document of a list, in one of its versions (the current one unless it was
     /// taken from the item's versions). As a list it holds the item's versions.
     /// </summary>
-    public class ContentItem : SharePointItem, IPowerControlsList
+    public class ContentItem : SharePointItem, IPowerControlsList, Valnenix.Controls.ISupportAsyncOperationInfo
     {
+        /// <summary>The operation that loads the grid rows.</summary>
+        public Valnenix.Controls.AsyncOperationInfo AsyncOperationInfo { get; set; }
+
         private readonly Dictionary<string, object> row;
         private readonly Dictionary<string, object> version;
         private Dictionary<string, string> fields;
