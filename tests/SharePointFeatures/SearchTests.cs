@@ -97,6 +97,11 @@ namespace Valnenix.Tests.SharePointFeatures
             Assert.Equal(new[] { "2_.000" }, SearchStore(Criteria("budget", "Task")));
             // Limited to a created date range, by day.
             Assert.Equal(new[] { "Budget.txt" }, SearchStore(Criteria("budget", "", new DateTime(2024, 3, 5), new DateTime(2024, 3, 31))));
+            // Excluded words and the author.
+            Assert.Equal(new[] { "Budget.txt" }, SearchStore(new SharePointSearchCriteria("budget", "review", true, "", "", "", FieldsToSearch.PropertiesOnly,
+                                                                                          null, null, null, null, "", null, false, null)));
+            Assert.Equal(new[] { "Forecast.docx", "Minutes.txt" }, SearchStore(new SharePointSearchCriteria("", "", true, "CAROL", "", "", FieldsToSearch.PropertiesOnly,
+                                                                                                           null, null, null, null, "", null, false, null)));
             // Groups are alternatives; the words of a group must all be found.
             Assert.Equal(new[] { "1_.000", "Minutes.txt" }, SearchStore(Criteria("meeting minutes, write")));
             // A document's text only with "properties and content".
