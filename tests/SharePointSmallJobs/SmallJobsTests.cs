@@ -162,7 +162,8 @@ namespace Valnenix.Tests.SharePointSmallJobs
             string savedDirectory = Settings.Default.LastSavedDatabaseGuidFileDirectory;
             try
             {
-                // As the main form shows it when a database is refused (no licence here).
+                // As the main form sets up licensing and shows the box when a database is refused.
+                SharePointClmSecurity.Initialise(null, new MessageBoxProvider(), string.Empty);
                 using (var box = new ValnenixMessageBox("Access denied", "header", "message", SharePointClmSecurity.CheckIfShowBuyNowButton(), true, connection, MessageBoxIcon.Asterisk))
                 {
                     box.Show();
@@ -180,6 +181,15 @@ namespace Valnenix.Tests.SharePointSmallJobs
                     typeof(ValnenixMessageBox).GetMethod("saveFileDialog1_FileOk", Private).Invoke(box, new object[] { dialog, new System.ComponentModel.CancelEventArgs() });
                     Assert.Equal("WSS_Content|{" + connection.DatabaseGuid + "}", File.ReadAllText(file).Trim());
                     Assert.Equal(folder, Settings.Default.LastSavedDatabaseGuidFileDirectory);
+
+                    // Licence info: the licence dialog (no valid licence here); leaving it
+                    // unchanged closes the box without asking for a retry.
+                    string shown = null;
+                    WhenShown<Form>(licenceDialog => shown = licenceDialog.GetType().Name, box);
+                    Field<Button>(box, "licenseInfoButton").PerformClick();
+                    Assert.Equal("LicenseInformationForm", shown);
+                    Assert.Equal(DialogResult.Cancel, box.DialogResult);
+                    Assert.False(box.LicenseFileHasChanged);
                 }
             }
             finally
