@@ -191,6 +191,12 @@ namespace Valnenix.Tests.SharePointSmallJobs
                     Assert.Equal(DialogResult.Cancel, box.DialogResult);
                     Assert.False(box.LicenseFileHasChanged);
                 }
+                // Without a database there is no GUID to save.
+                using (var box = new ValnenixMessageBox("Licence", "header", "message", true, true, null, MessageBoxIcon.Hand))
+                {
+                    box.Show();
+                    Assert.False(Field<Button>(box, "buttonSaveGuid").Visible);
+                }
             }
             finally
             {
