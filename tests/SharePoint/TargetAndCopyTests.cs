@@ -173,6 +173,23 @@ namespace Valnenix.Tests.SharePoint
             Assert.Equal(new[] { "Policy (1).docx", "Policy.docx" }, ContentItems(copiedLibrary).Select(i => ((ContentItem)i).LeafName).OrderBy(n => n));
         }
 
+        [Fact]
+        public void ASiteIsCopiedIntoATargetSiteCollectionWithItsListsAndSubsites()
+        {
+            IPowerControlsDataStore sourceStore = OpenSource();
+            SharePointWSDataStore target = OpenTarget();
+            var hr = Child(sourceStore, PowerControlsObjectTypes.Sites, "HR");
+
+            // A whole site goes into the root site of the site collection chosen for it.
+            string report = Paste(hr, target);
+            Assert.Contains("All sites were copied.", report);
+            var root = target.GetChildren(PowerControlsObjectTypes.Sites).Single();
+            Assert.Equal(new[] { "Announcements", "Shared Documents" }, root.GetChildren(PowerControlsObjectTypes.Lists).Select(l => l.DisplayName));
+            var team = (ContentSite)root.GetChildren(PowerControlsObjectTypes.Sites).Single();
+            Assert.Equal("/sites/target/team", team.ServerRelativeUrl);
+            Assert.Equal("Projects", team.GetChildren(PowerControlsObjectTypes.Sites).Single().DisplayName);
+        }
+
         private static System.Collections.Generic.List<IPowerControlsObject> ContentItems(IPowerControlsObject container)
         {
             var items = new System.Collections.Generic.List<IPowerControlsObject>();
