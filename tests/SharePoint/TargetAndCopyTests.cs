@@ -129,6 +129,9 @@ namespace Valnenix.Tests.SharePoint
         [Fact]
         public void ListsFoldersAndItemsAreCopiedAndDuplicatesAnsweredAsChosen()
         {
+            // The duplicate question is asked only with this preference on (its default); another
+            // run may have left it off in the saved settings.
+            Valnenix.PowerControls.SharePoint.Properties.Settings.Default.CheckForDuplicates = true;
             IPowerControlsDataStore sourceStore = OpenSource();
             SharePointWSDataStore target = OpenTarget();
             var sourceSite = Child(sourceStore, PowerControlsObjectTypes.Sites, "HR");
