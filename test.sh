@@ -5,12 +5,14 @@ cd "$(dirname "$0")"
 dotnet build Valnenix.sln -nologo -v q
 runner="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 export MONO_IOMAP=all
+# Mono 6.8's JIT crashed natively (SIGSEGV) in about one run of three inside Unity's generic
+# member processors; without generic code sharing it didn't in any of 18 runs.
+export MONO_ENV_OPTIONS="-O=-gshared"
 # A crash of the Mono runtime itself aborts at once instead of waiting on a debugger backtrace.
 export MONO_DEBUG=no-gdb-backtrace
 log=$(mktemp)
-# Mono 6.8 has been seen to crash natively (SIGSEGV) now and then while Unity builds a container;
-# such a run, or one that hangs past the time limit, is run again (twice at most). A run that
-# ends with failed tests is not.
+# A run that the runtime still crashes, or that hangs past the time limit, is run again (twice at
+# most). A run that ends with failed tests is not.
 for attempt in 1 2 3; do
     status=0
     timeout 1200 xvfb-run -a mono "$runner" tests/bin/Debug/net48/Valnenix.Tests.dll -noshadow -parallel none > "$log" 2>&1 || status=$?
