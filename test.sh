@@ -5,9 +5,13 @@ cd "$(dirname "$0")"
 dotnet build Valnenix.sln -nologo -v q
 runner="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 export MONO_IOMAP=all
-# Mono 6.8's JIT crashed natively (SIGSEGV) in about one run of three inside Unity's generic
-# member processors; without generic code sharing it didn't in any of 18 runs.
+# Mono 6.8 frees, with an unloaded AppDomain, generic code that Unity first ran there, and the
+# next container built elsewhere crashed the runtime (SIGSEGV) in about one run of three; without
+# generic code sharing it didn't in any of 18 runs.
 export MONO_ENV_OPTIONS="-O=-gshared"
+# Each run keeps the programs' saved settings (user.config) in a folder of its own, so no earlier
+# or concurrent run changes what a test starts from.
+export XDG_DATA_HOME=$(mktemp -d)
 # A crash of the Mono runtime itself aborts at once instead of waiting on a debugger backtrace.
 export MONO_DEBUG=no-gdb-backtrace
 log=$(mktemp)

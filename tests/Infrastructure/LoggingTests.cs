@@ -41,6 +41,15 @@ namespace Valnenix.Tests.Infrastructure
             public ILog Log { get; private set; }
         }
 
+        // As the SQL program registers it: an injected log is the log of the type built.
+        private static IPcContainer InjectingContainer()
+        {
+            IPcContainer container = new PcContainer(new UnityContainer());
+            container.RegisterType<ILog, Logger>();
+            container.AddExtension(new LoggingExtension());
+            return container;
+        }
+
         private static void WriteEntries()
         {
             ILog log = LogManager.GetLogger(typeof(LoggingTests));
@@ -49,11 +58,7 @@ namespace Valnenix.Tests.Infrastructure
             log.ErrorFormat("{0} format without its argument");
             log.Info("info entry below the switch");
 
-            // As the SQL program registers it: an injected log is the log of the type built.
-            IPcContainer container = new PcContainer(new UnityContainer());
-            container.RegisterType<ILog, Logger>();
-            container.AddExtension(new LoggingExtension());
-            container.Resolve<Consumer>().Log.Error("injected entry");
+            InjectingContainer().Resolve<Consumer>().Log.Error("injected entry");
 
             Valnenix.Diagnostics.Logger.Close();
         }
@@ -64,6 +69,9 @@ namespace Valnenix.Tests.Infrastructure
             string directory = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "logs");
             string configFile = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".config");
             File.WriteAllText(configFile, string.Format(AppConfig, directory));
+            // Mono 6.8 frees, with an unloaded domain, the generic code Unity first ran there, and
+            // the next container of this domain crashes the runtime: it runs here first.
+            InjectingContainer().Resolve<Consumer>();
             var domain = AppDomain.CreateDomain("LoggingTests", null, new AppDomainSetup
             {
                 ApplicationBase = AppDomain.CurrentDomain.BaseDirectory,

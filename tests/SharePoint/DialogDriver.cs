@@ -56,6 +56,7 @@ namespace Valnenix.Tests.SharePoint
         public DialogDriver(string answerButton = "skipButton")
         {
             this.answerButton = answerButton;
+            WindowsFormsSynchronizationContext.AutoInstall = false;
             marshal.CreateControl();
             IntPtr handle = marshal.Handle;
             SynchronizationContext.SetSynchronizationContext(new ThreadContext(marshal));
@@ -129,6 +130,7 @@ namespace Valnenix.Tests.SharePoint
         {
             timer.Stop();
             timer.Dispose();
+            WindowsFormsSynchronizationContext.AutoInstall = true;
             SynchronizationContext.SetSynchronizationContext(previousContext);
             marshal.Dispose();
         }

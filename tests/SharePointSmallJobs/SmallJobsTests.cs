@@ -243,6 +243,7 @@ namespace Valnenix.Tests.SharePointSmallJobs
                 var parser = new CommandLineParser();
                 parser.ProcessCommandLineArguments(new[] { "-sourcefile", source.DataFile, "-sourcefile", source.LogFile, "-t", temp, "-a" });
 
+                using (new Valnenix.Tests.SharePoint.DialogDriver())
                 using (var mainForm = new SharePointMainForm(parser.SourceFiles, parser.TempPath, parser.AutoOpenSource, true))
                 {
                     // Nothing waits for the user: any window still open after a while is a failure.
