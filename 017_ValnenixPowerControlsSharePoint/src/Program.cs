@@ -151,7 +151,7 @@ namespace Valnenix.PowerControls.SharePoint
             Process currentProcess = Process.GetCurrentProcess();
             string currentProcessKey = GetProcessKey(currentProcess);
 
-            foreach (Process p in RunningCopies.GetProcessesByName(currentProcess.ProcessName))
+            foreach (Process p in Valnenix.General.RunningCopies.GetProcessesByName(currentProcess.ProcessName))
             {
                 string pKey = GetProcessKey(p);
 

@@ -147,7 +147,7 @@ namespace Valnenix.PowerControls.Sql
             // process name is not counted.
             string currentProductName = currentProcess.MainModule.FileVersionInfo.CompanyName + currentProcess.MainModule.FileVersionInfo.ProductName;
 
-            Process[] processes = RunningCopies.GetProcessesByName(currentProcess.ProcessName);
+            Process[] processes = Valnenix.General.RunningCopies.GetProcessesByName(currentProcess.ProcessName);
             Process aProcess = null;
             previousInstanceMainWindowHandle = IntPtr.Zero;
 

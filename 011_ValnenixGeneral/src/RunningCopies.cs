@@ -3,14 +3,14 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 
-namespace Valnenix.PowerControls.Sql
+namespace Valnenix.General
 {
     /// <summary>
     /// The processes of a program by its process name. Under Mono another copy of a program is
     /// named after the runtime ("mono-sgen"), so copies are also found by the program file that
     /// the runtime was started with (/proc/&lt;id&gt;/cmdline).
     /// </summary>
-    internal static class RunningCopies
+    public static class RunningCopies
     {
         public static Process[] GetProcessesByName(string processName)
         {
