@@ -52,8 +52,9 @@ namespace Valnenix.Tests.SqlProgram
                 var table = source.GetChildren(PowerControlsObjectTypes.None).Cast<DatabaseTable>().First();
                 var target = Path.Combine(fixture.Folder, "no such folder", "table.csv");
                 var status = SqlProcessStatus.Success;
-                SqlFixture.RunWithReport(() => status = SqlProcessManager.ExportObject(table, new PowerControlsFile(target), new SQLCopyDataOptions(), null));
+                var report = SqlFixture.RunWithReport(() => status = SqlProcessManager.ExportObject(table, new PowerControlsFile(target), new SQLCopyDataOptions(), null));
                 Assert.Equal(SqlProcessStatus.CriticalError, status);
+                Assert.Contains("A critical error stopped the process.", report);
                 Assert.False(File.Exists(target));
             }
             finally

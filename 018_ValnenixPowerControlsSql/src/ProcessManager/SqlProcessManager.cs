@@ -756,7 +756,7 @@ namespace Valnenix.PowerControls.Sql.ProcessManager
             catch (Exception e)
             {
                 ReportFailure(func, e.Message);
-                processErrorStatus = SqlProcessStatus.CriticalError;
+                processProvider_ProcessCompleted(this, new ProcessCompletedArgs(opInfo, false, e));
                 RaiseProcessItemsCompleted(opInfo, e, false);
             }
             finally
@@ -841,7 +841,7 @@ namespace Valnenix.PowerControls.Sql.ProcessManager
             catch (Exception e)
             {
                 ReportFailure(func, e.Message);
-                processErrorStatus = SqlProcessStatus.CriticalError;
+                processProvider_ProcessCompleted(this, new ProcessCompletedArgs(opInfo, false, e));
                 RaiseProcessItemsCompleted(opInfo, e, false);
             }
             finally
