@@ -19,7 +19,7 @@ log=$(mktemp)
 # most). A run that ends with failed tests is not.
 for attempt in 1 2 3; do
     status=0
-    timeout 1200 xvfb-run -a mono "$runner" tests/bin/Debug/net48/Valnenix.Tests.dll -noshadow -parallel none > "$log" 2>&1 || status=$?
+    timeout 300 xvfb-run -a mono "$runner" tests/bin/Debug/net48/Valnenix.Tests.dll -noshadow -parallel none > "$log" 2>&1 || status=$?
     cat "$log"
     if [ "$status" -lt 124 ]; then break; fi
     echo "test runner ended abnormally (exit $status); running the tests again"
