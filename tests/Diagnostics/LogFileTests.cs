@@ -24,7 +24,7 @@ namespace Valnenix.Tests.Diagnostics
     <trace autoflush=""true"">
       <listeners>
         <clear />
-        <add name=""logfile"" type=""Valnenix.Diagnostics.ValnenixLogTraceListener, Valnenix.Diagnostics"" initializeData=""LogTest"" />
+        <add name=""logfile"" type=""Valnenix.Diagnostics.ValnenixLogTraceListener, Valnenix.Diagnostics"" initializeData=""{1}"" />
       </listeners>
     </trace>
   </system.diagnostics>
@@ -38,20 +38,23 @@ namespace Valnenix.Tests.Diagnostics
             Logger.Close();
         }
 
-        [Fact]
-        public void LoggerWritesDailyLogFileAndRecordsFailures()
+        /// <summary>
+        /// Runs the entries in a domain of their own, configured as above with the log file named
+        /// logName, and gives the lines of today's log file.
+        /// </summary>
+        internal static string[] WriteInConfiguredDomain(string logName, CrossAppDomainDelegate writeEntries)
         {
             string directory = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "logs");
             string configFile = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".config");
-            File.WriteAllText(configFile, string.Format(AppConfig, directory));
-            var domain = AppDomain.CreateDomain("LogFileTests", null, new AppDomainSetup
+            File.WriteAllText(configFile, string.Format(AppConfig, directory, logName));
+            var domain = AppDomain.CreateDomain(logName, null, new AppDomainSetup
             {
                 ApplicationBase = AppDomain.CurrentDomain.BaseDirectory,
                 ConfigurationFile = configFile
             });
             try
             {
-                domain.DoCallBack(WriteEntries);
+                domain.DoCallBack(writeEntries);
             }
             finally
             {
@@ -59,9 +62,16 @@ namespace Valnenix.Tests.Diagnostics
                 File.Delete(configFile);
             }
 
-            string logFile = Path.Combine(directory, "LogTest_" + DateTime.Now.ToString("yyyyMMdd") + ".txt");
+            string logFile = Path.Combine(directory, logName + "_" + DateTime.Now.ToString("yyyyMMdd") + ".txt");
             string[] lines = File.ReadAllLines(logFile);
             Directory.Delete(Path.GetDirectoryName(directory), true);
+            return lines;
+        }
+
+        [Fact]
+        public void LoggerWritesDailyLogFileAndRecordsFailures()
+        {
+            string[] lines = WriteInConfiguredDomain("LogTest", WriteEntries);
             Assert.Contains(lines, l => l.EndsWith("\twarning entry"));
             Assert.Contains(lines, l => l.EndsWith("\tFAILURE::failure entry"));
             Assert.DoesNotContain(lines, l => l.Contains("verbose entry"));
