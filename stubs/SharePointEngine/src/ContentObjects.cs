@@ -328,7 +328,7 @@ namespace Valnenix.Data.SharePoint
         }
     }
 
-    /// <summary>Shared behaviour of lists and folders: the items directly in them, walked or shown in the grid.</summary>
+    /// <summary>What the content objects and the store share about logins.</summary>
     internal static class ContentObjectBase
     {
         /// <summary>The claims type of a login in claims encoding ("i:0#.w|domain\\user" gives "i:0#.w"), else empty.</summary>
