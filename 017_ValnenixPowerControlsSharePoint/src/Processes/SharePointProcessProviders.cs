@@ -110,7 +110,7 @@ namespace Valnenix.PowerControls.Types.SharePoint
         }
     }
 
-    /// <summary>Walks source objects: the store they belong to, their items with every version.</summary>
+    /// <summary>Source objects: the objects a process is given and the store they belong to.</summary>
     internal static class SharePointContentWalker
     {
         public static ContentDatabaseStore StoreOf(IPowerControlsObject pcObject)
@@ -133,28 +133,6 @@ namespace Valnenix.PowerControls.Types.SharePoint
             }
             var single = source as IPowerControlsObject;
             return single == null ? new List<IPowerControlsObject>() : new List<IPowerControlsObject> { single };
-        }
-
-        /// <summary>The items directly in a container.</summary>
-        public static List<IPowerControlsObject> Items(IPowerControlsObject container)
-        {
-            var items = new List<IPowerControlsObject>();
-            try
-            {
-                IPowerControlsObject item;
-                if (container.GetFirstItem(out item, false))
-                {
-                    do
-                    {
-                        items.Add(item);
-                    } while (container.GetNextItem(out item));
-                }
-            }
-            finally
-            {
-                container.CloseItemGet();
-            }
-            return items;
         }
     }
 
@@ -235,7 +213,7 @@ namespace Valnenix.PowerControls.Types.SharePoint
                     counts.NumberOfHiddenItems++;
                     return;
             }
-            foreach (IPowerControlsObject item in SharePointContentWalker.Items(pcObject))
+            foreach (IPowerControlsObject item in SharePointSearcher.GetDirectItems(pcObject))
             {
                 CountObject(item, counts);
             }
@@ -438,7 +416,7 @@ namespace Valnenix.PowerControls.Types.SharePoint
         /// <summary>The items and folders of a source list or folder into a folder of the target list.</summary>
         private void CopyContents(IPowerControlsObject sourceContainer, ContentList targetList, int targetFolderId)
         {
-            foreach (IPowerControlsObject item in SharePointContentWalker.Items(sourceContainer))
+            foreach (IPowerControlsObject item in SharePointSearcher.GetDirectItems(sourceContainer))
             {
                 if (Canceled) return;
                 CopyItem((ContentItem)item, targetList, targetFolderId);
@@ -538,7 +516,7 @@ namespace Valnenix.PowerControls.Types.SharePoint
             }
             else if (source is ContentFolder || source is ContentList)
             {
-                foreach (IPowerControlsObject item in SharePointContentWalker.Items(source))
+                foreach (IPowerControlsObject item in SharePointSearcher.GetDirectItems(source))
                 {
                     if (Canceled) return;
                     ExportItem((ContentItem)item, root, options);

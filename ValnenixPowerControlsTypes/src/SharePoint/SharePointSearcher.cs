@@ -141,7 +141,8 @@ namespace Valnenix.PowerControls.Types.SharePoint
             }
         }
 
-        private static List<IPowerControlsObject> GetDirectItems(IPowerControlsObject container)
+        /// <summary>The items directly in a container, walked through its item walk.</summary>
+        public static List<IPowerControlsObject> GetDirectItems(IPowerControlsObject container)
         {
             var items = new List<IPowerControlsObject>();
             try
