@@ -65,14 +65,6 @@ namespace Valnenix.PowerControls.Types
             set { counts[type] = value; }
         }
 
-        /// <summary>
-        /// Sum of the counts of all types.
-        /// </summary>
-        public int Total
-        {
-            get { return counts.Values.Sum(); }
-        }
-
         public void Reset()
         {
             counts.Clear();

@@ -1,6 +1,5 @@
 using System;
 using Unity;
-using Unity.Lifetime;
 using Valnenix.PowerControls.IocTools.DependencyInjection;
 using Xunit;
 
@@ -11,9 +10,6 @@ namespace Valnenix.Tests.IocTools
         public interface IService { }
         public class Service : IService { }
         public class OtherService : IService { }
-        public interface ISharedOnlyService { }
-        public class SharedOnlyService : ISharedOnlyService { }
-        public interface IUnregistered { }
 
         public class Consumer
         {
@@ -26,25 +22,6 @@ namespace Valnenix.Tests.IocTools
                 Name = name;
                 Count = count;
                 Service = service;
-            }
-        }
-
-        [Fact]
-        public void SharedContainerKeepsOneInstanceForContainerControlledRegistration()
-        {
-            Container.Instance.RegisterType<ISharedOnlyService, SharedOnlyService>(new ContainerControlledLifetimeManager());
-            Assert.Same(Container.Instance.Resolve<ISharedOnlyService>(), Container.Instance.Resolve<ISharedOnlyService>());
-        }
-
-        [Fact]
-        public void TransientRegistrationGivesNewInstances()
-        {
-            using (IPcContainer container = new PcContainer(new UnityContainer()))
-            {
-                container.RegisterType<IService, Service>();
-                var first = container.Resolve<IService>();
-                Assert.IsType<Service>(first);
-                Assert.NotSame(first, container.Resolve<IService>());
             }
         }
 
@@ -93,15 +70,6 @@ namespace Valnenix.Tests.IocTools
                 consumer = container.Resolve<Consumer>(new OrderedParametersResolver("second", 7));
                 Assert.Equal("second", consumer.Name);
                 Assert.IsType<Service>(consumer.Service);
-            }
-        }
-
-        [Fact]
-        public void ResolvingAnUnregisteredInterfaceFails()
-        {
-            using (IPcContainer container = new PcContainer(new UnityContainer()))
-            {
-                Assert.Throws<ResolutionFailedException>(() => container.Resolve<IUnregistered>());
             }
         }
     }

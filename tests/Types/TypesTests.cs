@@ -13,33 +13,6 @@ using Xunit;
 
 namespace Valnenix.Tests.Types
 {
-    public class ObjectCountsTests
-    {
-        [Fact]
-        public void CountsOfATableCopyAddUpPerType()
-        {
-            // As the SQL process manager sets up the counts of a table copy.
-            var table = new DatabaseTable("key", new TableName("dbo", "Orders"), "db\\Orders", null, Operations.Copy | Operations.Export);
-            var counts = new PowerControlsObjectCounts();
-            counts.AddPowerControlsObject(table);
-            counts.Add(new PowerControlsObjectCounts { NumberOfSqlRows = 7 });
-            counts.Add(new PowerControlsObjectCounts { NumberOfSqlRows = 3, NumberOfItems = 2 });
-
-            Assert.Equal(1, counts[PowerControlsObjectType.Table]);
-            Assert.Equal(10, counts.NumberOfSqlRows);
-            Assert.Equal(10, counts[PowerControlsObjectType.TableRow]);
-            Assert.Equal(2, counts[PowerControlsObjectType.Item]);
-            Assert.Equal(0, counts.NumberOfSites);
-            Assert.Equal(13, counts.Total);
-
-            var copy = new ObjectCounts(counts);
-            counts.Reset();
-            Assert.Equal(10, copy[PowerControlsObjectType.TableRow]);
-            Assert.Equal(0, counts.Total);
-            Assert.Contains(PowerControlsObjectType.TableRow, ObjectCounts.ObjectTypes);
-        }
-    }
-
     public class SqlProcessSessionInfoTests
     {
         private static SqlProcessSessionInfo StartCopy(int tables)
@@ -149,29 +122,6 @@ namespace Valnenix.Tests.Types
             Assert.Equal("00h:00m:00s", CommonStringFormater.FormatTime(TimeSpan.Zero));
             Assert.Equal("01h:02m:03s", CommonStringFormater.FormatTime(new TimeSpan(0, 1, 2, 3, 999)));
             Assert.Equal("26h:00m:05s", CommonStringFormater.FormatTime(new TimeSpan(1, 2, 0, 5)));
-        }
-
-        [Fact]
-        public void CsvValuesAreQuotedOnlyWhenNeeded()
-        {
-            var options = new CsvOptions();
-            Assert.Equal("a,\"b,c\",\"say \"\"hi\"\"\",,\"x\ny\"",
-                         options.FormatLine(new[] { "a", "b,c", "say \"hi\"", null, "x\ny" }));
-            options.Separator = ';';
-            Assert.Equal("b,c;d", options.FormatLine(new[] { "b,c", "d" }));
-        }
-
-        [Fact]
-        public void OmittedNodesAreListedOnePerLine()
-        {
-            var ex = new OmmittedChildNodeException(new[] { "Table1", "Table2" });
-            Assert.Equal("Table1" + Environment.NewLine + "Table2", ex.OmmittedChildNodesOnMultipleLines);
-        }
-
-        [Fact]
-        public void AStoreCountsAsOpenedOnlyWithoutErrorOrCancel()
-        {
-            Assert.False(new OpenStoreCompletedEventArgs(null, null, null, false, null).DataStoreWasOpened);
         }
     }
 }

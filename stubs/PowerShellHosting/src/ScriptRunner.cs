@@ -205,7 +205,7 @@ namespace System.Management.Automation
             string database = Text(bound, "Database") ?? store.FirstDatabase();
             if (database == null || !store.HasDatabase(database))
                 return Fail("Couldn't find database '" + database + "'.");
-            if (!CheckAliasAndArchive(alias, bound))
+            if (!CheckAliasAndArchive(alias, bound, recipient))
                 return null;
             recipient.SetAttributeValue("mailbox", "true");
             recipient.SetAttributeValue("alias", alias);
@@ -295,9 +295,11 @@ namespace System.Management.Automation
             store.AddPermission((string)mailbox.Attribute("alias") ?? identity, user, String.Join(",", rightList), bound.ContainsKey("Deny"));
         }
 
-        private bool CheckAliasAndArchive(string alias, Dictionary<string, object> bound)
+        /// <param name="enabled">the recipient being enabled, whose own names don't count as used</param>
+        private bool CheckAliasAndArchive(string alias, Dictionary<string, object> bound, XElement enabled = null)
         {
-            if (alias != null && store.FindRecipient(alias) != null)
+            XElement user = alias == null ? null : store.FindRecipient(alias);
+            if (user != null && user != enabled)
             {
                 Fail("The alias '" + alias + "' is already being used.");
                 return false;

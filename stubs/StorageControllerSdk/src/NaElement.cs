@@ -64,11 +64,6 @@ namespace NetApp.Manage
             return myContent;
         }
 
-        public void SetContent(string content)
-        {
-            myContent = content;
-        }
-
         public List<NaElement> GetChildren()
         {
             return new List<NaElement>(myChildren);
