@@ -12,17 +12,19 @@ using Valnenix.PowerControls.SharePoint;
 using Valnenix.PowerControls.SharePoint.ProcessManager;
 using Valnenix.PowerControls.SharePoint.Properties;
 using Valnenix.PowerControls.SharePoint.RBS.Framework.RBSCommon;
+using Valnenix.PowerControls.Types;
 using Valnenix.PowerControls.Types.EventArguments;
 using Valnenix.Tests.SharePoint;
+using ItemViewsTests = Valnenix.Tests.SharePointFeatures.ItemViewsTests;
 using Xunit;
 using PCSPBrandConfig = Valnenix.Branding.PCSPBrandConfig;
 
 namespace Valnenix.Tests.SharePointSmallJobs
 {
     /// <summary>
-    /// Issue 21: the main form's help requests and its remote blob storage configuration step
-    /// (RBSConfiguration with RBSConfiguratorUIHelper), which runs when an opened store keeps
-    /// content in blob storage providers.
+    /// Issue 21: the main form's help requests. Issue 31: its remote blob storage configuration
+    /// step (RBSConfiguration with RBSConfiguratorUIHelper) on a content database whose documents
+    /// are kept in a FILESTREAM blob store, and the blob read errors of the open-item window.
     /// </summary>
     [Collection("StringExpander")]
     public class RbsAndHelpTests : IDisposable
@@ -32,12 +34,30 @@ namespace Valnenix.Tests.SharePointSmallJobs
         private readonly string folder = Path.Combine(Path.GetTempPath(), "ValnenixSpRbs_" + Guid.NewGuid().ToString("N"));
         private readonly List<string> pages = new List<string>();
         private readonly SharePointMainForm mainForm;
-        private readonly List<RbsStore> stores = new List<RbsStore>();
+        private readonly List<IPowerControlsDataStore> stores = new List<IPowerControlsDataStore>();
+        private readonly string dataFile;
+        private readonly string container;
 
         public RbsAndHelpTests()
         {
             StringExpander.Init(PCSPBrandConfig.BrandResourceWrapper.BrandSpecific.TokenProvider);
             Directory.CreateDirectory(folder);
+            container = Path.Combine(folder, "container");
+            Directory.CreateDirectory(container);
+            dataFile = Path.Combine(folder, "WSS_Content.mdf");
+            var day = new DateTime(2024, 3, 1, 9, 0, 0, DateTimeKind.Utc);
+            using (var file = new ContentFile(dataFile, "WSS_Content", Guid.NewGuid()))
+            {
+                Guid library = file.AddList(file.AddSiteCollection("/sites/hr", "HR"), "Shared Documents", 101, "Shared Documents");
+                ContentDatabaseSchema.Execute(file.Connection, "INSERT INTO RbsBlobStores (Name, Provider, ConfigurationIds) VALUES ('FilestreamStore', 'Filestream', 'FileStreamContainers')");
+                foreach (string name in new[] { "Policy.docx", "Gone.docx" })
+                {
+                    int item = file.AddItem(library, 0, name, "Document", "anna", day, ContentFile.Version(1, day, "anna", null));
+                    ContentDatabaseSchema.Execute(file.Connection, "INSERT INTO RbsBlobs (ListId, ItemId, UIVersion, BlobStore, BlobId) VALUES (@p0, @p1, 512, 'FilestreamStore', @p2)",
+                                                  library.ToString(), item, name + ".blob");
+                }
+            }
+            File.WriteAllText(Path.Combine(container, "Policy.docx.blob"), "policy text");
             mainForm = new SharePointMainForm(null, string.Empty, false, true);
             // The factory's provider, with a launcher that records the page instead of opening it.
             typeof(SharePointMainForm).GetField("helpProvider", Private).SetValue(mainForm,
@@ -47,8 +67,9 @@ namespace Valnenix.Tests.SharePointSmallJobs
         public void Dispose()
         {
             mainForm.Dispose();
+            RBSCommonSupport.ClearCommandLineOptions();
             foreach (var store in stores)
-                store.Database.Dispose();
+                store.Dispose();
             Directory.Delete(folder, true);
         }
 
@@ -67,25 +88,10 @@ namespace Valnenix.Tests.SharePointSmallJobs
             }
         }
 
-        /// <summary>An opened content database whose blob storage providers answer as the test scripts them.</summary>
-        private sealed class RbsStore : ContentDatabaseStore, IRBSDataStore
-        {
-            public RbsStore(string path) : base(new ContentDatabase(ContentDatabaseSchema.Open(path, true), false), path, new[] { path })
-            {
-            }
-
-            public Func<IRBSConfiguratorUIHelper, RBSCommonSupport.RBSConfigurationResult> Configure { get; set; }
-
-            public int Calls { get; private set; }
-
-            public RBSCommonSupport.RBSConfigurationResult ConfigureRBSProviders(IRBSConfiguratorUIHelper uiHelper)
-            {
-                Calls++;
-                return Configure(uiHelper);
-            }
-        }
-
-        /// <summary>Answers the message boxes the program shows with the given buttons, in order, and keeps their texts.</summary>
+        /// <summary>
+        /// Answers the message boxes the program shows with the given buttons, in order, and keeps
+        /// their texts; closes a licence message, keeping its caption.
+        /// </summary>
         private sealed class MessageBoxAnswers : IDisposable
         {
             private readonly Timer timer = new Timer { Interval = 100 };
@@ -96,10 +102,16 @@ namespace Valnenix.Tests.SharePointSmallJobs
                 this.answers = new Queue<string>(answers);
                 timer.Tick += (s, e) =>
                 {
-                    var box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.Tag == null && f.GetType().Name == "MessageBoxForm");
+                    var box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.Tag == null && (f.GetType().Name == "MessageBoxForm" || f is ValnenixMessageBox));
                     if (box == null)
                         return;
                     box.Tag = "answered";
+                    if (box is ValnenixMessageBox)
+                    {
+                        Texts.Add(box.Text);
+                        box.Close();
+                        return;
+                    }
                     Texts.Add(box.Text + ": " + box.GetType().GetField("msgbox_text", Private).GetValue(box));
                     string answer = this.answers.Dequeue();
                     AllControls(box).OfType<Button>().First(b => b.Text.Replace("&", "") == answer).PerformClick();
@@ -126,14 +138,15 @@ namespace Valnenix.Tests.SharePointSmallJobs
             }
         }
 
-        private RbsStore OpenedStore(out OpenStoreCompletedEventArgs opened)
+        /// <summary>Opens the content database through the program's store factory.</summary>
+        private OpenStoreCompletedEventArgs Open()
         {
-            string path = Path.Combine(folder, "WSS_Content.mdf");
-            if (!File.Exists(path))
-                using (new ContentFile(path, "WSS_Content", Guid.NewGuid())) { }
-            var store = new RbsStore(path);
-            opened = new OpenStoreCompletedEventArgs(store, new SPSqlLibConnectionStringBuilder { PrimaryFile = path }, null, false, null);
-            return store;
+            var csb = new SPSqlLibConnectionStringBuilder();
+            csb.AddBackupFiles(new List<string> { dataFile });
+            csb.PrimaryFile = dataFile;
+            IPowerControlsDataStore store = new DataStoreFactory().Open(csb);
+            stores.Add(store);
+            return new OpenStoreCompletedEventArgs(store, csb, null, false, null);
         }
 
         private bool RBSConfiguration(OpenStoreCompletedEventArgs opened)
@@ -157,91 +170,60 @@ namespace Valnenix.Tests.SharePointSmallJobs
         }
 
         [Fact]
-        public void ProvidersGetTheirHelpPagesAndMessagesAndTheUsersAnswersDecideTheOpen()
+        public void TheFilestreamContainerComesFromTheCommandLineElseTheSettingsAndIsCheckedBeforeTheProvidersLicence()
         {
-            OpenStoreCompletedEventArgs opened;
-            RbsStore store = OpenedStore(out opened);
-            stores.Add(store);
-            using (var boxes = new MessageBoxAnswers("OK", "Yes", "No", "OK", "Yes"))
+            OpenStoreCompletedEventArgs opened = Open();
+            Assert.True(opened.DataStore.HasRbsProviders);
+            var settings = Settings.Default;
+            var saved = settings.FileStreamContainers;
+            string missing = Path.Combine(folder, "missing");
+            settings.FileStreamContainers = new StringCollection { missing };
+            try
             {
-                // Configured: help for each provider it names, an unreadable container reported.
-                store.Configure = helper =>
+                using (var boxes = new MessageBoxAnswers("OK", "Yes"))
                 {
-                    foreach (var provider in new[] { "StoragePointRBS", "Filestream", "StorSimpleBlobStore", "SomeOtherProvider" })
-                        helper.DisplayHelp(provider);
-                    helper.FileStream_DisplayInvalidContainer("/data/fs/container", 4);
-                    Assert.True(helper.ContinueOpeningWithUnsupportedProviders(new List<string> { "LegacyA", "LegacyB" }));
-                    return RBSCommonSupport.RBSConfigurationResult.OK;
-                };
-                Assert.True(RBSConfiguration(opened));
-                Assert.Equal(new[] { Page(1007), Page(1008), Page(1006), Page(1000) }, pages);
-                Assert.All(pages, page => Assert.True(File.Exists(page)));
-                Assert.Contains("/data/fs/container", boxes.Texts[0]);
-                Assert.Contains(StringExpander.ExpandTokenisedString(Resources.STR_RBS_ERR_FILESTREAM_GUIDMISMATCH), boxes.Texts[0]);
-                Assert.Contains("LegacyA, LegacyB", boxes.Texts[1]);
+                    // -rbs first: the container is there, so the provider's licence check runs, and refuses.
+                    new CommandLineParser().ProcessCommandLineArguments(new[] { "-sourcefile", dataFile, "-rbs", "FileStreamContainers=" + container });
+                    Assert.False(RBSConfiguration(opened));
+                    Assert.Equal(new[] { StringExpander.ExpandTokenisedString(Resources.STR_LIC_CAPTION_LICENSE_ERROR) }, boxes.Texts);
 
-                // Not configured: No asks again, and a cancel then stops the open.
-                int calls = store.Calls;
-                store.Configure = helper => store.Calls == calls + 1 ? RBSCommonSupport.RBSConfigurationResult.Resumable : RBSCommonSupport.RBSConfigurationResult.UserCanceled;
-                Assert.False(RBSConfiguration(opened));
-                Assert.Equal(calls + 2, store.Calls);
-                Assert.Contains(opened.ConnectionString["Primary File"].ToString(), boxes.Texts[2]);
-
-                // Providers the program can't read: a warning naming the database, and the store opens.
-                store.Configure = helper => { throw new ERBSUnsupportedProviders("LegacyC"); };
-                Assert.True(RBSConfiguration(opened));
-                Assert.Contains(opened.ConnectionString["Primary File"].ToString(), boxes.Texts[3]);
-
-                // Not configured, Yes: opened anyway.
-                store.Configure = helper => RBSCommonSupport.RBSConfigurationResult.Resumable;
-                Assert.True(RBSConfiguration(opened));
-                Assert.Equal(5, boxes.Texts.Count);
+                    // Else the settings: a missing container is reported, and the database may be opened without it.
+                    RBSCommonSupport.ClearCommandLineOptions();
+                    Assert.True(RBSConfiguration(opened));
+                    Assert.Equal(3, boxes.Texts.Count);
+                    Assert.Contains(string.Format(StringExpander.ExpandTokenisedString(Resources.STR_PROMPT_INVALIDRBSFILE), missing,
+                                                  StringExpander.ExpandTokenisedString(Resources.STR_RBS_ERR_FILESTREAM_IOERROR)), boxes.Texts[1]);
+                    Assert.Contains(dataFile, boxes.Texts[2]);
+                }
+            }
+            finally
+            {
+                settings.FileStreamContainers = saved;
             }
         }
 
         [Fact]
-        public void ProviderConfigurationIsKeptInTheSettingsByName()
+        public void ADocumentIsReadFromItsContainerAndAMissingBlobIsReportedWhenOpened()
         {
-            OpenStoreCompletedEventArgs opened;
-            RbsStore store = OpenedStore(out opened);
-            stores.Add(store);
-            var settings = Settings.Default;
-            var savedList = settings.SearchGeolocation;
-            bool savedFlag = settings.CheckPrincipals;
+            OpenStoreCompletedEventArgs opened = Open();
+            var store = (ContentDatabaseStore)opened.DataStore;
+            var policy = (ContentItem)ItemViewsTests.FindItem(store, "Policy.docx");
+            var gone = ItemViewsTests.FindItem(store, "Gone.docx");
+            string caption = StringExpander.ExpandTokenisedString(Resources.STR_OPEN_FILE_ERROR_CAPTION);
+            using (var boxes = new MessageBoxAnswers("OK", "OK"))
+            using (var form = new SharePointOpenItemForm(gone, 1, new ImageList(), true, "{0} {1}", new HelpProviderFactory().Create()))
             {
-                store.Configure = helper =>
-                {
-                    // Unknown names are refused, as are values missing.
-                    Assert.Null(helper.GetConfigurationData("NoSuchProviderSetting"));
-                    Assert.False(helper.SetConfigurationData("NoSuchProviderSetting", new[] { "x" }));
-                    Assert.Throws<ArgumentException>(() => helper.SetConfigurationData("SearchGeolocation", null));
+                form.Show();
+                var openFileStream = (ToolStripMenuItem)typeof(SharePointOpenItemForm).GetField("openFileStreamToolStripMenuItem", Private).GetValue(form);
+                // Before the blob store is set up its provider can't be started.
+                openFileStream.PerformClick();
+                Assert.Equal(caption + ": " + StringExpander.ExpandTokenisedString(Resources.STR_RBS_INITIALISATIONFAILURE), boxes.Texts.Single());
 
-                    // A list is replaced in place and saved; a flag takes a parsable value only.
-                    Assert.True(helper.SetConfigurationData("SearchGeolocation", new[] { "/data/fs1", "/data/fs2" }));
-                    Assert.True(helper.SetConfigurationData("CheckPrincipals", new[] { (!savedFlag).ToString() }));
-                    Assert.True(helper.SetConfigurationData("CheckPrincipals", new[] { "not a flag" }));
-                    return RBSCommonSupport.RBSConfigurationResult.OK;
-                };
-                try
-                {
-                    Assert.True(RBSConfiguration(opened));
-                    settings.Reload();
-                    Assert.Equal(new[] { "/data/fs1", "/data/fs2" }, settings.SearchGeolocation.Cast<string>());
-                    Assert.Equal(!savedFlag, settings.CheckPrincipals);
-                    store.Configure = helper =>
-                    {
-                        Assert.Equal(new[] { "/data/fs1", "/data/fs2" }, helper.GetConfigurationData("SearchGeolocation"));
-                        Assert.Equal(new[] { (!savedFlag).ToString() }, helper.GetConfigurationData("CheckPrincipals"));
-                        return RBSCommonSupport.RBSConfigurationResult.OK;
-                    };
-                    Assert.True(RBSConfiguration(opened));
-                }
-                finally
-                {
-                    settings.SearchGeolocation = savedList;
-                    settings.CheckPrincipals = savedFlag;
-                    settings.Save();
-                }
+                // Set up as after the provider's licence check.
+                store.UseRbsBlobStore("FilestreamStore", new[] { container });
+                Assert.Equal("policy text", System.Text.Encoding.UTF8.GetString(policy.Content));
+                openFileStream.PerformClick();
+                Assert.Equal(caption + ": " + StringExpander.ExpandTokenisedString(Resources.STR_MISSING_FILESTREAM_FILE), boxes.Texts[1]);
             }
         }
     }

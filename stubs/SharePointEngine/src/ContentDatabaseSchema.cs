@@ -23,6 +23,7 @@ namespace Valnenix.Data.SharePoint
     /// content of that version; the highest is the current version.</item>
     /// <item>FieldValues: the field values of each version.</item>
     /// <item>Attachments: attachments of list items.</item>
+    /// <item>RbsBlobStores, RbsBlobs: remote blob storage (RemoteBlobStorage.cs).</item>
     /// </list>
     /// </summary>
     public static class ContentDatabaseSchema
@@ -37,6 +38,8 @@ CREATE TABLE IF NOT EXISTS Items (ListId TEXT NOT NULL, Id INTEGER NOT NULL, Fol
 CREATE TABLE IF NOT EXISTS ItemVersions (ListId TEXT NOT NULL, ItemId INTEGER NOT NULL, UIVersion INTEGER NOT NULL, Created TEXT NOT NULL, Modified TEXT NOT NULL, Author TEXT, Editor TEXT, Content BLOB, PRIMARY KEY (ListId, ItemId, UIVersion));
 CREATE TABLE IF NOT EXISTS FieldValues (ListId TEXT NOT NULL, ItemId INTEGER NOT NULL, UIVersion INTEGER NOT NULL, FieldName TEXT NOT NULL, Value TEXT, PRIMARY KEY (ListId, ItemId, UIVersion, FieldName));
 CREATE TABLE IF NOT EXISTS Attachments (ListId TEXT NOT NULL, ItemId INTEGER NOT NULL, FileName TEXT NOT NULL, Content BLOB, PRIMARY KEY (ListId, ItemId, FileName));
+CREATE TABLE IF NOT EXISTS RbsBlobStores (Name TEXT PRIMARY KEY, Provider TEXT NOT NULL, ConfigurationIds TEXT NOT NULL DEFAULT '');
+CREATE TABLE IF NOT EXISTS RbsBlobs (ListId TEXT NOT NULL, ItemId INTEGER NOT NULL, UIVersion INTEGER NOT NULL, BlobStore TEXT NOT NULL, BlobId TEXT NOT NULL, PRIMARY KEY (ListId, ItemId, UIVersion));
 ";
 
         /// <summary>Opens a stand-in file; a missing file is created with the schema when <paramref name="create"/> is set.</summary>

@@ -85,7 +85,7 @@ namespace Valnenix.Data.SharePoint
 
         public override DataStoreType DataStoreType { get { return DataStoreType.SqlLib; } }
 
-        public override bool HasRbsProviders { get { return false; } }
+        public override bool HasRbsProviders { get { return GetRbsBlobStores().Count > 0; } }
 
         public override IPowerControlsDataStoreProperties GetProperties()
         {
@@ -99,7 +99,7 @@ namespace Valnenix.Data.SharePoint
                 size += (ulong)new FileInfo(file).Length;
             }
             properties.SetValue("TotalDatabaseFileSize", size);
-            properties.SetValue("TotalFileStreamContentFileSize", (ulong)0);
+            properties.SetValue("TotalFileStreamContentFileSize", BlobContentSize());
             return properties;
         }
 

@@ -693,7 +693,7 @@ namespace Valnenix.Data.SharePoint
 
         public override int UIVersion { get { return ContentDatabaseSchema.AsInt(version["UIVersion"]); } }
 
-        public override bool HasStream { get { return version["Content"] != null; } }
+        public override bool HasStream { get { return version["Content"] != null || Store.HasBlob(this); } }
 
         public override bool HasAttachment { get { return GetAttachmentNames().Length > 0; } }
 
@@ -707,8 +707,8 @@ namespace Valnenix.Data.SharePoint
 
         public override IPowerControlsList List { get { return this; } }
 
-        /// <summary>The document content of this version, or null for a list item.</summary>
-        public byte[] Content { get { return version["Content"] as byte[]; } }
+        /// <summary>The document content of this version (from its blob store when kept there), or null for a list item.</summary>
+        public byte[] Content { get { return version["Content"] as byte[] ?? Store.ReadBlob(this); } }
 
         public override string[] GetAttachmentNames()
         {
