@@ -189,11 +189,16 @@ namespace Valnenix.PowerControls.SharePoint
         }
 
         /// <summary>
-        /// The per-database quota check: when the licence limits the databases that may be opened,
-        /// the database's name and GUID must be licensed, else UnlicensedSharePointDatabaseException.
+        /// The general licence check (a refusal is shown and gives false), then the per-database
+        /// quota check: when the licence limits the databases that may be opened, the database's
+        /// name and GUID must be licensed, else UnlicensedSharePointDatabaseException.
         /// </summary>
         public static bool DatabaseLicensingChecksAreGood(IWin32Window parentWindow, DbConnectionStringBuilder connectionString)
         {
+            if (!ValidateLicensing(parentWindow, StringExpander.ExpandTokenisedString(Resources.STR_LIC_ERROR_OPEN_STORE)))
+            {
+                return false;
+            }
             IClmLicensing current = licensing;
             if (current == null)
             {

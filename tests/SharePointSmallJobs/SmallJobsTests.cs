@@ -234,7 +234,7 @@ namespace Valnenix.Tests.SharePointSmallJobs
         }
 
         [Fact]
-        public void AutoOpenClosesTheSourceWizardByItselfAndOpensTheFiles()
+        public void AutoOpenClosesTheSourceWizardByItselfAndTheOpenStopsAtTheLicenceCheck()
         {
             using (var source = new Valnenix.Tests.SharePoint.SourceDatabase())
             {
@@ -243,17 +243,21 @@ namespace Valnenix.Tests.SharePointSmallJobs
                 var parser = new CommandLineParser();
                 parser.ProcessCommandLineArguments(new[] { "-sourcefile", source.DataFile, "-sourcefile", source.LogFile, "-t", temp, "-a" });
 
-                using (new Valnenix.Tests.SharePoint.DialogDriver())
                 using (var mainForm = new SharePointMainForm(parser.SourceFiles, parser.TempPath, parser.AutoOpenSource, true))
                 {
-                    // Nothing waits for the user: any window still open after a while is a failure.
+                    // Nothing but the licence refusal waits for the user: any other window still
+                    // open after a while is a failure.
                     var leftOpen = new List<string>();
+                    string refusal = null;
                     var timer = new Timer { Interval = 3000 };
                     timer.Tick += (s, e) =>
                     {
                         foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.Modal).ToList())
                         {
-                            leftOpen.Add(form.GetType().Name);
+                            if (form is ValnenixMessageBox)
+                                refusal = Field<TextBox>(form, "messageText").Text;
+                            else
+                                leftOpen.Add(form.GetType().Name);
                             form.Close();
                         }
                     };
@@ -269,8 +273,8 @@ namespace Valnenix.Tests.SharePointSmallJobs
                         Valnenix.PowerControls.SharePoint.ProcessManager.SharePointProcessManager.GetInstance().CloseAllStores();
                     }
                     Assert.Empty(leftOpen);
-                    var sources = Field<Valnenix.Controls.ValnenixTreeView>(mainForm, "sourceTreeView").Nodes[0];
-                    Assert.Equal("WSS_Content", ((Valnenix.PowerControls.Controls.PowerControlsTreeNode)sources.Nodes.Cast<TreeNode>().Single()).PcObject.DisplayName);
+                    Assert.Equal(StringExpander.ExpandTokenisedString(Resources.STR_LIC_ERROR_SOFTWARE_NOT_LICENSED), refusal);
+                    Assert.Empty(Field<TreeNode>(mainForm, "rootSources").Nodes);
                 }
             }
         }
