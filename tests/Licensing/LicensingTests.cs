@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -196,6 +198,63 @@ namespace Valnenix.Tests.Licensing
                 Assert.Null(form.GatheredCustomerData.Email);
                 Assert.True(form.Visible);
             }
+        }
+
+        [Fact]
+        public void LicenseRequest_FilledInTabOrder_StaysOpenOnARefusedPhoneNumber_AndSubmitsOnceValid()
+        {
+            // In tab order: company, address, first and last name, e-mail, phone; then the region.
+            var values = new Queue<string>(new[] { "Example Ltd", "1 High Street", "Ann", "Smith", "ann.smith@example.com", "1234" });
+            var captions = new List<string>();
+            bool openAfterRefusal = false;
+            int step = 0;
+            DialogResult result;
+            using (var driver = new System.Windows.Forms.Timer { Interval = 200 })
+            {
+                driver.Tick += (sender, e) =>
+                {
+                    var messageBox = OpenMessageBox();
+                    if (messageBox != null)
+                    {
+                        captions.Add(messageBox.Text);
+                        messageBox.Close();
+                        return;
+                    }
+                    var form = Application.OpenForms.OfType<LicenseCodeRequest>().FirstOrDefault(f => f.Visible);
+                    if (form == null)
+                    {
+                        return;
+                    }
+                    var submit = Field<Button>(form, "submitButton");
+                    if (step == 0)
+                    {
+                        step = 1;
+                        foreach (Control field in form.Controls.Cast<Control>().OrderBy(c => c.TabIndex))
+                        {
+                            if (field is TextBox)
+                                field.Text = values.Dequeue();
+                            else if (field is ComboBox)
+                                ((ComboBox)field).SelectedIndex = 1;
+                        }
+                        Field<CheckBox>(form, "privacyNoteCheckBox").Checked = true;
+                        form.BeginInvoke(new Action(submit.PerformClick));
+                    }
+                    else if (step == 1 && captions.Count == 1)
+                    {
+                        step = 2;
+                        openAfterRefusal = true;
+                        Set(form, "phoneNumDataTextBox", "0123 456789");
+                        form.BeginInvoke(new Action(submit.PerformClick));
+                    }
+                };
+                driver.Start();
+                result = licensing.ShowRequestLicenseDialog(null);
+            }
+
+            Assert.True(openAfterRefusal);
+            // Submitted: the request goes to the license service on this machine, where none answers.
+            Assert.Equal(new[] { Expander.ExpandTokenisedString(TokenisedStrings.STR_INVALID_PHONE_NUM_CAPTION), Expander.ExpandTokenisedString(TokenisedStrings.STR_ERR_CAPTION_GENERIC) }, captions);
+            Assert.Equal(DialogResult.Abort, result);
         }
 
         [Fact]

@@ -151,7 +151,6 @@ namespace Valnenix.CLM.GUI
             this.submitButton.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
             this.submitButton.BackColor = System.Drawing.SystemColors.Control;
             this.submitButton.CausesValidation = false;
-            this.submitButton.DialogResult = System.Windows.Forms.DialogResult.OK;
             this.submitButton.Enabled = false;
             this.submitButton.FlatAppearance.BorderColor = System.Drawing.Color.Blue;
             this.submitButton.Location = new System.Drawing.Point(412, 508);

@@ -133,9 +133,9 @@ namespace Valnenix.CLM.GUI
             else
             {
                 submitButton.Enabled = false;
-                // The submit button's DialogResult is OK, which would close the form after this
-                // handler. Resetting it to None keeps the dialog open. Submit becomes enabled
-                // again on the next edit or check change.
+                // The dialog stays open (the submit button carries no DialogResult: on Mono one
+                // closes the form even when reset here). Submit becomes enabled again on the next
+                // edit or check change.
                 DialogResult = DialogResult.None;
             }
         }
@@ -216,7 +216,7 @@ namespace Valnenix.CLM.GUI
                                        IsFieldEmpty(lastNameDataTextBox.Text) ||
                                        IsFieldEmpty(emailDataTextBox.Text) ||
                                        IsFieldEmpty(phoneNumDataTextBox.Text) ||
-                                       IsFieldEmpty(locationComboBox.GetItemText(locationComboBox.SelectedItem)));
+                                       locationComboBox.SelectedItem == null || IsFieldEmpty(locationComboBox.GetItemText(locationComboBox.SelectedItem)));
             var isPrivacyPolicyAgreed = (privacyNoteCheckBox.Checked == true);
 
             // Privacy consent is required to submit. The marketing checkbox is not, and it starts
