@@ -427,7 +427,9 @@ namespace Valnenix.CLM
                 bool trialLicenseError;
                 if (!security.GetDaysRemaining(out days, out isUnlimited, out isDefault, out trialLicenseError))
                 {
-                    return ExpiryFailure(isDefault, trialLicenseError);
+                    // A license that can't be used gives the general check's reason (which
+                    // returns before any seat or online call for it).
+                    return security.Status == SecurityStatus.Healthy ? ExpiryFailure(isDefault, trialLicenseError) : Evaluate(security, parentWindow);
                 }
                 return ClientErrorCode.Pass;
             });

@@ -119,6 +119,17 @@ namespace Valnenix.Tests.Licensing
         }
 
         [Fact]
+        public void ExpiryAndDaysRemaining_OfAKeyThatCantBeRead_GiveTheGeneralChecksReason()
+        {
+            SetLicense("AAAA-BBBB-CCCC-DDDD");
+            long expirationDate;
+            bool noExpiration, unlimited, defaultLicense;
+            double daysRemaining;
+            Assert.Equal(ClientErrorCode.InvalidLicenseKey, licensing.GetExpirationDate(null, out expirationDate, out noExpiration));
+            Assert.Equal(ClientErrorCode.InvalidLicenseKey, licensing.GetDaysRemaining(null, out daysRemaining, out unlimited, out defaultLicense));
+        }
+
+        [Fact]
         public void OnlineCheck_ReportsNoCommunication_WithTheServiceOnThisMachine()
         {
             var facade = new ServiceFacade(ServerLocation.Europe);
