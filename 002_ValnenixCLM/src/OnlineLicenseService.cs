@@ -43,7 +43,7 @@ namespace Valnenix.CLM
         {
             Logger.MethodStart("OnlineLicenseService.CheckStatus", license);
             // This value is returned when the status is null, unrecognised, or the call throws.
-            // Only Active gives Success.
+            // Only Active gives Pass.
             var result = ClientErrorCode.OnlineLicenseNoCommunication;
             try
             {
@@ -142,7 +142,7 @@ namespace Valnenix.CLM
                 if (ret.IsSuccessful)
                 {
                     // When registration is rejected for too many mailboxes, both counts stay 0.
-                    // They are filled only on Success.
+                    // They are filled only on Pass.
                     if (ret.AreTooManyMailboxes)
                     {
                         result = ClientErrorCode.OnlineTooManyMailboxes;
@@ -629,7 +629,7 @@ namespace Valnenix.CLM
                     // This check runs after the outputs are filled. So OnlineLicenseFutureActivation
                     // still comes back with remaining days, expiration date and start date set.
                     // Only an explicit false means "not activated"; a null IsLicenseActivated
-                    // falls through to Success.
+                    // falls through to Pass.
                     if (ret.EnforcementType == PeriodEnforcementType.ActivationOnSpecificDate)
                     {
                         if (ret.IsLicenseActivated == false)
@@ -668,7 +668,7 @@ namespace Valnenix.CLM
                 if (ret.IsSuccessful)
                 {
                     // All three outputs are copied before the status is examined. Callers
-                    // therefore get them for every status code, not only for Success.
+                    // therefore get them for every status code, not only for Pass.
                     remainingGracePeriod = ret.RemainingGracePeriod;
                     gracePeriodLength = ret.GracePeriod;
                     startDate = ret.StartDate;
@@ -751,7 +751,7 @@ namespace Valnenix.CLM
                 var ret = new LicensorServiceCertificateDecorator(_licensor).GetLicenseInformation(licenseId, LicenseInformationFlags.SqlInstancesCountInformation);
                 if (ret.IsSuccessful)
                 {
-                    // The count may be null even on Success when the service sends none.
+                    // The count may be null in a successful reply when the service sends none.
                     licensedSqlInstances = ret.LicensedSqlInstancesCount;
                     return ClientErrorCode.Pass;
                 }
@@ -805,7 +805,7 @@ namespace Valnenix.CLM
                 if (ret.IsSuccessful)
                 {
                     // A successful reply may still carry no flags, in which case this is null and
-                    // the result is still Success.
+                    // the result is still Pass.
                     Enforcements = ret.Enforcements.Enforcements;
                     return ClientErrorCode.Pass;
                 }
@@ -830,7 +830,7 @@ namespace Valnenix.CLM
                 var ret = new LicensorServiceCertificateDecorator(_licensor).GetLicenseInformation(licenseId, LicenseInformationFlags.AgentsInformation);
                 if (ret.IsSuccessful)
                 {
-                    // The count may be null even on Success when the service sends none.
+                    // The count may be null in a successful reply when the service sends none.
                     agents = ret.Agents.Agents;
                     return ClientErrorCode.Pass;
                 }
