@@ -80,7 +80,7 @@ namespace Valnenix.Data.SqlLib
 
         protected override DbCommand CreateDbCommand()
         {
-            return connection.CreateCommand();
+            return new SqlLibDbCommand(connection.CreateCommand());
         }
 
         protected override void Dispose(bool disposing)

@@ -1,9 +1,10 @@
 // Stand-in for a SQL Server instance (no SQL Server runs here). A server is a folder named after
-// the server name (Data Source) under a root folder that the setting "SqlServerStandInRoot" names
-// (app.config; empty means a folder under the user's temporary path); each of its databases is a
-// SQLite file "<database>.sqlite" in that folder, read and written through Mono.Data.Sqlite. The
-// login of the connection string is carried but not checked. A server name without a folder fails
-// as an unreachable SQL Server does: with a SqlException (error 53).
+// the server name (Data Source; as in SQL Server, its case does not matter) under a root folder
+// that the setting "SqlServerStandInRoot" names (app.config; empty means a folder under the
+// user's temporary path); each of its databases is a SQLite file "<database>.sqlite" in that
+// folder, read and written through Mono.Data.Sqlite. The login of the connection string is
+// carried but not checked. A server name without a folder fails as an unreachable SQL Server
+// does: with a SqlException (error 53).
 using System;
 using System.Collections.Generic;
 using System.Configuration;
@@ -40,9 +41,11 @@ namespace Valnenix.Data.MsSql
 
         public static string GetServerFolder(string dataSource)
         {
-            var name = new string((dataSource ?? string.Empty).Trim().Select(c => Path.GetInvalidFileNameChars().Contains(c) || c == '\\' ? '$' : char.ToLowerInvariant(c)).ToArray());
-            var folder = Path.Combine(RootFolder, name);
-            if (name.Length == 0 || !Directory.Exists(folder))
+            var name = new string((dataSource ?? string.Empty).Trim().Select(c => Path.GetInvalidFileNameChars().Contains(c) || c == '\\' ? '$' : c).ToArray());
+            var folder = Directory.Exists(RootFolder)
+                             ? Directory.GetDirectories(RootFolder).FirstOrDefault(d => string.Equals(Path.GetFileName(d), name, StringComparison.OrdinalIgnoreCase))
+                             : null;
+            if (name.Length == 0 || folder == null)
                 throw CreateSqlException(ServerNotFoundError, dataSource,
                     "A network-related or instance-specific error occurred while establishing a connection to SQL Server. The server was not found or was not accessible.");
             return folder;
