@@ -358,7 +358,7 @@ namespace Valnenix.PowerControls.SharePoint
                 // stores must stay in the tree view.
                 if (rootRequiresAddingToTreeView && tv.Nodes.Contains(root))
                 {
-                    tv.Nodes.Remove(root);
+                    root.Remove();
                 }
 
                 // Rethrow so the caller still sees the failure after the tree has been put back as
@@ -569,7 +569,7 @@ namespace Valnenix.PowerControls.SharePoint
                     {
                         // delegate
                         tv.NodeRemoved(pcRoot);
-                        tv.Nodes.Remove(pcRoot);
+                        pcRoot.Remove();
 
                         // reset the datagrids to the default property columns
                         pcRoot.ListProvider.SetCurrentColumns(pcRoot.ListProvider.GetDefaultColumns());

@@ -349,15 +349,16 @@ namespace Valnenix.PowerControls.Sql
             lblDictionary.Add("Valnenix.Data.Sql.GetContentDatabases", StringExpander.ExpandTokenisedString(Resources.STR_PROMPT_GETCONTENTDATABASES));
 
             ProgressDialog pd = new ProgressDialog();
+            // As in OpenSource, the completion handler is attached before the async open starts,
+            // so a fast completion is not missed.
+            this.ProcessManager.OpenTargetCompleted += new SqlProcessManager.OpenStoreCompletedEvent(this.processManager_OpenTargetCompleted);
+
             // The tree position in index is passed through to the process manager instead of being
             // used here.
             var op = ProcessManager.OpenTargetAsync(csb, index);
 
             // Set the labels in order to display the appropriate messages while calling OpenTarget
             op.ProgressLabelMappings = lblDictionary;
-
-            // Unlike OpenSource, this handler is attached after the async open has started.
-            this.ProcessManager.OpenTargetCompleted += new SqlProcessManager.OpenStoreCompletedEvent(this.processManager_OpenTargetCompleted);
 
             // Show the Progress Dialog
             pd.ShowTipOfTheDay = false;

@@ -562,8 +562,8 @@ namespace Valnenix.PowerControls.Sql
                 // collection.
                 tv.NodeRemoved(rootNode);
 
-                // Remove the rootNode from the tv
-                tv.Nodes.Remove(rootNode);
+                // Remove the rootNode from its parent node, or from the tv at the top level
+                rootNode.Remove();
 
                 // If this was an Instance node close down the instance.
                 PowerControlsTreeNode instanceNode = rootNode as PowerControlsTreeNode;

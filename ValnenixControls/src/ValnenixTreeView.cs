@@ -41,7 +41,7 @@ namespace Valnenix.Controls
         public bool DragSource { get; set; }
 
         /// <summary>
-        /// The node whose context menu was asked for last.
+        /// The node whose context menu is open, or whose menu item's command runs.
         /// </summary>
         public ValnenixTreeNode ContextNode
         {
@@ -197,9 +197,12 @@ namespace Valnenix.Controls
             node.ContextMenuStrip = null;
             if (menu == null)
             {
+                myContextNode = null;
                 return;
             }
             WatchItems(menu.Items);
+            menu.Closed -= Menu_Closed;
+            menu.Closed += Menu_Closed;
             menu.Show(this, location);
         }
 
@@ -254,6 +257,19 @@ namespace Valnenix.Controls
                 return;
             }
             OnContextItemClicked(new TreeViewContextItemClickedEventArgs(node, item));
+            myContextNode = null;
+        }
+
+        /// <summary>
+        /// A menu closed by a click keeps the context node until the item's command has run (the
+        /// menu closes before the click is raised); closed otherwise, it leaves none.
+        /// </summary>
+        private void Menu_Closed(object sender, ToolStripDropDownClosedEventArgs e)
+        {
+            if (e.CloseReason != ToolStripDropDownCloseReason.ItemClicked)
+            {
+                myContextNode = null;
+            }
         }
 
         protected override void OnItemDrag(ItemDragEventArgs e)

@@ -82,6 +82,7 @@ namespace Valnenix.PowerControls.Types
     {
         void AddNode(IPowerControlsObject pcObject);
         void RemoveNode(string key);
+        ICollection<IPowerControlsObject> GetNodes();
     }
 
     /// <summary>

@@ -157,11 +157,7 @@ namespace Valnenix.Tests.SqlProgram
             {
                 try
                 {
-                    // Forms made on this thread must not replace the context with Mono's own.
-                    WindowsFormsSynchronizationContext.AutoInstall = false;
-                    var marshal = new Control();
-                    marshal.CreateControl();
-                    SynchronizationContext.SetSynchronizationContext(new ControlSynchronizationContext(marshal));
+                    PostToThisThread();
                     var timer = new System.Windows.Forms.Timer { Interval = 100 };
                     timer.Tick += (s, e) =>
                     {
@@ -199,6 +195,19 @@ namespace Valnenix.Tests.SqlProgram
             if (failure != null)
                 throw new Exception("The process failed", failure);
             return report;
+        }
+
+        /// <summary>
+        /// Makes what operations started on this UI thread post (their progress and completion)
+        /// run on it; the caller sets WindowsFormsSynchronizationContext.AutoInstall back to true.
+        /// </summary>
+        public static void PostToThisThread()
+        {
+            // Forms made on this thread must not replace the context with Mono's own.
+            WindowsFormsSynchronizationContext.AutoInstall = false;
+            var marshal = new Control();
+            marshal.CreateControl();
+            SynchronizationContext.SetSynchronizationContext(new ControlSynchronizationContext(marshal));
         }
 
         /// <summary>

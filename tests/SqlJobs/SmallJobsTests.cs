@@ -266,7 +266,7 @@ namespace Valnenix.Tests.SqlJobs
             return seen;
         }
 
-        private static SqlMainForm CreateMainForm(List<string> sourceFiles, string sourceFolder, string tempPath, bool autoOpenSource, IHelpProvider help)
+        internal static SqlMainForm CreateMainForm(List<string> sourceFiles, string sourceFolder, string tempPath, bool autoOpenSource, IHelpProvider help)
         {
             return new SqlMainForm(sourceFiles, sourceFolder, tempPath, autoOpenSource, Container.Instance.Resolve<ITreeControlsFactory>(),
                                    Container.Instance.Resolve<Valnenix.Controls.ICellFormatProvider>(), Container.Instance.Resolve<ILicensingService>(),
@@ -278,17 +278,18 @@ namespace Valnenix.Tests.SqlJobs
             typeof(Control).GetMethod("OnHelpRequested", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { new HelpEventArgs(Point.Empty) });
         }
 
-        private static void Invoke(object target, string method, params object[] args)
+        internal static void Invoke(object target, string method, params object[] args)
         {
-            target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, args.Length == 0 ? null : args);
+            target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic).Single(m => m.Name == method && m.GetParameters().Length == args.Length)
+                  .Invoke(target, args.Length == 0 ? null : args);
         }
 
-        private static IEnumerable<Control> Descendants(Control control)
+        internal static IEnumerable<Control> Descendants(Control control)
         {
             return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
         }
 
-        private static T Field<T>(object owner, string name)
+        internal static T Field<T>(object owner, string name)
         {
             for (var type = owner.GetType(); type != null; type = type.BaseType)
             {
@@ -313,7 +314,7 @@ namespace Valnenix.Tests.SqlJobs
         /// Runs a test body on a UI thread; steps registered with When run, in order, as soon as
         /// a window they wait for is open (also while a modal dialog runs its loop).
         /// </summary>
-        private class Ui
+        internal class Ui
         {
             private Exception failure;
             private readonly Queue<Tuple<Func<Form, bool>, Action<Form>>> steps = new Queue<Tuple<Func<Form, bool>, Action<Form>>>();
@@ -325,7 +326,7 @@ namespace Valnenix.Tests.SqlJobs
                 {
                     try
                     {
-                        SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+                        SqlFixture.PostToThisThread();
                         var ui = new Ui();
                         using (var timer = new System.Windows.Forms.Timer { Interval = 100 })
                         {
@@ -340,6 +341,10 @@ namespace Valnenix.Tests.SqlJobs
                     catch (Exception ex)
                     {
                         failure = ex;
+                    }
+                    finally
+                    {
+                        WindowsFormsSynchronizationContext.AutoInstall = true;
                     }
                 });
                 thread.SetApartmentState(ApartmentState.STA);

@@ -338,5 +338,10 @@ namespace Valnenix.Data.Sql
         {
             databases.RemoveAll(d => d.Key == key);
         }
+
+        public ICollection<IPowerControlsObject> GetNodes()
+        {
+            return databases.ToList();
+        }
     }
 }

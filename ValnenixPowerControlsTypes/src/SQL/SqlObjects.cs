@@ -173,14 +173,18 @@ namespace Valnenix.PowerControls.Types.SQL
             return Operations.None;
         }
 
+        /// <summary>
+        /// The databases open on the instance (none when the instance itself is not open, only
+        /// some of its databases).
+        /// </summary>
         public ICollection<IPowerControlsObject> GetChildren(PowerControlsObjectTypes types)
         {
-            return new List<IPowerControlsObject>();
+            return Parent == null ? new List<IPowerControlsObject>() : Parent.GetNodes();
         }
 
         public int GetChildCount(PowerControlsObjectTypes types)
         {
-            return 0;
+            return GetChildren(types).Count;
         }
 
         public bool GetFirstItem(out IPowerControlsObject item, bool includeDiscussionFolderAsItem)

@@ -1,0 +1,215 @@
+using System;
+using System.Collections.Generic;
+using System.Data.SqlClient;
+using System.Drawing;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Resources;
+using System.Windows.Forms;
+using Valnenix.Controls;
+using Valnenix.Data.MsSql;
+using Valnenix.Data.Sql;
+using Valnenix.PowerControls.Controls;
+using Valnenix.PowerControls.IocTools.DependencyInjection;
+using Valnenix.PowerControls.Sql;
+using Valnenix.PowerControls.Sql.ProcessManager;
+using Valnenix.PowerControls.Sql.Properties;
+using Valnenix.PowerControls.Types;
+using Valnenix.PowerControls.Types.Enumerations;
+using Valnenix.PowerControls.Types.SQL;
+using Valnenix.Tests.SqlProgram;
+using Xunit;
+using static Valnenix.Tests.SqlJobs.SmallJobsTests;
+
+namespace Valnenix.Tests.SqlJobs
+{
+    /// <summary>
+    /// Issue 27: the SQL program's trees: a whole server with its databases, target opens, closing
+    /// and the menus after a context menu; each through the main window's code that runs once the
+    /// licence check has passed.
+    /// </summary>
+    [Collection("Sql")]
+    public class TreeTests
+    {
+        private readonly SqlFixture fixture;
+
+        public TreeTests(SqlFixture fixture)
+        {
+            this.fixture = fixture;
+        }
+
+        [Fact]
+        public void WholeServerShowsItsDatabasesWithTheirTablesAndATablePastesIntoOne()
+        {
+            var serverFolder = fixture.CreateServer("wholeserver", "Shop", "Warehouse");
+            var source = SqlFixture.Open(SqlFixture.SourceBuilder(fixture.CreateSalesDatabase("WholeServerSource.mdf"))).DataStore;
+            var server = new SqlConnectionStringBuilder { DataSource = "wholeserver", IntegratedSecurity = true };
+            string[][] shown = null;
+            IPowerControlsObject warehouse = null;
+            try
+            {
+                Ui.Run(ui =>
+                {
+                    using (var form = NewMainForm())
+                    {
+                        Invoke(form, "OpenTargetInstance", server);
+                        // The server's completion is posted to the window; its message loop runs it.
+                        Application.DoEvents();
+                        var serverNode = Field<ValnenixTreeView>(form, "targetTreeView").Nodes[0].Nodes.Cast<TreeNode>().Single();
+                        shown = serverNode.Nodes.Cast<TreeNode>().Select(n =>
+                        {
+                            n.Expand();
+                            return new[] { n.Text }.Concat(n.Nodes.Cast<TreeNode>().Select(t => t.Text)).ToArray();
+                        }).ToArray();
+                        warehouse = serverNode.Nodes.Cast<PowerControlsTreeNode>().Last().PcObject;
+                    }
+                });
+                Assert.Equal(new[] { new[] { "Shop", "dbo.Existing" }, new[] { "Warehouse", "dbo.Existing" } }, shown);
+
+                var customers = source.GetChildren(PowerControlsObjectTypes.None).Cast<DatabaseTable>().First(t => t.TableName.Name == "Customers");
+                Assert.Equal(Operations.Paste, warehouse.GetOperationsAllowed(Operations.Paste, customers));
+                SqlFixture.RunWithReport(() => SqlProcessManager.PasteObject(ProcessType.Copy, customers, warehouse, new SQLCopyDataOptions(), null));
+                Assert.Equal(2, SqlFixture.Query(Path.Combine(serverFolder, "Warehouse" + SqlServerStandIn.DatabaseFileExtension), "SELECT * FROM Customers").Count);
+            }
+            finally
+            {
+                SqlProcessManager.GetInstance().CloseStore(source.Key);
+                SqlProcessManager.GetInstance().CloseStore(Container.Instance.Resolve<IConnectionKeyGenerator>().CreateKeyFromConnectionStrBuilder(server));
+            }
+        }
+
+        [Fact]
+        public void TheWindowListensForEachTargetOpenBeforeItStartsAndSeesEachInTheTree()
+        {
+            var names = new[] { "One", "Two", "Three", "Four", "Five" };
+            fixture.CreateServer("fiveserver", names);
+            var listening = new List<bool>();
+            string[] shown = null;
+            var resources = typeof(Resources).GetField("resourceMan", BindingFlags.Static | BindingFlags.NonPublic);
+            var original = resources.GetValue(null);
+            try
+            {
+                Ui.Run(ui =>
+                {
+                    using (var form = NewMainForm())
+                    {
+                        // The open reads its caption just before its worker starts: the window
+                        // must be listening for the completion by then, however fast it comes.
+                        resources.SetValue(null, new ResourceProbe(name =>
+                        {
+                            if (name == nameof(Resources.STR_OPEN_TARGETSTORE_PROGRESSDLG_CAPTION))
+                                listening.Add(OpenTargetHandlers().Any(h => h.Target == form));
+                        }));
+                        foreach (var name in names)
+                            Invoke(form, "OpenTargetDb", new SqlConnectionStringBuilder { DataSource = "fiveserver", InitialCatalog = name, IntegratedSecurity = true }, null);
+                        resources.SetValue(null, original);
+                        var targets = Field<ValnenixTreeView>(form, "targetTreeView");
+                        shown = targets.Nodes[0].Nodes[0].Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray();
+                        Invoke(form, "CloseAllStoriesFromTreeColection", targets, targets.Nodes[0], true);
+                    }
+                });
+            }
+            finally
+            {
+                resources.SetValue(null, original);
+            }
+            Assert.Equal(names.Select(n => true), listening);
+            Assert.Equal(names, shown);
+            Assert.DoesNotContain(OpenTargetHandlers(), h => h.Target is SqlMainForm);
+        }
+
+        [Fact]
+        public void CloseAllLeavesNoServerOrFileNode()
+        {
+            fixture.CreateServer("closeserver", "Shop", "Warehouse");
+            fixture.CreateServer("closeother", "Single");
+            var source = SqlFixture.Open(SqlFixture.SourceBuilder(fixture.CreateSalesDatabase("CloseAll.mdf"))).DataStore;
+            int sourceNodes = -1, targetNodes = -1;
+            Ui.Run(ui =>
+            {
+                using (var form = NewMainForm())
+                {
+                    var sources = Field<ValnenixTreeView>(form, "sourceTreeView");
+                    var targets = Field<ValnenixTreeView>(form, "targetTreeView");
+                    Invoke(form, "AddStoreToTreeFromOpenSource", source);
+                    Invoke(form, "OpenTargetInstance", new SqlConnectionStringBuilder { DataSource = "closeserver", IntegratedSecurity = true });
+                    Application.DoEvents();
+                    Invoke(form, "OpenTargetDb", new SqlConnectionStringBuilder { DataSource = "closeother", InitialCatalog = "Single", IntegratedSecurity = true }, null);
+                    Assert.Equal(3, targets.Nodes[0].Nodes.Cast<TreeNode>().Sum(n => n.Nodes.Count));
+
+                    foreach (var tree in new[] { sources, targets })
+                    {
+                        ui.When<Form>(box => box.GetType().FullName.Contains("MessageBox"),
+                                      box => Descendants(box).OfType<Button>().Single(b => b.Text.Replace("&", "") == "Yes").PerformClick());
+                        tree.SelectedNode = tree.Nodes[0];
+                        Invoke(form, "PromptAndCloseAllStores", tree);
+                    }
+                    sourceNodes = sources.Nodes.Count;
+                    targetNodes = targets.Nodes.Count;
+                }
+            });
+            Assert.Equal(0, sourceNodes);
+            Assert.Equal(0, targetNodes);
+        }
+
+        [Fact]
+        public void CloseIsOfferedForTheSelectedStoreAfterAContextMenuClosed()
+        {
+            var source = SqlFixture.Open(SqlFixture.SourceBuilder(fixture.CreateSalesDatabase("ContextMenu.mdf"))).DataStore;
+            bool offered = false;
+            try
+            {
+                Ui.Run(ui =>
+                {
+                    using (var form = NewMainForm())
+                    {
+                        var sources = Field<ValnenixTreeView>(form, "sourceTreeView");
+                        Invoke(form, "AddStoreToTreeFromOpenSource", source);
+                        var store = sources.Nodes[0].Nodes[0].Nodes[0];
+                        sources.ShowContextMenu(store.Nodes[0], Point.Empty);
+                        Field<ContextMenuStrip>(form, "sourceListFolderNodeContextMenuStrip").Close();
+                        sources.SelectedNode = store;
+                        Invoke(form, "UpdateMenusAndToolbars", FocusedControlType.SourceTree);
+                        offered = Field<ToolStripMenuItem>(form, "closeStoreToolStripMenuItem").Enabled;
+                    }
+                });
+            }
+            finally
+            {
+                SqlProcessManager.GetInstance().CloseStore(source.Key);
+            }
+            Assert.True(offered);
+        }
+
+        private static Delegate[] OpenTargetHandlers()
+        {
+            var handlers = (Delegate)typeof(SqlProcessManager).GetField("OpenTargetCompleted", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(SqlProcessManager.GetInstance());
+            return handlers == null ? new Delegate[0] : handlers.GetInvocationList();
+        }
+
+        private static SqlMainForm NewMainForm()
+        {
+            return CreateMainForm(null, string.Empty, string.Empty, false, Container.Instance.Resolve<Valnenix.Help.HelpProvider.IHelpProvider>());
+        }
+
+        /// <summary>The program's resources, telling which are read.</summary>
+        private class ResourceProbe : ResourceManager
+        {
+            private readonly Action<string> read;
+
+            public ResourceProbe(Action<string> read)
+                : base(typeof(Resources))
+            {
+                this.read = read;
+            }
+
+            public override string GetString(string name, CultureInfo culture)
+            {
+                read(name);
+                return base.GetString(name, culture);
+            }
+        }
+    }
+}
