@@ -206,16 +206,27 @@ namespace Valnenix.PowerControls.SharePoint
         return;
       }
 
+      OpenLicensedTarget(csb);
+
+      Logger.MethodEnd(methodName);
+    }
+
+    /// <summary>
+    /// Opens a target once the licence check has passed, behind a progress dialog.
+    /// </summary>
+    private void OpenLicensedTarget(DbConnectionStringBuilder csb)
+    {
       // Display progress dialog box while target is being opened...
       Dictionary<string, string> progressLabelMappings = new Dictionary<string, string>();
       progressLabelMappings.Add("Valnenix.Data.SharePoint.GetContentDatabases", StringExpander.ExpandTokenisedString(Resources.STR_PROMPT_GETCONTENTDATABASES));
       ProgressDialog progressDialog = new ProgressDialog();
 
       SharePointProcessManager processManager = SharePointProcessManager.GetInstance();
+      // As in OpenSource, the completion handler is attached before the operation is created, so
+      // the completion cannot be missed.
+      processManager.OpenTargetCompleted += processManager_OpenTargetCompleted;
       IAsyncOperation openOp = processManager.OpenTargetAsync(csb);
       openOp.ProgressLabelMappings = progressLabelMappings;
-      // Unlike OpenSource, the completion handler is attached after the operation is created.
-      processManager.OpenTargetCompleted += processManager_OpenTargetCompleted;
 
       progressDialog.ShowTipOfTheDay = false;
 
@@ -224,8 +235,6 @@ namespace Valnenix.PowerControls.SharePoint
       // Waits for the dialog to close, so callers such as OpenTargetDataStore see the opened store
       // afterwards.
       progressDialog.ClosedEvent.WaitOne();
-
-      Logger.MethodEnd(methodName);
     }
 
     #endregion

@@ -229,7 +229,8 @@ namespace Valnenix.Controls
 
         /// <summary>
         /// An image column shows the image its value names (an index or an Image); a bitmap
-        /// column shows the column's image where the value is set.
+        /// column shows the image its value names (the list providers give the column's image
+        /// index where it is set), or the column's image where the value is otherwise set.
         /// </summary>
         private Image GetCellImage(ListColumn column, object value)
         {
@@ -240,7 +241,7 @@ namespace Valnenix.Controls
             }
             ImageList images = ColumnImageList;
             int index = -1;
-            if (column.ColumnType == ListColumnType.Image && value is int)
+            if ((column.ColumnType == ListColumnType.Image || column.ColumnType == ListColumnType.BitMapDisplay) && value is int)
             {
                 index = (int)value;
             }

@@ -142,15 +142,15 @@ namespace Valnenix.PowerControls.Controls
         }
 
         /// <summary>
-        /// Adds a node for each child object not shown yet (the tables of a SQL store share its
-        /// key, so a child is known by key and name); each takes this node's store number
+        /// Adds a node for each child object not shown yet (the objects of a store share its key,
+        /// so a child is known by key, name and entry id); each takes this node's store number
         /// and child-count setting.
         /// </summary>
         protected virtual void AddChildren(ReadOnlyCollection<IPowerControlsObject> children)
         {
             foreach (IPowerControlsObject child in children)
             {
-                if (Nodes.OfType<PowerControlsTreeNode>().Any(n => n.PcObject.Key == child.Key && n.PcObject.DisplayName == child.DisplayName))
+                if (Nodes.OfType<PowerControlsTreeNode>().Any(n => n.PcObject.Key == child.Key && n.PcObject.DisplayName == child.DisplayName && Equals(n.PcObject.GetEntryId(), child.GetEntryId())))
                 {
                     continue;
                 }

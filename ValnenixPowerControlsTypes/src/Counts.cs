@@ -110,13 +110,14 @@ namespace Valnenix.PowerControls.Types
         }
 
         /// <summary>
-        /// Counts one object under its own type.
+        /// Counts one object under its own type; a sub-site (Web) counts as a site, as the
+        /// processes report it.
         /// </summary>
         public void AddPowerControlsObject(IPowerControlsObject pcObject)
         {
             if (pcObject != null)
             {
-                this[pcObject.ObjectType]++;
+                this[pcObject.ObjectType == PowerControlsObjectType.Web ? PowerControlsObjectType.Site : pcObject.ObjectType]++;
             }
         }
 

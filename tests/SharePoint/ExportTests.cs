@@ -64,6 +64,9 @@ namespace Valnenix.Tests.SharePoint
             string current = Path.Combine(exportRoot, "current");
             string report = Export(library, current, ExportFlags.ExportSubFolders | ExportFlags.ExportCurrentVersion);
             Assert.Contains("All items were exported.", report);
+            Assert.Contains("All lists were exported.", report);
+            // The source: the database (the store the library's key leads to), then where the library is.
+            Assert.Contains("WSS_Content (" + source.DataFile + ") /sites/hr/Shared Documents", report);
             Assert.Equal("policy two", Read(current, "sites", "hr", "Shared Documents", "Policy.docx"));
             Assert.Equal("first quarter", Read(current, "sites", "hr", "Shared Documents", "2024", "Reports", "Q1.txt"));
             Assert.Single(Directory.GetFiles(Path.Combine(current, "sites", "hr", "Shared Documents")));

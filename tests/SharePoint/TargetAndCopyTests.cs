@@ -1,8 +1,12 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Reflection;
 using System.Security.Authentication;
+using System.Threading;
+using System.Windows.Forms;
 using Valnenix.Config.ConfigLoader.Types;
 using Valnenix.Data.SharePoint;
 using Valnenix.PowerControls.SharePoint;
@@ -100,6 +104,81 @@ namespace Valnenix.Tests.SharePoint
             }
         }
 
+        [Fact]
+        public void SavedSettingsReadBackWithTheirTextValues()
+        {
+            // As the data wizard does on every close: its start-up box written back, the settings
+            // saved. A text setting the program only reads then reads back as it was (the
+            // site-collection name check needs this one).
+            var settings = Valnenix.PowerControls.SharePoint.Properties.Settings.Default;
+            settings.RunWizardOnStartUp = settings.RunWizardOnStartUp;
+            settings.Save();
+            Assert.Equal(settings.Properties["InvalidParentSiteCopyChars"].DefaultValue,
+                         new Valnenix.PowerControls.SharePoint.Properties.Settings().InvalidParentSiteCopyChars);
+        }
+
+        /// <summary>
+        /// Keeps the thread that starts an open from going on (once the open has started) until
+        /// the open has completed, as when the open ends before that thread runs again. The
+        /// program's logger writes where its methods end when it logs at Info.
+        /// </summary>
+        private sealed class OpenEndsFirst : TraceListener
+        {
+            private readonly ManualResetEvent completed = new ManualResetEvent(false);
+            private readonly TraceSwitch loggerSwitch = (TraceSwitch)typeof(Valnenix.Diagnostics.Logger).GetField("traceSwitch", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            private readonly TraceLevel level;
+
+            public OpenEndsFirst()
+            {
+                level = loggerSwitch.Level;
+                loggerSwitch.Level = TraceLevel.Info;
+                Trace.UseGlobalLock = false;
+                Trace.Listeners.Add(this);
+            }
+
+            public override bool IsThreadSafe { get { return true; } }
+
+            public override void Write(string message)
+            {
+            }
+
+            public override void WriteLine(string message)
+            {
+                if (message == "End method: 'SharePointProcessManager::OpenStoreComplete'")
+                {
+                    completed.Set();
+                }
+                else if (message == "End method: 'SharePointProcessManager::OpenTargetAsync'")
+                {
+                    completed.WaitOne(10000);
+                }
+            }
+
+            protected override void Dispose(bool disposing)
+            {
+                Trace.Listeners.Remove(this);
+                Trace.UseGlobalLock = true;
+                loggerSwitch.Level = level;
+                base.Dispose(disposing);
+            }
+        }
+
+        [Fact]
+        public void ATargetOpenedFromTheMainFormReachesItsTreeEvenWhenTheOpenEndsAtOnce()
+        {
+            using (new DialogDriver())
+            using (var form = new SharePointMainForm(null, string.Empty, false, true))
+            {
+                using (new OpenEndsFirst())
+                {
+                    // What OpenTarget runs once the licence check has passed.
+                    typeof(SharePointMainForm).GetMethod("OpenLicensedTarget", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { Farm("http://farm1/sites/target") });
+                }
+                var targets = ((Valnenix.Controls.ValnenixTreeView)typeof(SharePointMainForm).GetField("targetTreeView", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form)).Nodes[0];
+                Assert.Equal("http://farm1/sites/target", ((Valnenix.PowerControls.Controls.PowerControlsTreeNode)targets.Nodes.Cast<TreeNode>().Single()).PcObject.DisplayName);
+            }
+        }
+
         private IPowerControlsDataStore OpenSource()
         {
             return Wait.ForOpen(() => manager.OpenSourceAsync(source.ConnectionString())).DataStore;
@@ -191,6 +270,22 @@ namespace Valnenix.Tests.SharePoint
             var team = (ContentSite)root.GetChildren(PowerControlsObjectTypes.Sites).Single();
             Assert.Equal("/sites/target/team", team.ServerRelativeUrl);
             Assert.Equal("Projects", team.GetChildren(PowerControlsObjectTypes.Sites).Single().DisplayName);
+        }
+
+        [Fact]
+        public void ASubSiteIsCopiedIntoATargetSiteWithItsOwnSubSite()
+        {
+            IPowerControlsDataStore sourceStore = OpenSource();
+            SharePointWSDataStore target = OpenTarget();
+            var team = Child(Child(sourceStore, PowerControlsObjectTypes.Sites, "HR"), PowerControlsObjectTypes.Sites, "HR Team");
+            var root = target.GetChildren(PowerControlsObjectTypes.Sites).Single();
+
+            // The sub-site and its own sub-site are counted and reported as sites.
+            string report = Paste(team, root);
+            Assert.Contains(string.Format(StringExpander.ExpandTokenisedString(Valnenix.PowerControls.SharePoint.Properties.Resources.STR_COPY_HEADER_SITES_TO_PROCESS_FMT), 2), report);
+            Assert.Contains("All sites were copied.", report);
+            Assert.Contains("Copy finished", report);
+            Assert.Equal("Projects", Child(root, PowerControlsObjectTypes.Sites, "HR Team").GetChildren(PowerControlsObjectTypes.Sites).Single().DisplayName);
         }
 
         private static System.Collections.Generic.List<IPowerControlsObject> ContentItems(IPowerControlsObject container)

@@ -393,7 +393,8 @@ namespace Valnenix.PowerControls.SharePoint.ProcessManager
          {
             // The field lives on the shared instance and is set from progress events on the worker
             // thread. It is reset for each run, and the last of WebPartNotFound or
-            // LinkedResourceNotFound seen becomes the result.
+            // LinkedResourceNotFound seen becomes the result, or UnexpectedError when the process
+            // ends with an error.
             processErrorStatus = SharePointProcessStatus.Success;
 
             ExportDataOptions exportDataOptions = null;
@@ -558,7 +559,7 @@ namespace Valnenix.PowerControls.SharePoint.ProcessManager
             prd.HelpRequested -= prd_HelpRequested;
 
             // This is Success unless a web part or linked resource was reported missing during the
-            // run.
+            // run, or the process ended with an error.
             return processErrorStatus;
          }
          finally
@@ -1634,10 +1635,11 @@ namespace Valnenix.PowerControls.SharePoint.ProcessManager
          // The destination page reads the current-version option and exports that version by default.
          exportOptionList.Add(new ExportOption(insertTokenPlaceholder, ExportFlags.ExportCurrentVersion, true));
 
-         // A one-version export does not offer the all-versions option at all.
+         // A one-version export does not offer the previous versions at all; otherwise the
+         // destination page offers the choice of versions (current, previous or all) for them.
          if (!oneVersionOnly)
          {
-            exportOptionList.Add(new ExportOption(insertTokenPlaceholder, ExportFlags.ExportAllVersions, false));
+            exportOptionList.Add(new ExportOption(insertTokenPlaceholder, ExportFlags.ExportPreviousVersions, false));
          }
 
          var wizard = new ExportWizardForm(exportWizardPath, new ExportOptions(exportOptionList), new HistoryComboProvider("ExportPathHistory"), exportTreeNode, imageList, helpProvider);
@@ -1955,8 +1957,8 @@ namespace Valnenix.PowerControls.SharePoint.ProcessManager
                   _processSessionInfo.AddUpdateStatus(e.ID, e.PowerControlsObjectType, e.ProcessStatus);
                   break;
                case SharePointProcessStatus.WebPartNotFound:
-                  // Only this status and LinkedResourceNotFound change the value that
-                  // ProcessObject returns.
+                  // Only this status, LinkedResourceNotFound and an error ending the process
+                  // change the value that ProcessObject returns.
                   processErrorStatus = SharePointProcessStatus.WebPartNotFound;
                   _processSessionInfo.AddUpdateStatus(e.ID, e.PowerControlsObjectType, e.ProcessStatus);
                   ReportProgress(e);
@@ -2310,7 +2312,8 @@ namespace Valnenix.PowerControls.SharePoint.ProcessManager
             // per-type lines.
             if (e.Error != null)
             {
-               statusString.Append(StringExpander.ExpandTokenisedString(Resources.STR_PROCESS_ERR_CRITICAL_ERROR));
+               processErrorStatus = SharePointProcessStatus.UnexpectedError;
+               statusString.AppendLine(StringExpander.ExpandTokenisedString(Resources.STR_PROCESS_ERR_CRITICAL_ERROR));
                Logger.Write(string.Format("{0}  Exception: {1}\n{2}", StringExpander.ExpandTokenisedString(Resources.STR_PROCESS_ERR_CRITICAL_ERROR),
                                                                       e.Error.Message,
                                                                       e.Error.StackTrace), 

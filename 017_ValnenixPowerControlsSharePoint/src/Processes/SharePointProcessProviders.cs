@@ -507,14 +507,27 @@ namespace Valnenix.PowerControls.Types.SharePoint
             return new ExportProcessCompletedArgs(AsyncOperationInfo, cancelled, error, string.Empty);
         }
 
+        /// <summary>
+        /// Exports an item, or a list, folder or site with what it holds; each of these is
+        /// reported done once its contents are, as the count before the export counted it (a
+        /// store is not counted, only its sites).
+        /// </summary>
         private void ExportObject(IPowerControlsObject source, string root, ExportDataOptions options)
         {
             bool subFolders = (options.ExportFlags & ExportFlags.ExportSubFolders) != 0;
             if (source is ContentItem)
             {
                 ExportItem((ContentItem)source, root, options);
+                return;
             }
-            else if (source is ContentFolder || source is ContentList)
+            Guid id = Guid.NewGuid();
+            PowerControlsObjectType type = source.ObjectType == PowerControlsObjectType.Web ? PowerControlsObjectType.Site : source.ObjectType;
+            bool counted = !(source is ContentDatabaseStore);
+            if (counted)
+            {
+                Update(id, type, SharePointProcessStatus.CopyBegin, source.DisplayName, source.DisplayPath);
+            }
+            if (source is ContentFolder || source is ContentList)
             {
                 foreach (IPowerControlsObject item in SharePointSearcher.GetDirectItems(source))
                 {
@@ -526,10 +539,7 @@ namespace Valnenix.PowerControls.Types.SharePoint
                     foreach (IPowerControlsObject folder in source.GetChildren(PowerControlsObjectTypes.Folders))
                     {
                         if (Canceled) return;
-                        Guid id = Guid.NewGuid();
-                        Update(id, folder.ObjectType, SharePointProcessStatus.CopyBegin, folder.DisplayName, folder.DisplayPath);
                         ExportObject(folder, root, options);
-                        Update(id, folder.ObjectType, SharePointProcessStatus.Successful, folder.DisplayName, folder.DisplayPath);
                     }
                 }
             }
@@ -539,13 +549,12 @@ namespace Valnenix.PowerControls.Types.SharePoint
                 foreach (IPowerControlsObject child in source.GetChildren(children))
                 {
                     if (Canceled) return;
-                    Guid id = Guid.NewGuid();
-                    Update(id, child.ObjectType == PowerControlsObjectType.Web ? PowerControlsObjectType.Site : child.ObjectType,
-                           SharePointProcessStatus.CopyBegin, child.DisplayName, child.DisplayPath);
                     ExportObject(child, root, options);
-                    Update(id, child.ObjectType == PowerControlsObjectType.Web ? PowerControlsObjectType.Site : child.ObjectType,
-                           SharePointProcessStatus.Successful, child.DisplayName, child.DisplayPath);
                 }
+            }
+            if (counted)
+            {
+                Update(id, type, SharePointProcessStatus.Successful, source.DisplayName, source.DisplayPath);
             }
         }
 

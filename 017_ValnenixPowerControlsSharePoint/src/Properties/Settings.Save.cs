@@ -6,15 +6,16 @@ namespace Valnenix.PowerControls.SharePoint.Properties
     {
         /// <summary>
         /// Writes the settings, including lists changed in place (the history lists and the blob
-        /// storage providers' settings). The .NET Framework counts a list as changed once it has
-        /// been read; Mono only when it is assigned, so here every list is marked changed (a list
-        /// still at its default value counts too, as on a first run).
+        /// storage providers' settings). Mono writes every setting but gives a value only to those
+        /// assigned (a setting read, or never read, is written empty and reads back empty), so here
+        /// every value is assigned to itself and marked changed (one still at its default value
+        /// too, as on a first run).
         /// </summary>
         public override void Save()
         {
             foreach (SettingsPropertyValue value in PropertyValues)
             {
-                if ((value.Deserialized || value.UsingDefaultValue) && value.PropertyValue != null && !(value.PropertyValue is string) && !value.Property.PropertyType.IsPrimitive)
+                if (value.PropertyValue != null)
                 {
                     // Assigning it also ends its use of the default value, which Mono doesn't write.
                     value.PropertyValue = value.PropertyValue;

@@ -242,7 +242,7 @@ namespace Valnenix.PowerControls.Types.SharePoint.Search_classes
         public SharePointSearchResults SearchResults { get; private set; }
 
         /// <summary>
-        /// The result entry of an item (the same object by key); null when the item is not a result.
+        /// The result entry of an item (the same object, see SharePointSearcher.PCObjectsAreTheSame); null when the item is not a result.
         /// </summary>
         public SearchItemInfo GetItemInfo(IPowerControlsObject item)
         {
@@ -250,8 +250,7 @@ namespace Valnenix.PowerControls.Types.SharePoint.Search_classes
             {
                 return null;
             }
-            return SearchResults.Items.FirstOrDefault(info => info.PowerControlsObject != null &&
-                                                              string.Equals(info.PowerControlsObject.Key, item.Key, StringComparison.Ordinal));
+            return SearchResults.Items.FirstOrDefault(info => SharePointSearcher.PCObjectsAreTheSame(info.PowerControlsObject, item));
         }
     }
 

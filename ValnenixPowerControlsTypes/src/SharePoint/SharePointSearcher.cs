@@ -39,8 +39,8 @@ namespace Valnenix.PowerControls.Types.SharePoint
         public List<SearchItemInfo> Scope { get; set; }
 
         /// <summary>
-        /// Whether two objects are the same object of the same source: the same key, and for items
-        /// the same version.
+        /// Whether two objects are the same object of the same source: the same key (their
+        /// store's), the same entry id, and for items the same version.
         /// </summary>
         public static bool PCObjectsAreTheSame(IPowerControlsObject first, IPowerControlsObject second)
         {
@@ -48,7 +48,7 @@ namespace Valnenix.PowerControls.Types.SharePoint
             {
                 return false;
             }
-            if (!string.Equals(first.Key, second.Key, StringComparison.OrdinalIgnoreCase))
+            if (!string.Equals(first.Key, second.Key, StringComparison.OrdinalIgnoreCase) || !Equals(first.GetEntryId(), second.GetEntryId()))
             {
                 return false;
             }
@@ -171,7 +171,7 @@ namespace Valnenix.PowerControls.Types.SharePoint
             private readonly SearchProgressDelegate progress;
             private readonly AsyncOperationInfo asyncOperationInfo;
             private readonly bool includeSubFolders;
-            private readonly HashSet<string> seen = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            private readonly HashSet<Tuple<string, object, int>> seen = new HashSet<Tuple<string, object, int>>();
             private int itemsSearched;
 
             public SearchRun(SearchMatcher matcher, SharePointSearchResults results, int resultCount, SearchProgressDelegate progress,
@@ -233,7 +233,7 @@ namespace Valnenix.PowerControls.Types.SharePoint
                     asyncOperationInfo.CheckHold();
                 }
                 // An item reached through two scope objects is tested once.
-                if (!seen.Add(item.Key + "|" + item.UIVersion.ToString(CultureInfo.InvariantCulture)))
+                if (!seen.Add(Tuple.Create(item.Key.ToLowerInvariant(), (object)item.GetEntryId(), item.UIVersion)))
                 {
                     return;
                 }

@@ -63,6 +63,9 @@ namespace Valnenix.Data.SharePoint
         /// <summary>What goes before a server-relative URL in display paths ("" for a file, "http://host" for a farm).</summary>
         public virtual string UrlPrefix { get { return string.Empty; } }
 
+        /// <summary>The display path of the site collections' root sites: the store's own (none for a file).</summary>
+        public virtual string RootSitePath { get { return string.Empty; } }
+
         /// <summary>Whether objects can be written into this store (a target).</summary>
         public virtual bool IsTarget { get { return false; } }
 
@@ -77,7 +80,8 @@ namespace Valnenix.Data.SharePoint
 
         public override string FullDisplayName { get { return DatabaseName + " (" + PrimaryFile + ")"; } }
 
-        public override string DisplayPath { get { return DatabaseName; } }
+        /// <summary>Nothing holds a store, so its path is empty: its name alone names it.</summary>
+        public override string DisplayPath { get { return string.Empty; } }
 
         public override PowerControlsObjectType ObjectType { get { return PowerControlsObjectType.DataStore; } }
 
@@ -297,9 +301,10 @@ namespace Valnenix.Data.SharePoint
             return allowed;
         }
 
+        /// <summary>A store itself is exported, not copied: the program's clipboard takes its sites, lists, folders and items.</summary>
         public override Operations GetOperationsAllowed(Operations operations)
         {
-            return AllowedOnObject(operations);
+            return AllowedOnObject(operations) & ~Operations.Copy;
         }
 
         public override Operations GetOperationsAllowed(Operations operations, IPowerControlsObject sourceObject)

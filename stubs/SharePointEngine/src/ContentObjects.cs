@@ -219,11 +219,16 @@ namespace Valnenix.Data.SharePoint
 
         public bool IsRootWeb { get { return ParentWebId == null; } }
 
-        public override string Key { get { return Store.Key + "|web:" + Id; } }
+        /// <summary>The key of the store the site belongs to, as every object of a store has; <see cref="GetEntryId"/> tells them apart.</summary>
+        public override string Key { get { return Store.Key; } }
 
         public override string DisplayName { get { return string.IsNullOrEmpty(Title) ? ServerRelativeUrl : Title; } }
 
-        public override string DisplayPath { get { return Store.UrlPrefix + ServerRelativeUrl; } }
+        /// <summary>Where the site is: its parent site's URL, or the store's own path for a site collection's root site.</summary>
+        public override string DisplayPath
+        {
+            get { return IsRootWeb ? Store.RootSitePath : Store.UrlPrefix + ServerRelativeUrl.Substring(0, ServerRelativeUrl.LastIndexOf('/')); }
+        }
 
         public override PowerControlsObjectType ObjectType { get { return IsRootWeb ? PowerControlsObjectType.Site : PowerControlsObjectType.Web; } }
 
@@ -254,7 +259,9 @@ namespace Valnenix.Data.SharePoint
         {
             List<Dictionary<string, object>> owner = Store.Database.Rows("SELECT OwnerLogin FROM Sites WHERE Id = @p0", SiteCollectionId.ToString());
             string login = owner.Count == 0 ? string.Empty : ContentDatabaseSchema.AsString(owner[0]["OwnerLogin"]) ?? string.Empty;
-            return new SharePointUserInformation(login, ContentObjectBase.ClaimsTypeOf(login));
+            // A claims login ("i:0#.w|contoso\\admin") gives its account and its claims type apart.
+            string claimsType = ContentObjectBase.ClaimsTypeOf(login);
+            return new SharePointUserInformation(claimsType.Length == 0 ? login : login.Substring(claimsType.Length + 1), claimsType);
         }
 
         public override ICollection<IPowerControlsObject> GetHiddenLists()
@@ -318,7 +325,7 @@ namespace Valnenix.Data.SharePoint
 
         public override IEntryId<IPowerControlsObject> GetEntryId()
         {
-            return new ContentEntryId(Key);
+            return new ContentEntryId(Key + "|web:" + Id);
         }
 
         public override ICollection GetUserCBANames(object filter)
@@ -386,11 +393,12 @@ namespace Valnenix.Data.SharePoint
             }
         }
 
-        public override string Key { get { return Store.Key + "|list:" + Id; } }
+        public override string Key { get { return Store.Key; } }
 
         public override string DisplayName { get { return Title; } }
 
-        public override string DisplayPath { get { return Store.UrlPrefix + ServerRelativeUrl; } }
+        /// <summary>Where the list is: its site's URL.</summary>
+        public override string DisplayPath { get { return Store.UrlPrefix + Site.ServerRelativeUrl; } }
 
         public override PowerControlsObjectType ObjectType { get { return Hidden ? PowerControlsObjectType.HiddenList : PowerControlsObjectType.List; } }
 
@@ -445,7 +453,7 @@ namespace Valnenix.Data.SharePoint
 
         public override IEntryId<IPowerControlsObject> GetEntryId()
         {
-            return new ContentEntryId(Key);
+            return new ContentEntryId(Key + "|list:" + Id);
         }
 
         public override ICollection GetUserCBANames(object filter)
@@ -506,11 +514,19 @@ namespace Valnenix.Data.SharePoint
             }
         }
 
-        public override string Key { get { return ParentList.Key + "|folder:" + Id; } }
+        public override string Key { get { return Store.Key; } }
 
         public override string DisplayName { get { return LeafName; } }
 
-        public override string DisplayPath { get { return ParentList.DisplayPath + "/" + PathInList; } }
+        /// <summary>Where the folder is: the URL of the list's folder holding it.</summary>
+        public override string DisplayPath
+        {
+            get
+            {
+                string parentPath = Store.GetFolderPath(ParentList, ParentFolderId);
+                return Store.UrlPrefix + ParentList.ServerRelativeUrl + (parentPath.Length == 0 ? string.Empty : "/" + parentPath);
+            }
+        }
 
         public override PowerControlsObjectType ObjectType { get { return Hidden ? PowerControlsObjectType.HiddenFolder : PowerControlsObjectType.Folder; } }
 
@@ -565,7 +581,7 @@ namespace Valnenix.Data.SharePoint
 
         public override IEntryId<IPowerControlsObject> GetEntryId()
         {
-            return new ContentEntryId(Key);
+            return new ContentEntryId(Key + "|list:" + ParentList.Id + "|folder:" + Id);
         }
 
         public override ICollection GetUserCBANames(object filter)
@@ -697,11 +713,12 @@ namespace Valnenix.Data.SharePoint
 
         public override bool HasAttachment { get { return GetAttachmentNames().Length > 0; } }
 
-        public override string Key { get { return ParentList.Key + "|item:" + ItemId + "|v:" + UIVersion; } }
+        public override string Key { get { return Store.Key; } }
 
         public override string DisplayName { get { return Title; } }
 
-        public override string DisplayPath { get { return Store.UrlPrefix + DirName + "/" + LeafName; } }
+        /// <summary>Where the item is: the URL of its folder.</summary>
+        public override string DisplayPath { get { return Store.UrlPrefix + DirName; } }
 
         public override PowerControlsObjectType ObjectType { get { return Hidden ? PowerControlsObjectType.HiddenItem : PowerControlsObjectType.Item; } }
 
@@ -814,7 +831,7 @@ namespace Valnenix.Data.SharePoint
 
         public override IEntryId<IPowerControlsObject> GetEntryId()
         {
-            return new ContentEntryId(Key);
+            return new ContentEntryId(Key + "|list:" + ParentList.Id + "|item:" + ItemId + "|v:" + UIVersion);
         }
 
         public override ICollection GetUserCBANames(object filter)

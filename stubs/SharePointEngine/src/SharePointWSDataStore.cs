@@ -54,6 +54,8 @@ namespace Valnenix.PowerControls.Types.SharePoint
 
         public override string UrlPrefix { get { return Authority; } }
 
+        public override string RootSitePath { get { return FullDisplayName; } }
+
         public override bool IsTarget { get { return true; } }
 
         public override string FullDisplayName { get { return provider.SiteCollectionUrl; } }

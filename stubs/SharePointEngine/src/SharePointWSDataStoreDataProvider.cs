@@ -124,7 +124,9 @@ namespace Valnenix.Data.SharePoint
             bool valid = true;
             if (!string.IsNullOrEmpty(login))
             {
-                string user = string.IsNullOrEmpty(connectionString.ACTSUserName) ? connectionString.UserName : connectionString.ACTSUserName;
+                string user = string.IsNullOrEmpty(connectionString.ACTSUserName)
+                    ? TargetFarm.WindowsLogin(connectionString.Domain, connectionString.UserName)
+                    : TargetFarm.WindowsLogin(connectionString.ACTSDomain, connectionString.ACTSUserName);
                 string password = string.IsNullOrEmpty(connectionString.ACTSUserName) ? connectionString.Password : connectionString.ACTSPassword;
                 string forms = connectionString.FormsUserName;
                 valid = (string.Equals(user, login, StringComparison.OrdinalIgnoreCase) && password == ContentDatabaseSchema.AsString(info["LoginPassword"]))
@@ -194,7 +196,7 @@ namespace Valnenix.Data.SharePoint
         /// <summary>
         /// Creates a site collection (with its root site) under a managed path of a web
         /// application of this farm. The web application must be this farm's, the path must lie
-        /// under one of its managed paths and the owner must be given.
+        /// under one of its managed paths and the owner must be given, with the farm's login.
         /// </summary>
         public CreateSiteCollectionResponse CreateSiteCollectionWithVersion(string webApplicationUrl, string path, string title, string description, uint language,
                                                                             int compatibilityLevel, string compatibilityLevelToken, string ownerLogin, string ownerPassword,
@@ -223,6 +225,15 @@ namespace Valnenix.Data.SharePoint
             if (string.IsNullOrEmpty(ownerLogin))
             {
                 return new CreateSiteCollectionResponse { Result = CreateSiteCollectionError.UserNotFound };
+            }
+            // The owner signs in to the new site collection with these credentials (a claims login
+            // names the account after its "|"): those the farm refuses create nothing.
+            Dictionary<string, object> farm = TargetFarm.ReadFarm(Farm);
+            string login = ContentDatabaseSchema.AsString(farm["LoginName"]);
+            if (!string.IsNullOrEmpty(login) && !(string.Equals(ownerLogin.Substring(ownerLogin.IndexOf('|') + 1), login, StringComparison.OrdinalIgnoreCase)
+                                                  && ownerPassword == ContentDatabaseSchema.AsString(farm["LoginPassword"])))
+            {
+                return new CreateSiteCollectionResponse { Result = CreateSiteCollectionError.AuthenticationFailed };
             }
 
             string siteCollectionUrl = webApplication.Url.TrimEnd('/') + relative;

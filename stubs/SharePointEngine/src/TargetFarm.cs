@@ -80,7 +80,7 @@ CREATE TABLE IF NOT EXISTS ManagedPaths (WebApplicationUrl TEXT NOT NULL, Path T
                 string login = ContentDatabaseSchema.AsString(farm["LoginName"]);
                 if (!string.IsNullOrEmpty(login))
                 {
-                    bool windows = string.Equals(builder.UserName, login, StringComparison.OrdinalIgnoreCase)
+                    bool windows = string.Equals(WindowsLogin(builder.Domain, builder.UserName), login, StringComparison.OrdinalIgnoreCase)
                                    && builder.Password == ContentDatabaseSchema.AsString(farm["LoginPassword"]);
                     bool forms = string.Equals(builder.FormsUserName, login, StringComparison.OrdinalIgnoreCase)
                                  && builder.FormsPassword == ContentDatabaseSchema.AsString(farm["LoginPassword"]);
@@ -96,6 +96,12 @@ CREATE TABLE IF NOT EXISTS ManagedPaths (WebApplicationUrl TEXT NOT NULL, Path T
                 connection.Dispose();
                 throw;
             }
+        }
+
+        /// <summary>A Windows login as the farm knows it: "domain\\user", or the user name alone when no domain is given apart.</summary>
+        public static string WindowsLogin(string domain, string userName)
+        {
+            return string.IsNullOrEmpty(domain) ? userName : domain + "\\" + userName;
         }
 
         public static Dictionary<string, object> ReadFarm(SqliteConnection connection)
