@@ -145,7 +145,6 @@ namespace Valnenix.Controls
     public class AsyncOperationInfo : IAsyncOperation, IAsyncOperationProvider
     {
         private readonly SynchronizationContext myContext;
-        private readonly ManualResetEvent myNotHeld = new ManualResetEvent(true);
         private readonly List<ProgressItem> myProgress = new List<ProgressItem>();
         private readonly object myLock = new object();
         private volatile bool myCanceled;
@@ -202,28 +201,14 @@ namespace Valnenix.Controls
         public void Cancel()
         {
             myCanceled = true;
-            myNotHeld.Set();
         }
 
         /// <summary>
-        /// Makes the worker wait at its next CheckHold until Resume or Cancel.
-        /// </summary>
-        public void Hold()
-        {
-            myNotHeld.Reset();
-        }
-
-        public void Resume()
-        {
-            myNotHeld.Set();
-        }
-
-        /// <summary>
-        /// Called by the worker between steps: waits while the operation is held.
+        /// Called by the worker between steps, where it would wait while the operation is held;
+        /// nothing holds an operation (the progress dialogs offer no pause), so it returns at once.
         /// </summary>
         public void CheckHold()
         {
-            myNotHeld.WaitOne();
         }
 
         public string GetLabel(string key)
@@ -316,7 +301,6 @@ namespace Valnenix.Controls
                 return;
             }
             myCompleted = true;
-            myNotHeld.Set();
             Post(state =>
             {
                 myCompletionRaised = true;
