@@ -77,19 +77,14 @@ namespace Valnenix.Tests.SharePoint
             Assert.Equal(16, information.SharePointVersion.Major);
             Assert.Equal("http://farm1", information.SiteWebApplication.Url);
 
-            // The wizard's checks: an unknown host doesn't answer (an invalid URL to the page), a
-            // wrong password is refused (an invalid user).
-            var provider = new SharePointWSDataStoreDataProvider();
-            var unknown = Assert.Throws<WebException>(() => provider.OpenConnection(Farm("http://nofarm/sites/target")));
-            Assert.Equal(WebExceptionStatus.NameResolutionFailure, unknown.Status);
-            Assert.Throws<AuthenticationException>(() => provider.OpenConnection(Farm("http://farm1/sites/target", "wrong")));
+            // An unknown host doesn't answer (an invalid URL to the wizard's page), a wrong password
+            // is refused (an invalid user).
+            Assert.Equal(WebExceptionStatus.NameResolutionFailure, Assert.IsType<WebException>(Wait.ForOpen(() => manager.OpenTargetAsync(Farm("http://nofarm/sites/target")), true).Error).Status);
             Assert.IsType<AuthenticationException>(Wait.ForOpen(() => manager.OpenTargetAsync(Farm("http://farm1/sites/other", "wrong")), true).Error);
 
             // The copy-service heartbeat: versions 1-2 are what the program's configuration takes.
-            provider.OpenConnection(Farm("http://farm1/sites/target"));
-            HeartbeatResponse heartbeat = provider.Heartbeat();
+            HeartbeatResponse heartbeat = store.TargetDataProvider.Heartbeat();
             Assert.Equal(TokenStatus.Valid, heartbeat.TokenStatus);
-            Assert.Equal(16, provider.GetSharePointVersion());
             AppDomain domain;
             ProgramConfiguration configuration = ProgramConfiguration.InProgramDomain(out domain);
             try
@@ -100,7 +95,6 @@ namespace Valnenix.Tests.SharePoint
             finally
             {
                 AppDomain.Unload(domain);
-                provider.Dispose();
             }
         }
 
