@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using Valnenix.Controls;
 using Valnenix.PowerControls.Controls;
 using Valnenix.PowerControls.Controls.DataWizard;
+using Valnenix.PowerControls.SharePoint;
 using Valnenix.PowerControls.Types;
 using Valnenix.PowerControls.Types.Enumerations;
 using Xunit;
@@ -18,6 +19,7 @@ namespace Valnenix.Tests.Controls
             public readonly List<IPowerControlsObject> Children = new List<IPowerControlsObject>();
             public int ChildRequests;
             public PowerControlsObjectTypes AskedFor;
+            public Exception Failure;
 
             public Folder(string key)
             {
@@ -38,6 +40,8 @@ namespace Valnenix.Tests.Controls
             {
                 ChildRequests++;
                 AskedFor = types;
+                if (Failure != null)
+                    throw Failure;
                 return Children;
             }
 
@@ -52,25 +56,6 @@ namespace Valnenix.Tests.Controls
             public IEntryId<IPowerControlsObject> GetEntryId() { return null; }
         }
 
-        private class StoreProvider : DataGridViewTests.RowsProvider, IStoreIndex
-        {
-            public IPowerControlsObject Shown;
-            public int StoreIndex { get; set; }
-        }
-
-        private class Factory : IListProviderFactory
-        {
-            public IListProvider Create(IPowerControlsObject pcObject)
-            {
-                return new StoreProvider { Shown = pcObject, StoreIndex = -1 };
-            }
-
-            public IListProvider Create(int storeIndex)
-            {
-                return new StoreProvider { StoreIndex = storeIndex };
-            }
-        }
-
         private class Images : IImageListIndexProvider
         {
             public int GetListImageIndex(IPowerControlsObject pcObject)
@@ -79,15 +64,23 @@ namespace Valnenix.Tests.Controls
             }
         }
 
+        private static Form Show(ValnenixTreeView tree)
+        {
+            var form = new Form();
+            form.Controls.Add(tree);
+            form.Show();
+            return form;
+        }
+
         [Fact]
         public void StoreNodes_AreNumberedByTheirRoot_AndTheirChildrenLoadOnExpansionWithTheStoreNumber()
         {
-            Ui.Run(() =>
+            Ui.Run(ui =>
             {
                 ValnenixTreeView tree = new ValnenixTreeView();
-                using (Form form = Ui.Show(tree))
+                using (Form form = Show(tree))
                 {
-                    Factory factory = new Factory();
+                    SharePointListProviderFactory factory = SharePointListProviderFactory.Instance;
                     PowerControlsRootNode root = new PowerControlsRootNode("Sources", factory.Create(0)) { NodePrefix = "Source: " };
                     tree.Nodes.Add(root);
 
@@ -109,14 +102,16 @@ namespace Valnenix.Tests.Controls
                     Assert.Equal(0, second.ChildRequests);
 
                     store.Expand();
+                    store.Collapse();
+                    store.Expand();
                     Assert.Equal(1, second.ChildRequests);
                     Assert.Equal(PowerControlsTreeNode.TreeChildTypes, second.AskedFor);
                     PowerControlsTreeNode siteNode = store.Nodes.OfType<PowerControlsTreeNode>().Single(n => n.PcObject == site);
                     Assert.Same(store.Tag, siteNode.Tag);
                     Assert.Single(siteNode.Nodes.Cast<TreeNode>());
 
-                    StoreProvider provider = (StoreProvider)siteNode.ListProvider;
-                    Assert.Same(site, provider.Shown);
+                    SharePointListProvider provider = (SharePointListProvider)siteNode.ListProvider;
+                    Assert.Same(site, provider.PowerControlsObject);
                     Assert.Equal(2, provider.StoreIndex);
                     Assert.Same(provider, siteNode.ListProvider);
 
@@ -137,12 +132,12 @@ namespace Valnenix.Tests.Controls
         [Fact]
         public void ChildAddedBeforeExpansion_IsNotAddedTwice_AndUncountedNodesShowAsExpandable()
         {
-            Ui.Run(() =>
+            Ui.Run(ui =>
             {
                 ValnenixTreeView tree = new ValnenixTreeView();
-                using (Form form = Ui.Show(tree))
+                using (Form form = Show(tree))
                 {
-                    Factory factory = new Factory();
+                    SharePointListProviderFactory factory = SharePointListProviderFactory.Instance;
                     Folder server = new Folder("server");
                     Folder database = new Folder("master");
                     server.Children.Add(database);
@@ -161,6 +156,38 @@ namespace Valnenix.Tests.Controls
                     uncounted.Expand();
                     Assert.Equal(1, empty.ChildRequests);
                     Assert.Empty(uncounted.Nodes);
+                }
+            });
+        }
+
+        [Fact]
+        public void AFailedChildLoadIsReportedToTheTree_AndTheNodeStaysClosedUntilALoadSucceeds()
+        {
+            Ui.Run(ui =>
+            {
+                ValnenixTreeView tree = new ValnenixTreeView();
+                using (Form form = Show(tree))
+                {
+                    Folder damaged = new Folder("damaged.bak") { Failure = new InvalidOperationException("unreadable") };
+                    damaged.Children.Add(new Folder("site"));
+                    PowerControlsTreeNode store = new PowerControlsTreeNode(damaged, SharePointListProviderFactory.Instance, null, string.Empty);
+                    tree.AddNode(store, null);
+                    List<ExceptionOccurredEventArgs> raised = new List<ExceptionOccurredEventArgs>();
+                    tree.ExceptionOccurred += (s, e) => raised.Add(e);
+
+                    store.Expand();
+                    Assert.Same(store, raised.Single().Node);
+                    // What the SQL and the SharePoint program look for.
+                    Assert.Equal(TreeViewOperation.LoadingChildren, raised[0].Operation);
+                    Assert.Equal(TreeViewOperation.LoadNodes, raised[0].Operation);
+                    Assert.Same(damaged.Failure, raised[0].Ex);
+                    Assert.False(store.IsExpanded);
+                    Assert.False(store.ChildrenLoaded);
+
+                    damaged.Failure = null;
+                    store.Expand();
+                    Assert.True(store.ChildrenLoaded);
+                    Assert.Equal("site", store.Nodes[0].Text);
                 }
             });
         }
@@ -191,7 +218,7 @@ namespace Valnenix.Tests.Controls
         [Fact]
         public void Wizard_WalksItsPagesByIntIndex_FinishesWithOk_AndLetsAHandlerTakeCancel()
         {
-            Ui.Run(() =>
+            Ui.Run(ui =>
             {
                 using (DataWizardForm wizard = new DataWizardForm(WizardPath.Guided))
                 {

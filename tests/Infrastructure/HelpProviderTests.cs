@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.IO;
 using Valnenix.Help.HelpProvider;
 using Valnenix.Help.HelpProvider.Exceptions;
@@ -8,16 +7,6 @@ namespace Valnenix.Tests.Infrastructure
 {
     public class HelpProviderTests
     {
-        private class RecordingLauncher : ILauncherProvider
-        {
-            public readonly List<string> Launched = new List<string>();
-
-            public void Launch(string path)
-            {
-                Launched.Add(path);
-            }
-        }
-
         [Fact]
         public void TopicOpensItsPageAndMissingPageGivesTheProvidersError()
         {
@@ -27,14 +16,14 @@ namespace Valnenix.Tests.Infrastructure
 
             help.ShowHelpTopic(1);
             help.ShowHelpTopic(1029);
-            Assert.Equal(2, launcher.Launched.Count);
-            Assert.Equal("1.htm", Path.GetFileName(launcher.Launched[0]));
-            Assert.True(File.Exists(launcher.Launched[0]));
-            Assert.True(File.Exists(launcher.Launched[1]));
+            Assert.Equal(2, launcher.Pages.Count);
+            Assert.Equal("1.htm", Path.GetFileName(launcher.Pages[0]));
+            Assert.True(File.Exists(launcher.Pages[0]));
+            Assert.True(File.Exists(launcher.Pages[1]));
 
             var error = Assert.Throws<HelpTopicNotFoundException>(() => help.ShowHelpTopic(4242));
             Assert.Equal(4242, error.TopicId);
-            Assert.Equal(2, launcher.Launched.Count);
+            Assert.Equal(2, launcher.Pages.Count);
         }
     }
 }

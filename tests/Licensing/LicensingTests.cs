@@ -17,6 +17,7 @@ using Valnenix.CLM.SharedTypes.PowerControlsAgents;
 using Valnenix.CLM.Tokeniser;
 using Valnenix.Controls.Licensing;
 using Xunit;
+using static Valnenix.Tests.Ui;
 
 namespace Valnenix.Tests.Licensing
 {
@@ -331,11 +332,6 @@ namespace Valnenix.Tests.Licensing
                 }
             }
             return null;
-        }
-
-        private static T Field<T>(Form form, string name)
-        {
-            return (T)form.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
         }
 
         private static void Set(Form form, string textBox, string text)

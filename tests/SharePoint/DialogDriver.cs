@@ -1,11 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 using Valnenix.Controls;
 using Valnenix.PowerControls.SharePoint;
+using static Valnenix.Tests.Ui;
 
 namespace Valnenix.Tests.SharePoint
 {
@@ -17,38 +16,7 @@ namespace Valnenix.Tests.SharePoint
     public sealed class DialogDriver : IDisposable
     {
         private readonly System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
-        private readonly Control marshal = new Control();
-        private readonly SynchronizationContext previousContext = SynchronizationContext.Current;
-
-        /// <summary>
-        /// Posts to this thread through a control, as the program's UI thread does. (Mono's
-        /// WinForms context posts to the thread that made the first control, and the tests may
-        /// run on other threads.)
-        /// </summary>
-        private sealed class ThreadContext : SynchronizationContext
-        {
-            private readonly Control control;
-
-            public ThreadContext(Control control)
-            {
-                this.control = control;
-            }
-
-            public override void Post(SendOrPostCallback d, object state)
-            {
-                control.BeginInvoke(d, state);
-            }
-
-            public override void Send(SendOrPostCallback d, object state)
-            {
-                control.Invoke(d, state);
-            }
-
-            public override SynchronizationContext CreateCopy()
-            {
-                return this;
-            }
-        }
+        private readonly ControlSynchronizationContext context = ControlSynchronizationContext.Install();
         private readonly string answerButton;
         private readonly HashSet<Form> handled = new HashSet<Form>();
         private readonly DateTime deadline = DateTime.Now.AddSeconds(60);
@@ -56,10 +24,6 @@ namespace Valnenix.Tests.SharePoint
         public DialogDriver(string answerButton = "skipButton")
         {
             this.answerButton = answerButton;
-            WindowsFormsSynchronizationContext.AutoInstall = false;
-            marshal.CreateControl();
-            IntPtr handle = marshal.Handle;
-            SynchronizationContext.SetSynchronizationContext(new ThreadContext(marshal));
             timer.Tick += Tick;
             timer.Start();
         }
@@ -86,7 +50,7 @@ namespace Valnenix.Tests.SharePoint
                 if (form is OverwriteConfirmationDialog && form.Visible && handled.Add(form))
                 {
                     QuestionsAsked++;
-                    var button = (Button)typeof(OverwriteConfirmationDialog).GetField(answerButton, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                    var button = Field<Button>(form, answerButton);
                     // Clicked after this tick returns: the click may open a nested modal box, and
                     // the timer only ticks again once its handler has returned.
                     form.BeginInvoke((Action)(() => button.PerformClick()));
@@ -95,8 +59,8 @@ namespace Valnenix.Tests.SharePoint
                 if (form.GetType().Name.Contains("MessageBox") && form.Visible && handled.Add(form))
                 {
                     MessageBoxesShown++;
-                    Button yes = AllControls(form).OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == "Yes")
-                                 ?? AllControls(form).OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == "OK");
+                    Button yes = Descendants(form).OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == "Yes")
+                                 ?? Descendants(form).OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == "OK");
                     if (yes != null)
                     {
                         form.BeginInvoke((Action)(() => yes.PerformClick()));
@@ -107,21 +71,9 @@ namespace Valnenix.Tests.SharePoint
                 var operation = report == null ? null : report.Operation as AsyncOperationInfo;
                 if (operation != null && operation.CompletionRaised && report.Visible)
                 {
-                    Report = string.Join(Environment.NewLine, AllControls(report).OfType<TextBox>().Select(t => t.Text));
+                    Report = string.Join(Environment.NewLine, Descendants(report).OfType<TextBox>().Select(t => t.Text));
                     report.Close();
                     return;
-                }
-            }
-        }
-
-        private static IEnumerable<Control> AllControls(Control parent)
-        {
-            foreach (Control child in parent.Controls)
-            {
-                yield return child;
-                foreach (Control grandChild in AllControls(child))
-                {
-                    yield return grandChild;
                 }
             }
         }
@@ -130,9 +82,7 @@ namespace Valnenix.Tests.SharePoint
         {
             timer.Stop();
             timer.Dispose();
-            WindowsFormsSynchronizationContext.AutoInstall = true;
-            SynchronizationContext.SetSynchronizationContext(previousContext);
-            marshal.Dispose();
+            context.Dispose();
         }
     }
 }

@@ -4,6 +4,7 @@ using System.Data;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
@@ -26,7 +27,7 @@ namespace Valnenix.Tests.SharePointFeatures
     [Collection("StringExpander")]
     public class ItemViewsTests : IDisposable
     {
-        private readonly ContentFile file = new ContentFile();
+        private readonly TeamSiteContentFile file = new TeamSiteContentFile();
         private readonly IPowerControlsDataStore store;
 
         public ItemViewsTests()
@@ -126,6 +127,26 @@ namespace Valnenix.Tests.SharePointFeatures
         }
 
         [Fact]
+        public void AListsItemsSortByTheColumnWhoseHeaderIsClickedAndTurnOnASecondClick()
+        {
+            IPowerControlsObject tasks = store.GetChildren(PowerControlsObjectTypes.Sites).Single().GetChildren(PowerControlsObjectTypes.Sites).Single()
+                                              .GetChildren(PowerControlsObjectTypes.Lists).Single(l => l.DisplayName == "Tasks");
+            using (var grid = new ValnenixDataGridView())
+            {
+                // As the main window shows a list selected in its tree.
+                grid.LoadItems(SharePointListProviderFactory.Instance.Create(tasks), new SharePointListFormatProvider());
+                string title = Expand(SPResources.STR_SHAREPOINT_COLUMN_TITLE);
+                Func<string[]> titles = () => Enumerable.Range(0, grid.RowCount).Select(r => Convert.ToString(grid[title, r].FormattedValue)).ToArray();
+                Action clickTitle = () => typeof(DataGridView).GetMethod("OnColumnHeaderMouseClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(grid,
+                    new object[] { new DataGridViewCellMouseEventArgs(grid.Columns[title].Index, -1, 1, 1, new MouseEventArgs(MouseButtons.Left, 1, 1, 1, 0)) });
+                clickTitle();
+                Assert.Equal(new[] { "Review budget", "Write report" }, titles());
+                clickTitle();
+                Assert.Equal(new[] { "Write report", "Review budget" }, titles());
+            }
+        }
+
+        [Fact]
         public void ExportingOneVersionWritesThatVersionsContent()
         {
             SharePointItem budget = FindItem(store, "Budget.txt");
@@ -185,13 +206,13 @@ namespace Valnenix.Tests.SharePointFeatures
         [Fact]
         public void OpeningADocumentOrAnAttachmentWritesItBeforeTheDefaultLauncherOpensIt()
         {
-            string log = Path.Combine(file.Folder, "launches.log");
-            using (FakeLauncher.Install(file.NewFolder("bin"), log))
+            string[] lines;
+            using (var launcher = new RecordingLauncher(file.NewFolder("bin"), Path.Combine(file.Folder, "launches.log")))
             {
                 // The document, from the grid's "open file stream".
                 SharePointItem budget = FindItem(store, "Budget.txt");
                 PowerControlsStaticFunctions.OpenItemFileStream(budget);
-                FakeLauncher.WaitForLines(log, 2);
+                launcher.WaitForLines(2);
 
                 // An attachment, from the open item window's attachments menu.
                 SharePointItem task = FindItem(store, "1_.000");
@@ -203,10 +224,9 @@ namespace Valnenix.Tests.SharePointFeatures
                     Assert.True(attachments.Enabled);
                     attachments.DropDownItems[1].PerformClick();
                 }
-                FakeLauncher.WaitForLines(log, 4);
+                lines = launcher.WaitForLines(4);
             }
 
-            string[] lines = File.ReadAllLines(log);
             string exportFolder = new AppTempPathProvider().GetPcTempExportPath();
             Assert.StartsWith(exportFolder, lines[0].Replace("//", "/"));
             Assert.EndsWith("Budget.txt", lines[0]);
@@ -233,43 +253,6 @@ namespace Valnenix.Tests.SharePointFeatures
                 timer.Start();
                 action();
             }
-        }
-    }
-
-    /// <summary>
-    /// Puts an "xdg-open" first on the PATH that writes the path it is given, and the file's text,
-    /// to a log: the desktop's default launcher as the program calls it.
-    /// </summary>
-    internal sealed class FakeLauncher : IDisposable
-    {
-        private readonly string oldPath;
-
-        private FakeLauncher(string binFolder, string log)
-        {
-            string script = Path.Combine(binFolder, "xdg-open");
-            // One write per launch, so launches that overlap do not mix their lines.
-            File.WriteAllText(script, "#!/bin/sh\nprintf '%s\\n%s\\n' \"$1\" \"$(cat \"$1\")\" >> \"" + log + "\"\n");
-            using (var chmod = System.Diagnostics.Process.Start("chmod", "+x \"" + script + "\""))
-            {
-                chmod.WaitForExit();
-            }
-            oldPath = Environment.GetEnvironmentVariable("PATH");
-            Environment.SetEnvironmentVariable("PATH", binFolder + ":" + oldPath);
-        }
-
-        public static FakeLauncher Install(string binFolder, string log)
-        {
-            return new FakeLauncher(binFolder, log);
-        }
-
-        public static void WaitForLines(string log, int count)
-        {
-            Assert.True(SpinWait.SpinUntil(() => File.Exists(log) && File.ReadAllLines(log).Length >= count, 10000));
-        }
-
-        public void Dispose()
-        {
-            Environment.SetEnvironmentVariable("PATH", oldPath);
         }
     }
 }

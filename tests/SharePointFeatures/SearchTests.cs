@@ -23,7 +23,7 @@ namespace Valnenix.Tests.SharePointFeatures
     [Collection("StringExpander")]
     public class SearchTests : IDisposable
     {
-        private readonly ContentFile file = new ContentFile();
+        private readonly TeamSiteContentFile file = new TeamSiteContentFile();
         private readonly IPowerControlsDataStore store;
 
         public SearchTests()

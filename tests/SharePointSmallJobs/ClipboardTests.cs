@@ -15,6 +15,7 @@ using Valnenix.PowerControls.Types.Enumerations;
 using Valnenix.PowerControls.Types.SharePoint;
 using Valnenix.Tests.SharePoint;
 using Xunit;
+using static Valnenix.Tests.Ui;
 using PCSPBrandConfig = Valnenix.Branding.PCSPBrandConfig;
 
 namespace Valnenix.Tests.SharePointSmallJobs
@@ -46,16 +47,6 @@ namespace Valnenix.Tests.SharePointSmallJobs
             farms.Dispose();
         }
 
-        private static T Field<T>(object owner, string name)
-        {
-            return (T)owner.GetType().GetField(name, Private).GetValue(owner);
-        }
-
-        private static void Call(SharePointMainForm form, string method, params object[] arguments)
-        {
-            typeof(SharePointMainForm).GetMethod(method, Private).Invoke(form, arguments);
-        }
-
         private static PowerControlsTreeNode Child(TreeNode parent, string text)
         {
             return parent.Nodes.Cast<TreeNode>().OfType<PowerControlsTreeNode>().Single(n => n.PcObject.DisplayName == text);
@@ -80,8 +71,8 @@ namespace Valnenix.Tests.SharePointSmallJobs
                 var sourceTree = Field<ValnenixTreeView>(form, "sourceTreeView");
                 var targetTree = Field<ValnenixTreeView>(form, "targetTreeView");
                 // What the open handlers do once the licence checks have passed.
-                Call(form, "AddStoreToTree", sourceTree, sourceStore, false);
-                Call(form, "AddStoreToTree", targetTree, target, true);
+                Invoke(form, "AddStoreToTree", sourceTree, sourceStore, false);
+                Invoke(form, "AddStoreToTree", targetTree, target, true);
                 var added = new List<object>();
                 clipboard.DataAdded += (s, e) => added.Add(e.ClipboardData);
 
@@ -92,7 +83,7 @@ namespace Valnenix.Tests.SharePointSmallJobs
                 siteNode.Expand();
                 var listNode = Child(siteNode, "Announcements");
                 RightClicked(sourceTree, listNode);
-                Call(form, "CopyNodeToClipboard", sourceTree, listNode);
+                Invoke(form, "CopyNodeToClipboard", sourceTree, listNode);
                 Assert.Same(listNode.PcObject, clipboard.ClipboardData);
                 Assert.Same(listNode.PcObject, added.Single());
 
@@ -100,11 +91,11 @@ namespace Valnenix.Tests.SharePointSmallJobs
                 var targetSiteNode = (PowerControlsTreeNode)targetTree.Nodes[0].Nodes[0].Nodes[0];
                 RightClicked(targetTree, targetSiteNode);
                 var paste = Field<ToolStripMenuItem>(form, "pasteToolStripMenuItem");
-                Call(form, "UpdateMenusAndToolbars", PowerControlsStaticFunctions.FocusedControl.TargetTree);
+                Invoke(form, "UpdateMenusAndToolbars", PowerControlsStaticFunctions.FocusedControl.TargetTree);
                 Assert.True(paste.Enabled);
                 object copied = clipboard.ClipboardData;
                 clipboard.Clear();
-                Call(form, "UpdateMenusAndToolbars", PowerControlsStaticFunctions.FocusedControl.TargetTree);
+                Invoke(form, "UpdateMenusAndToolbars", PowerControlsStaticFunctions.FocusedControl.TargetTree);
                 Assert.False(paste.Enabled);
                 Assert.Null(clipboard.ClipboardData);
 

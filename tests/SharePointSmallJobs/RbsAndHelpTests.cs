@@ -17,6 +17,7 @@ using Valnenix.PowerControls.Types.EventArguments;
 using Valnenix.Tests.SharePoint;
 using ItemViewsTests = Valnenix.Tests.SharePointFeatures.ItemViewsTests;
 using Xunit;
+using static Valnenix.Tests.Ui;
 using PCSPBrandConfig = Valnenix.Branding.PCSPBrandConfig;
 
 namespace Valnenix.Tests.SharePointSmallJobs
@@ -32,7 +33,7 @@ namespace Valnenix.Tests.SharePointSmallJobs
         private const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
 
         private readonly string folder = Path.Combine(Path.GetTempPath(), "ValnenixSpRbs_" + Guid.NewGuid().ToString("N"));
-        private readonly List<string> pages = new List<string>();
+        private readonly RecordingLauncher launcher = new RecordingLauncher();
         private readonly SharePointMainForm mainForm;
         private readonly List<IPowerControlsDataStore> stores = new List<IPowerControlsDataStore>();
         private readonly string dataFile;
@@ -61,7 +62,7 @@ namespace Valnenix.Tests.SharePointSmallJobs
             mainForm = new SharePointMainForm(null, string.Empty, false, true);
             // The factory's provider, with a launcher that records the page instead of opening it.
             typeof(SharePointMainForm).GetField("helpProvider", Private).SetValue(mainForm,
-                new HtmlHelpProvider(new RecordingLauncher(pages), StringExpander.ExpandTokenisedString(Resources.STR_PCSP_HELP_SUBFOLDER)));
+                new HtmlHelpProvider(launcher, StringExpander.ExpandTokenisedString(Resources.STR_PCSP_HELP_SUBFOLDER)));
         }
 
         public void Dispose()
@@ -71,21 +72,6 @@ namespace Valnenix.Tests.SharePointSmallJobs
             foreach (var store in stores)
                 store.Dispose();
             Directory.Delete(folder, true);
-        }
-
-        private class RecordingLauncher : ILauncherProvider
-        {
-            private readonly List<string> pages;
-
-            public RecordingLauncher(List<string> pages)
-            {
-                this.pages = pages;
-            }
-
-            public void Launch(string path)
-            {
-                pages.Add(path);
-            }
         }
 
         /// <summary>
@@ -114,7 +100,7 @@ namespace Valnenix.Tests.SharePointSmallJobs
                     }
                     Texts.Add(box.Text + ": " + box.GetType().GetField("msgbox_text", Private).GetValue(box));
                     string answer = this.answers.Dequeue();
-                    AllControls(box).OfType<Button>().First(b => b.Text.Replace("&", "") == answer).PerformClick();
+                    Descendants(box).OfType<Button>().First(b => b.Text.Replace("&", "") == answer).PerformClick();
                 };
                 timer.Start();
             }
@@ -125,16 +111,6 @@ namespace Valnenix.Tests.SharePointSmallJobs
             {
                 timer.Stop();
                 timer.Dispose();
-            }
-        }
-
-        private static IEnumerable<Control> AllControls(Control parent)
-        {
-            foreach (Control child in parent.Controls)
-            {
-                yield return child;
-                foreach (var grandChild in AllControls(child))
-                    yield return grandChild;
             }
         }
 
@@ -165,7 +141,7 @@ namespace Valnenix.Tests.SharePointSmallJobs
             typeof(SharePointMainForm).GetMethod("contentsToolStripMenuItem_Click", Private).Invoke(mainForm, new object[] { null, EventArgs.Empty });
             typeof(SharePointMainForm).GetMethod("helpToolStripButton_Click", Private).Invoke(mainForm, new object[] { null, EventArgs.Empty });
             typeof(Control).GetMethod("OnHelpRequested", Private).Invoke(mainForm, new object[] { new HelpEventArgs(System.Drawing.Point.Empty) });
-            Assert.Equal(new[] { Page(1000), Page(1000), Page(1000) }, pages);
+            Assert.Equal(new[] { Page(1000), Page(1000), Page(1000) }, launcher.Pages);
             Assert.True(File.Exists(Page(1000)));
         }
 

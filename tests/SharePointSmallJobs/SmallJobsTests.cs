@@ -12,6 +12,7 @@ using Valnenix.Help.HelpProvider;
 using Valnenix.PowerControls.SharePoint;
 using Valnenix.PowerControls.SharePoint.Properties;
 using Xunit;
+using static Valnenix.Tests.Ui;
 using PCSPBrandConfig = Valnenix.Branding.PCSPBrandConfig;
 
 namespace Valnenix.Tests.SharePointSmallJobs
@@ -29,22 +30,6 @@ namespace Valnenix.Tests.SharePointSmallJobs
         {
             // As Program.Main does; other areas' tests point the expander at their own brand.
             StringExpander.Init(PCSPBrandConfig.BrandResourceWrapper.BrandSpecific.TokenProvider);
-        }
-
-        /// <summary>Records the page a help request resolves to instead of opening it.</summary>
-        private class RecordingLauncher : ILauncherProvider
-        {
-            public readonly List<string> Pages = new List<string>();
-
-            public void Launch(string path)
-            {
-                Pages.Add(path);
-            }
-        }
-
-        private static T Field<T>(object owner, string name)
-        {
-            return (T)owner.GetType().GetField(name, Private).GetValue(owner);
         }
 
         /// <summary>Runs <paramref name="whileOpen"/> on the first open form of type T once the modal loop runs, then closes it.</summary>

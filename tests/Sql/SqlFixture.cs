@@ -147,9 +147,10 @@ namespace Valnenix.Tests.SqlProgram
 
         /// <summary>
         /// Runs a copy or export as the program does (the progress report dialog shown modally)
-        /// on a UI thread, closes the report once the process has completed and returns its text.
+        /// on a UI thread, closes the report once the process has completed and returns its text;
+        /// with <paramref name="cancel"/>, first clicks the report's Cancel as the user does.
         /// </summary>
-        public static string RunWithReport(Func<Valnenix.PowerControls.Types.SQL.Enumerations.SqlProcessStatus> process)
+        public static string RunWithReport(Func<Valnenix.PowerControls.Types.SQL.Enumerations.SqlProcessStatus> process, bool cancel = false)
         {
             string report = null;
             Exception failure = null;
@@ -157,31 +158,30 @@ namespace Valnenix.Tests.SqlProgram
             {
                 try
                 {
-                    PostToThisThread();
-                    var timer = new System.Windows.Forms.Timer { Interval = 100 };
-                    timer.Tick += (s, e) =>
+                    using (ControlSynchronizationContext.Install())
+                    using (var timer = new System.Windows.Forms.Timer { Interval = 100 })
                     {
-                        foreach (var dialog in Application.OpenForms.OfType<Valnenix.Controls.ProgressReportDialog>().ToList())
+                        timer.Tick += (s, e) =>
                         {
-                            if (dialog.Operation != null && dialog.Operation.CompletionRaised)
+                            foreach (var dialog in Application.OpenForms.OfType<Valnenix.Controls.ProgressReportDialog>().ToList())
                             {
-                                var reportFile = Path.GetTempFileName();
-                                dialog.SaveReport(reportFile);
-                                report = File.ReadAllText(reportFile);
-                                File.Delete(reportFile);
-                                dialog.Close();
+                                if (cancel && dialog.Visible)
+                                {
+                                    cancel = false;
+                                    ((Button)dialog.CancelButton).PerformClick();
+                                }
+                                else if (dialog.Operation != null && dialog.Operation.CompletionRaised)
+                                {
+                                    var reportFile = Path.GetTempFileName();
+                                    dialog.SaveReport(reportFile);
+                                    report = File.ReadAllText(reportFile);
+                                    File.Delete(reportFile);
+                                    dialog.Close();
+                                }
                             }
-                        }
-                    };
-                    timer.Start();
-                    try
-                    {
+                        };
+                        timer.Start();
                         process();
-                    }
-                    finally
-                    {
-                        timer.Stop();
-                        WindowsFormsSynchronizationContext.AutoInstall = true;
                     }
                 }
                 catch (Exception ex)
@@ -195,43 +195,6 @@ namespace Valnenix.Tests.SqlProgram
             if (failure != null)
                 throw new Exception("The process failed", failure);
             return report;
-        }
-
-        /// <summary>
-        /// Makes what operations started on this UI thread post (their progress and completion)
-        /// run on it; the caller sets WindowsFormsSynchronizationContext.AutoInstall back to true.
-        /// </summary>
-        public static void PostToThisThread()
-        {
-            // Forms made on this thread must not replace the context with Mono's own.
-            WindowsFormsSynchronizationContext.AutoInstall = false;
-            var marshal = new Control();
-            marshal.CreateControl();
-            SynchronizationContext.SetSynchronizationContext(new ControlSynchronizationContext(marshal));
-        }
-
-        /// <summary>
-        /// Posts to the thread that made the control (Mono's WinForms context posts to the first UI
-        /// thread of the process only, and each report here runs on a thread of its own).
-        /// </summary>
-        private class ControlSynchronizationContext : SynchronizationContext
-        {
-            private readonly Control control;
-
-            public ControlSynchronizationContext(Control control)
-            {
-                this.control = control;
-            }
-
-            public override void Post(SendOrPostCallback d, object state)
-            {
-                control.BeginInvoke(d, state);
-            }
-
-            public override void Send(SendOrPostCallback d, object state)
-            {
-                control.Invoke(d, state);
-            }
         }
 
         public void Dispose()

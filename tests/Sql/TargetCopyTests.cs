@@ -123,6 +123,30 @@ namespace Valnenix.Tests.SqlProgram
         }
 
         [Fact]
+        public void ACopyCancelledFromItsReportStopsBeforeTheLastRow()
+        {
+            var sourceFile = Path.Combine(fixture.Folder, "Readings.mdf");
+            SqlFixture.Execute(sourceFile, "CREATE TABLE Readings (Id int PRIMARY KEY, Value nvarchar(20))",
+                "WITH RECURSIVE n(i) AS (SELECT 1 UNION ALL SELECT i + 1 FROM n WHERE i < 500000) INSERT INTO Readings SELECT i, 'reading ' || i FROM n");
+            var serverFolder = fixture.CreateServer("cancelserver", "Target");
+            var source = SqlFixture.Open(SqlFixture.SourceBuilder(sourceFile)).DataStore;
+            var target = SqlFixture.Open(new SqlConnectionStringBuilder { DataSource = "cancelserver", InitialCatalog = "Target", IntegratedSecurity = true }).DataStore;
+            try
+            {
+                var readings = source.GetChildren(PowerControlsObjectTypes.None).Cast<DatabaseTable>().Single();
+                var report = SqlFixture.RunWithReport(() => SqlProcessManager.PasteObject(ProcessType.Copy, readings, target, new SQLCopyDataOptions(), null), true);
+                var copied = SqlFixture.Query(Path.Combine(serverFolder, "Target" + SqlServerStandIn.DatabaseFileExtension), "SELECT COUNT(*) FROM Readings").Single()[0];
+                Assert.InRange(Convert.ToInt32(copied), 0, 499999);
+                Assert.Matches(string.Format(Resources.STR_PROCESS_FOOTER_COPY_CANCELED_FMT, ".+", ".+", ".+"), report);
+            }
+            finally
+            {
+                SqlProcessManager.GetInstance().CloseStore(source.Key);
+                SqlProcessManager.GetInstance().CloseStore(target.Key);
+            }
+        }
+
+        [Fact]
         public void ReopeningTheServerShowsATableAddedSinceTheLastLook()
         {
             var serverFolder = fixture.CreateServer("refreshserver", "Shop");

@@ -7,7 +7,9 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Resources;
+using System.Threading;
 using System.Windows.Forms;
+using Valnenix.Config.ConfigLoader.Types;
 using Valnenix.Controls;
 using Valnenix.Data.MsSql;
 using Valnenix.Data.Sql;
@@ -22,6 +24,7 @@ using Valnenix.PowerControls.Types.SQL;
 using Valnenix.Tests.SqlProgram;
 using Xunit;
 using static Valnenix.Tests.SqlJobs.SmallJobsTests;
+using static Valnenix.Tests.Ui;
 
 namespace Valnenix.Tests.SqlJobs
 {
@@ -139,12 +142,16 @@ namespace Valnenix.Tests.SqlJobs
                     Invoke(form, "OpenTargetDb", new SqlConnectionStringBuilder { DataSource = "closeother", InitialCatalog = "Single", IntegratedSecurity = true }, null);
                     Assert.Equal(3, targets.Nodes[0].Nodes.Cast<TreeNode>().Sum(n => n.Nodes.Count));
 
+                    // Each through its root's context menu.
                     foreach (var tree in new[] { sources, targets })
                     {
                         ui.When<Form>(box => box.GetType().FullName.Contains("MessageBox"),
                                       box => Descendants(box).OfType<Button>().Single(b => b.Text.Replace("&", "") == "Yes").PerformClick());
                         tree.SelectedNode = tree.Nodes[0];
-                        Invoke(form, "PromptAndCloseAllStores", tree);
+                        tree.ShowContextMenu(tree.Nodes[0], Point.Empty);
+                        Field<ToolStripMenuItem>(form, tree == sources ? "sourcesNodeCloseAllStoresMenuItem" : "targetsNodeCloseAllStoresMenuItem").PerformClick();
+                        Ui.PumpUntil(() => tree.Nodes.Count == 0);
+                        Assert.Null(tree.ContextNode);
                     }
                     sourceNodes = sources.Nodes.Count;
                     targetNodes = targets.Nodes.Count;
@@ -181,6 +188,72 @@ namespace Valnenix.Tests.SqlJobs
                 SqlProcessManager.GetInstance().CloseStore(source.Key);
             }
             Assert.True(offered);
+        }
+
+        [Fact]
+        public void ASelectedTableShowsItsRowsAndDraggedOntoATargetDatabaseGoesToThePaste()
+        {
+            fixture.CreateServer("dropserver", "Shop");
+            var shopDatabase = new SqlConnectionStringBuilder { DataSource = "dropserver", InitialCatalog = "Shop", IntegratedSecurity = true };
+            var source = SqlFixture.Open(SqlFixture.SourceBuilder(fixture.CreateSalesDatabase("DragSource.mdf"))).DataStore;
+            string[] columns = null, names = null;
+            string refusal = null, dragStatus = null, dropStatus = null;
+            bool? completedOnTheWindowsThread = null;
+            try
+            {
+                Ui.Run(ui =>
+                {
+                    using (var form = NewMainForm())
+                    {
+                        // Laid out, not shown: showing it would start the licence check.
+                        IntPtr handle = form.Handle;
+                        var sources = Field<ValnenixTreeView>(form, "sourceTreeView");
+                        var targets = Field<ValnenixTreeView>(form, "targetTreeView");
+                        var grid = Field<ValnenixDataGridView>(form, "sourceDataGridView");
+                        Invoke(form, "AddStoreToTreeFromOpenSource", source);
+                        Invoke(form, "OpenTargetDb", shopDatabase, null);
+
+                        // Selecting the table loads its rows into the grid off the window's thread.
+                        var customers = sources.Nodes[0].Nodes[0].Nodes[0].Nodes[0];
+                        var windowThread = Thread.CurrentThread;
+                        grid.LoadItemsCompleted += (s, e) => completedOnTheWindowsThread = Thread.CurrentThread == windowThread && e.Error == null;
+                        sources.SelectedNode = customers;
+                        Ui.PumpUntil(() => completedOnTheWindowsThread != null);
+                        columns = grid.Columns.Cast<DataGridViewColumn>().Where(c => c.Visible).OrderBy(c => c.DisplayIndex).Select(c => c.HeaderText).ToArray();
+                        names = Enumerable.Range(0, grid.RowCount).Select(r => Convert.ToString(grid["Name", r].FormattedValue)).ToArray();
+
+                        // Dragged over the target database, then dropped on it.
+                        var shop = targets.Nodes[0].Nodes[0].Nodes[0];
+                        var data = new DataObject();
+                        data.SetData(ValnenixTreeView.DragDataFormat, false, customers);
+                        var point = targets.PointToScreen(new Point(shop.Bounds.Left + 2, shop.Bounds.Top + shop.Bounds.Height / 2));
+                        var status = Field<ToolStripStatusLabel>(form, "mainFormToolStripStatusLabel");
+                        typeof(Control).GetMethod("OnDragOver", BindingFlags.Instance | BindingFlags.NonPublic)
+                            .Invoke(targets, new object[] { new DragEventArgs(data, 0, point.X, point.Y, DragDropEffects.Copy, DragDropEffects.None) });
+                        dragStatus = status.Text;
+                        ui.When<ValnenixMessageBox>(box =>
+                        {
+                            refusal = Field<TextBox>(box, "messageText").Text;
+                            box.Close();
+                        });
+                        typeof(Control).GetMethod("OnDragDrop", BindingFlags.Instance | BindingFlags.NonPublic)
+                            .Invoke(targets, new object[] { new DragEventArgs(data, 0, point.X, point.Y, DragDropEffects.Copy, DragDropEffects.Copy) });
+                        dropStatus = status.Text;
+                    }
+                });
+            }
+            finally
+            {
+                SqlProcessManager.GetInstance().CloseStore(source.Key);
+                SqlProcessManager.GetInstance().CloseStore(Container.Instance.Resolve<IConnectionKeyGenerator>().CreateKeyFromConnectionStrBuilder(shopDatabase));
+            }
+            Assert.True(completedOnTheWindowsThread.Value);
+            Assert.Equal(new[] { "Id", "Name", "Balance", "Born", "Photo" }, columns);
+            Assert.Equal(new[] { "Ann", "Bob" }, names);
+            Assert.Equal(string.Format(Resources.STR_DRAG_DROP_OK_STATUS, "dbo.Customers", "Shop"), dragStatus);
+            // The paste begins with the licence check, which refuses here.
+            Assert.Equal(StringExpander.ExpandTokenisedString(Resources.STR_GENERIC_LICENSE_ERROR_MESSAGE), refusal);
+            Assert.Equal(string.Empty, dropStatus);
         }
 
         private static Delegate[] OpenTargetHandlers()
