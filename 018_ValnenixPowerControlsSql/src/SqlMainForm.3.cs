@@ -270,7 +270,7 @@ namespace Valnenix.PowerControls.Sql
             bool closeInstance = !isRootNode && childTreeNodes.Count == 0;
             if (isRootNode)
             {
-                foreach (TreeNode tempNode in childTreeNodes)
+                foreach (TreeNode tempNode in childTreeNodes.Cast<TreeNode>().ToList())
                 {
                     CloseInstanceConnection(tempNode);
                 }

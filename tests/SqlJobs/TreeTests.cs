@@ -162,6 +162,34 @@ namespace Valnenix.Tests.SqlJobs
         }
 
         [Fact]
+        public void CloseAllOnceClosesEveryEmptyServerBetweenOthers()
+        {
+            var servers = new[] { "empty1", "empty2", "srv01", "empty3" };
+            foreach (var server in servers)
+                fixture.CreateServer(server, server == "srv01" ? new[] { "Shop" } : new string[0]);
+            fixture.CreateServer("srv02", "Reports");
+            int targetNodes = -1;
+            Ui.Run(ui =>
+            {
+                using (var form = NewMainForm())
+                {
+                    var targets = Field<ValnenixTreeView>(form, "targetTreeView");
+                    foreach (var server in servers)
+                    {
+                        Invoke(form, "OpenTargetInstance", new SqlConnectionStringBuilder { DataSource = server, IntegratedSecurity = true });
+                        Application.DoEvents();
+                    }
+                    Invoke(form, "OpenTargetDb", new SqlConnectionStringBuilder { DataSource = "srv02", InitialCatalog = "Reports", IntegratedSecurity = true }, null);
+                    Assert.Equal(5, targets.Nodes[0].Nodes.Count);
+                    Invoke(form, "CloseAllStoriesFromTreeColection", targets, targets.Nodes[0], true);
+                    targetNodes = targets.Nodes.Count == 0 ? 0 : targets.Nodes[0].Nodes.Count;
+                }
+            });
+            Assert.Equal(0, targetNodes);
+            Assert.All(servers, server => Assert.Empty(SqlProcessManager.GetInstance().GetConnectionStringBiuldersByPartialKey(server)));
+        }
+
+        [Fact]
         public void CloseIsOfferedForTheSelectedStoreAfterAContextMenuClosed()
         {
             var source = SqlFixture.Open(SqlFixture.SourceBuilder(fixture.CreateSalesDatabase("ContextMenu.mdf"))).DataStore;

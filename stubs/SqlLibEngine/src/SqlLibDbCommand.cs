@@ -10,7 +10,7 @@ using Mono.Data.Sqlite;
 
 namespace Valnenix.Data.SqlLib
 {
-    internal class SqlLibDbCommand : DbCommand
+    public class SqlLibDbCommand : DbCommand
     {
         private readonly SqliteCommand command;
 

@@ -4,7 +4,8 @@
 // user's temporary path); each of its databases is a SQLite file "<database>.sqlite" in that
 // folder, read and written through Mono.Data.Sqlite. The login of the connection string is
 // carried but not checked. A server name without a folder fails as an unreachable SQL Server
-// does: with a SqlException (error 53).
+// does: with a SqlException (error 53); a database without a file fails as a login to a database
+// that the server lacks (error 4060).
 using System;
 using System.Collections.Generic;
 using System.Configuration;
@@ -107,14 +108,24 @@ namespace Valnenix.Data.MsSql
         /// <summary>The version of the engine that keeps the server's databases.</summary>
         public string GetServerVersion()
         {
-            SqlServerStandIn.GetServerFolder(new SqlConnectionStringBuilder(connectionString).DataSource);
+            Connect();
             return "SQLite " + SqliteConnection.SQLiteVersion;
         }
 
         public bool IsSupported()
         {
-            SqlServerStandIn.GetServerFolder(new SqlConnectionStringBuilder(connectionString).DataSource);
+            Connect();
             return true;
+        }
+
+        /// <summary>Logs in as SQL Server does: to the server, and to the database that the connection names.</summary>
+        private void Connect()
+        {
+            var builder = new SqlConnectionStringBuilder(connectionString);
+            if (string.IsNullOrEmpty(builder.InitialCatalog))
+                SqlServerStandIn.GetServerFolder(builder.DataSource);
+            else
+                SqlServerStandIn.GetDatabaseFile(builder);
         }
     }
 
