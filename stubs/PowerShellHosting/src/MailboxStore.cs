@@ -76,7 +76,13 @@ namespace System.Management.Automation
         /// <summary>A recipient found by name, alias, SAM account name or user principal name.</summary>
         internal XElement FindRecipient(string identity)
         {
-            return root.Elements("Recipient").FirstOrDefault(r =>
+            return FindRecipients(identity).FirstOrDefault();
+        }
+
+        /// <summary>Every recipient with that name, alias, SAM account name or user principal name.</summary>
+        internal IEnumerable<XElement> FindRecipients(string identity)
+        {
+            return root.Elements("Recipient").Where(r =>
                 new[] { "name", "alias", "samAccountName", "userPrincipalName" }.Any(a =>
                     String.Equals((string)r.Attribute(a), identity, StringComparison.OrdinalIgnoreCase)));
         }

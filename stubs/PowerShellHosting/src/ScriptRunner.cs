@@ -298,8 +298,8 @@ namespace System.Management.Automation
         /// <param name="enabled">the recipient being enabled, whose own names don't count as used</param>
         private bool CheckAliasAndArchive(string alias, Dictionary<string, object> bound, XElement enabled = null)
         {
-            XElement user = alias == null ? null : store.FindRecipient(alias);
-            if (user != null && user != enabled)
+            XElement user = alias == null ? null : store.FindRecipients(alias).FirstOrDefault(r => r != enabled);
+            if (user != null)
             {
                 Fail("The alias '" + alias + "' is already being used.");
                 return false;
