@@ -318,7 +318,7 @@ namespace Valnenix.PowerControls.SharePoint
                         // Called with a configuration helper object that tells the framework what to do
                         // and where to show UI on error conditions, etc.
                         RBSCommonSupport.RBSConfigurationResult configResult = rbsStore.ConfigureRBSProviders(new RBSConfiguratorUIHelper(
-                           displayErrorInvalidFile, continueOpeningWithUnsupportedProviders, displayRbsProviderHelp, this));
+                           displayErrorInvalidFile, providers => continueOpeningWithUnsupportedProviders(providers, GetDatabaseNameFromConnectionString(eventArgs)), displayRbsProviderHelp, this));
 
                         switch (configResult)
                         {
@@ -401,7 +401,7 @@ namespace Valnenix.PowerControls.SharePoint
         /// Prompts the user to see if they want to continue with known unsupported providers Loaded
         /// </summary>
         /// <param name="providerList"></param>
-        private bool continueOpeningWithUnsupportedProviders(List<string> providerList)
+        private bool continueOpeningWithUnsupportedProviders(List<string> providerList, string databaseName)
         {
             // Joins the names with ", ", for example ["A", "B"] gives "A, B"; an empty list gives
             // an empty string inside the prompt.
@@ -417,7 +417,7 @@ namespace Valnenix.PowerControls.SharePoint
             }
 
             return (DialogResult.Yes == MessageBox.Show(this, string.Format(StringExpander.ExpandTokenisedString(Valnenix.PowerControls.SharePoint.Properties.Resources.STR_PROMPT_INVALIDRBSPROVIDER),
-                                                                    msg),
+                                                                    databaseName, msg),
                                                         StringExpander.ExpandTokenisedString(Valnenix.PowerControls.SharePoint.Properties.Resources.STR_CAPTION_RBSWARNING),
                                                         MessageBoxButtons.YesNo, MessageBoxIcon.Warning));
         }

@@ -102,12 +102,12 @@ namespace Valnenix.PowerControls.Types
         }
 
         /// <summary>
-        /// Counts one object under its own type; a sub-site (Web) counts as a site, as the
-        /// processes report it.
+        /// Counts one object under its own type; a sub-site (Web) counts as a site, and a store
+        /// is not counted (only what it holds), as the processes report them.
         /// </summary>
         public void AddPowerControlsObject(IPowerControlsObject pcObject)
         {
-            if (pcObject != null)
+            if (pcObject != null && pcObject.ObjectType != PowerControlsObjectType.DataStore)
             {
                 this[pcObject.ObjectType == PowerControlsObjectType.Web ? PowerControlsObjectType.Site : pcObject.ObjectType]++;
             }

@@ -36,12 +36,12 @@ namespace Valnenix.Tests.SharePoint
             try { Directory.Delete(exportRoot, true); } catch (IOException) { }
         }
 
-        private string Export(object what, string folder, ExportFlags flags)
+        internal static string Export(object what, string folder, ExportFlags flags)
         {
             using (var driver = new DialogDriver())
             {
                 var options = SharePointProcessManager.CreateProcessDataOptionsForExport(ExportTypes.All, flags, PowerControlsStaticFunctions.GetDisplayNameMapping());
-                manager.ProcessObject(what, new SharePointExportFolder(folder), options, ProcessType.Export, null);
+                SharePointProcessManager.GetInstance().ProcessObject(what, new SharePointExportFolder(folder), options, ProcessType.Export, null);
                 Assert.False(driver.TimedOut, "a window of the export waited for an answer");
                 return driver.Report;
             }
@@ -67,6 +67,7 @@ namespace Valnenix.Tests.SharePoint
             Assert.Contains("All lists were exported.", report);
             // The source: the database (the store the library's key leads to), then where the library is.
             Assert.Contains("WSS_Content (" + source.DataFile + ") /sites/hr/Shared Documents", report);
+            Assert.Contains("Destination: " + current, report);
             Assert.Equal("policy two", Read(current, "sites", "hr", "Shared Documents", "Policy.docx"));
             Assert.Equal("first quarter", Read(current, "sites", "hr", "Shared Documents", "2024", "Reports", "Q1.txt"));
             Assert.Single(Directory.GetFiles(Path.Combine(current, "sites", "hr", "Shared Documents")));
@@ -88,6 +89,18 @@ namespace Valnenix.Tests.SharePoint
             string[] fields = File.ReadAllLines(Path.Combine(items, "sites", "hr", "Lists", "Announcements", "1_.000.txt"));
             Assert.Contains("Body: Welcome to HR", fields);
             Assert.Equal("9:00 coffee", Read(items, "sites", "hr", "Lists", "Announcements", "1_.000_attachments", "agenda.txt"));
+        }
+
+        [Fact]
+        public void AWholeDatabaseExportReportEndsWithItsResults()
+        {
+            IPowerControlsDataStore store = Wait.ForOpen(() => manager.OpenSourceAsync(source.ConnectionString())).DataStore;
+            // As the export wizard hands over the database when its root node stays ticked.
+            string report = Export(new List<IPowerControlsObject> { store }, exportRoot, ExportFlags.ExportSubFolders | ExportFlags.ExportCurrentVersion);
+            Assert.Contains("All sites were exported.", report);
+            Assert.Contains("All items were exported.", report);
+            Assert.Matches(@"Export finished on [^\n]+\.$", report.TrimEnd());
+            Assert.Equal("policy two", Read(exportRoot, "sites", "hr", "Shared Documents", "Policy.docx"));
         }
 
         [Fact]

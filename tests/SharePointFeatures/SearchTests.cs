@@ -46,7 +46,7 @@ namespace Valnenix.Tests.SharePointFeatures
         }
 
         /// <summary>Runs a search through the process manager, as the search form starts it, and waits for its results.</summary>
-        private static List<string> Search(List<ScopeInformation> scopes, SearchCriteria criteria, out SharePointSearchResults results)
+        internal static List<string> Search(List<ScopeInformation> scopes, SearchCriteria criteria, out SharePointSearchResults results)
         {
             SharePointSearchResults found = null;
             var completed = new ManualResetEvent(false);

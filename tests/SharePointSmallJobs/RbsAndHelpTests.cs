@@ -6,6 +6,7 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Valnenix.Config.ConfigLoader.Types;
+using Valnenix.ContentExtraction.FileContentExtractor;
 using Valnenix.Data.SharePoint;
 using Valnenix.Help.HelpProvider;
 using Valnenix.PowerControls.SharePoint;
@@ -13,9 +14,15 @@ using Valnenix.PowerControls.SharePoint.ProcessManager;
 using Valnenix.PowerControls.SharePoint.Properties;
 using Valnenix.PowerControls.SharePoint.RBS.Framework.RBSCommon;
 using Valnenix.PowerControls.Types;
+using Valnenix.PowerControls.Types.Enumerations;
 using Valnenix.PowerControls.Types.EventArguments;
+using Valnenix.PowerControls.Types.SharePoint;
+using Valnenix.PowerControls.Types.SharePoint.CopyManager;
+using Valnenix.PowerControls.Types.SharePoint.Enumerations;
+using Valnenix.PowerControls.Types.SharePoint.Search_classes;
 using Valnenix.Tests.SharePoint;
 using ItemViewsTests = Valnenix.Tests.SharePointFeatures.ItemViewsTests;
+using SearchTests = Valnenix.Tests.SharePointFeatures.SearchTests;
 using Xunit;
 using static Valnenix.Tests.Ui;
 using PCSPBrandConfig = Valnenix.Branding.PCSPBrandConfig;
@@ -26,6 +33,8 @@ namespace Valnenix.Tests.SharePointSmallJobs
     /// Issue 21: the main form's help requests. Issue 31: its remote blob storage configuration
     /// step (RBSConfiguration with RBSConfiguratorUIHelper) on a content database whose documents
     /// are kept in a FILESTREAM blob store, and the blob read errors of the open-item window.
+    /// Issue 36: a blob store of a provider not read beside it, and a missing blob in a content
+    /// search and in an export.
     /// </summary>
     [Collection("StringExpander")]
     public class RbsAndHelpTests : IDisposable
@@ -51,7 +60,7 @@ namespace Valnenix.Tests.SharePointSmallJobs
             {
                 Guid library = file.AddList(file.AddSiteCollection("/sites/hr", "HR"), "Shared Documents", 101, "Shared Documents");
                 ContentDatabaseSchema.Execute(file.Connection, "INSERT INTO RbsBlobStores (Name, Provider, ConfigurationIds) VALUES ('FilestreamStore', 'Filestream', 'FileStreamContainers')");
-                foreach (string name in new[] { "Policy.docx", "Gone.docx" })
+                foreach (string name in new[] { "Gone.docx", "Policy.docx" })
                 {
                     int item = file.AddItem(library, 0, name, "Document", "anna", day, ContentFile.Version(1, day, "anna", null));
                     ContentDatabaseSchema.Execute(file.Connection, "INSERT INTO RbsBlobs (ListId, ItemId, UIVersion, BlobStore, BlobId) VALUES (@p0, @p1, 512, 'FilestreamStore', @p2)",
@@ -176,6 +185,49 @@ namespace Valnenix.Tests.SharePointSmallJobs
             {
                 settings.FileStreamContainers = saved;
             }
+        }
+
+        [Fact]
+        public void AStoreOfAProviderNotReadBesideTheFilestreamStoreIsAskedAboutByName()
+        {
+            using (var connection = ContentDatabaseSchema.Open(dataFile, false))
+            {
+                ContentDatabaseSchema.Execute(connection, "INSERT INTO RbsBlobStores (Name, Provider, ConfigurationIds) VALUES ('ArchiveStore', 'StoragePointRBS', 'StoragePointEndpoint')");
+            }
+            using (var boxes = new MessageBoxAnswers("No"))
+            {
+                Assert.False(RBSConfiguration(Open()));
+                Assert.Equal(StringExpander.ExpandTokenisedString(Resources.STR_CAPTION_RBSWARNING) + ": " +
+                             string.Format(StringExpander.ExpandTokenisedString(Resources.STR_PROMPT_INVALIDRBSPROVIDER), dataFile, "StoragePointRBS"), boxes.Texts.Single());
+            }
+        }
+
+        [Fact]
+        public void AContentSearchFinishesWithItsOtherHitsPastAMissingBlob()
+        {
+            var store = (ContentDatabaseStore)Open().DataStore;
+            store.UseRbsBlobStore("FilestreamStore", new[] { container });
+            var provider = (ISearchProvider)store;
+            provider.Scope = new List<SearchItemInfo> { new SearchItemInfo(store, 1) };
+            var criteria = new SharePointSearchCriteria("policy", "", true, "", "", "", FieldsToSearch.PropertiesAndContentMultiple, null, null, null, null, "",
+                                                        null, false, new SearchTempPathProvider(new AppTempPathProvider()));
+            SharePointSearchResults results;
+            Assert.Equal(new[] { "Policy.docx" }, SearchTests.Search(new List<ScopeInformation> { new ScopeInformation(provider, store.DisplayName) }, criteria, out results));
+        }
+
+        [Fact]
+        public void AnExportReportsTheItemWhoseBlobIsMissingAsNotFoundAndExportsTheRest()
+        {
+            var store = (ContentDatabaseStore)Open().DataStore;
+            store.UseRbsBlobStore("FilestreamStore", new[] { container });
+            var library = store.GetRootSites().Single().GetChildren(PowerControlsObjectTypes.Lists).Single();
+            string exported = Path.Combine(folder, "export");
+            string report = ExportTests.Export(library, exported, ExportFlags.ExportSubFolders | ExportFlags.ExportCurrentVersion);
+
+            var gone = (ContentItem)ItemViewsTests.FindItem(store, "Gone.docx");
+            Assert.Contains(ReportStringFormatter.FormatReportErrorString(new CopyUpdateProgressArgs(null, Guid.Empty, PowerControlsObjectType.Item,
+                SharePointProcessStatus.FileNotFound, gone.LeafName, gone.DirName), ProcessType.Export), report);
+            Assert.Equal("policy text", File.ReadAllText(Path.Combine(exported, "sites", "hr", "Shared Documents", "Policy.docx")));
         }
 
         [Fact]

@@ -7,6 +7,7 @@ using System.Text;
 using Valnenix.Controls;
 using Valnenix.Data.SharePoint;
 using Valnenix.Diagnostics;
+using Valnenix.PowerControls.SharePoint.RBS.Framework.RBSPluginSystem;
 using Valnenix.PowerControls.SharePoint.Service.Types;
 using Valnenix.PowerControls.Types.Enumerations;
 using Valnenix.PowerControls.Types.SharePoint.CopyManager;
@@ -236,6 +237,31 @@ namespace Valnenix.PowerControls.Types.SharePoint
             UpdateEvent?.Invoke(this, args);
             return args;
         }
+
+        /// <summary>
+        /// Copies or exports an item under the id its updates carry. An item whose blob can't be
+        /// read is reported as the main form reports such an attachment, FileNotFound for a
+        /// missing blob (ERBSIOError) and RbsAccessError when its blob store can't be used
+        /// (ERBSException), and the process goes on with the next.
+        /// </summary>
+        protected void ProcessItem(ContentItem item, Action<Guid> process)
+        {
+            Guid id = Guid.NewGuid();
+            try
+            {
+                process(id);
+            }
+            catch (ERBSIOError ex)
+            {
+                Logger.Write(string.Format("An error occurred opening the file: '{0}', '{1}'", ex.BlobStreamIdentifier, ex.Error), System.Diagnostics.TraceLevel.Error);
+                Update(id, item.ObjectType, SharePointProcessStatus.FileNotFound, item.LeafName, item.DirName);
+            }
+            catch (ERBSException ex)
+            {
+                Logger.Write(string.Format("RBS initialisation error. {0}", ex.RBSDiagnosticsMessage), System.Diagnostics.TraceLevel.Error);
+                Update(id, item.ObjectType, SharePointProcessStatus.RbsAccessError, item.LeafName, item.DirName);
+            }
+        }
     }
 
     /// <summary>
@@ -269,7 +295,7 @@ namespace Valnenix.PowerControls.Types.SharePoint
                 {
                     throw new InvalidOperationException("An item can only be copied into a list or a folder.");
                 }
-                CopyItem((ContentItem)source, list, folderId);
+                ProcessItem((ContentItem)source, itemId => CopyItem(itemId, (ContentItem)source, list, folderId));
             }
             else if (source is ContentFolder)
             {
@@ -419,7 +445,7 @@ namespace Valnenix.PowerControls.Types.SharePoint
             foreach (IPowerControlsObject item in SharePointSearcher.GetDirectItems(sourceContainer))
             {
                 if (Canceled) return;
-                CopyItem((ContentItem)item, targetList, targetFolderId);
+                ProcessItem((ContentItem)item, itemId => CopyItem(itemId, (ContentItem)item, targetList, targetFolderId));
             }
             foreach (IPowerControlsObject folder in sourceContainer.GetChildren(PowerControlsObjectTypes.Folders | PowerControlsObjectTypes.HiddenFolders))
             {
@@ -428,9 +454,8 @@ namespace Valnenix.PowerControls.Types.SharePoint
             }
         }
 
-        private void CopyItem(ContentItem source, ContentList targetList, int targetFolderId)
+        private void CopyItem(Guid id, ContentItem source, ContentList targetList, int targetFolderId)
         {
-            Guid id = Guid.NewGuid();
             PowerControlsObjectType type = source.ObjectType;
             Update(id, type, SharePointProcessStatus.CopyBegin, source.LeafName, source.DirName);
 
@@ -517,7 +542,7 @@ namespace Valnenix.PowerControls.Types.SharePoint
             bool subFolders = (options.ExportFlags & ExportFlags.ExportSubFolders) != 0;
             if (source is ContentItem)
             {
-                ExportItem((ContentItem)source, root, options);
+                ProcessItem((ContentItem)source, itemId => ExportItem(itemId, (ContentItem)source, root, options));
                 return;
             }
             Guid id = Guid.NewGuid();
@@ -532,7 +557,7 @@ namespace Valnenix.PowerControls.Types.SharePoint
                 foreach (IPowerControlsObject item in SharePointSearcher.GetDirectItems(source))
                 {
                     if (Canceled) return;
-                    ExportItem((ContentItem)item, root, options);
+                    ProcessItem((ContentItem)item, itemId => ExportItem(itemId, (ContentItem)item, root, options));
                 }
                 if (subFolders)
                 {
@@ -576,9 +601,8 @@ namespace Valnenix.PowerControls.Types.SharePoint
             return new string(name.Select(c => invalid.Contains(c) ? '_' : c).ToArray());
         }
 
-        private void ExportItem(ContentItem item, string root, ExportDataOptions options)
+        private void ExportItem(Guid id, ContentItem item, string root, ExportDataOptions options)
         {
-            Guid id = Guid.NewGuid();
             Update(id, item.ObjectType, SharePointProcessStatus.CopyBegin, item.LeafName, item.DirName);
             string folder = FolderFor(root, item);
             Directory.CreateDirectory(folder);

@@ -166,7 +166,7 @@ namespace Valnenix.PowerControls.Types.SharePoint
         }
 
         public string Key { get; private set; }
-        public string DisplayName { get { return Path.GetFileName((Key ?? string.Empty).TrimEnd('\\', '/')); } }
+        public string DisplayName { get { return Key; } }
         public string DisplayPath { get { return Key; } }
         public PowerControlsObjectType ObjectType { get { return PowerControlsObjectType.Folder; } }
         public IPowerControlsList List { get { return null; } }

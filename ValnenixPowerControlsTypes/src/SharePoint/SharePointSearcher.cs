@@ -7,6 +7,7 @@ using System.Linq;
 using System.Text;
 using Valnenix.ContentExtraction.FileContentExtractor;
 using Valnenix.Controls;
+using Valnenix.PowerControls.SharePoint.RBS.Framework.RBSPluginSystem;
 using Valnenix.PowerControls.Types.SharePoint.Search_classes;
 
 namespace Valnenix.PowerControls.Types.SharePoint
@@ -436,7 +437,8 @@ namespace Valnenix.PowerControls.Types.SharePoint
 
             /// <summary>
             /// The text of the item's document, read from a copy written to the search's temporary
-            /// folder; empty when the item has no document or its format is not read.
+            /// folder; empty when the item has no document, its format is not read or its blob
+            /// can't be read.
             /// </summary>
             private string DocumentText(ISharePointItem item)
             {
@@ -452,9 +454,10 @@ namespace Valnenix.PowerControls.Types.SharePoint
                     item.ExportNativeFile(path);
                     return FileContentExtractor.ExtractText(path);
                 }
-                catch (InvalidDataException)
+                catch (Exception e) when (e is InvalidDataException || e is ERBSException)
                 {
-                    // A document whose contents do not match its format gives no text.
+                    // A document whose contents do not match its format, or whose blob can't be
+                    // read (missing, or its blob store not set up), gives no text.
                     return string.Empty;
                 }
                 finally
