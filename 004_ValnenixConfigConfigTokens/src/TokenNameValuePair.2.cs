@@ -46,8 +46,8 @@ namespace Valnenix.Config.ConfigTokens
             // Both name and value must match; the same instance is equal even when its fields are
             // null.
             return other != null && (ReferenceEquals(this, other) 
-                || (tokenName.Equals(other.tokenName) 
-                    && tokenValue.Equals(other.tokenValue)));
+                || (string.Equals(tokenName, other.tokenName) 
+                    && (tokenValue == null ? other.tokenValue == null : tokenValue.Equals(other.tokenValue))));
         }
     }
 }
