@@ -171,13 +171,13 @@ return set;
 internal static unsafe EngineInterfaces.EngineResult SaveFolder(EWS.EWSFolder* folder)
 {
 // A new folder must be created under its parent id. An existing one is updated in place instead.
-if (GetFolder((EWS.NativeFolderRef*)folder).IsNew) {
-    Microsoft.Exchange.WebServices.Data.Folder t = GetFolder((EWS.NativeFolderRef*)folder);
-    Microsoft.Exchange.WebServices.Data.FolderId p = GetParentFolderId((EWS.NativeFolderRef*)folder);
+if (GetFolder((EWS.NativeFolderRef*)((nint)folder + 8)).IsNew) {
+    Microsoft.Exchange.WebServices.Data.Folder t = GetFolder((EWS.NativeFolderRef*)((nint)folder + 8));
+    Microsoft.Exchange.WebServices.Data.FolderId p = GetParentFolderId((EWS.NativeFolderRef*)((nint)folder + 8));
     t.Save(p);
 }
 else {
-    GetFolder((EWS.NativeFolderRef*)folder).Update();
+    GetFolder((EWS.NativeFolderRef*)((nint)folder + 8)).Update();
 }
 // Success is returned whenever Save or Update returns. Their failures surface as exceptions rather
 // than result codes.
