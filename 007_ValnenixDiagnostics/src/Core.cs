@@ -146,10 +146,11 @@ namespace Valnenix.Diagnostics
                         // setting
                         string subPath = ConfigurationManager
                             .AppSettings["LogfileSubPath"];
-                        filepath = Path.Combine(
-                            Environment.GetFolderPath(
-                                Environment.SpecialFolder.CommonApplicationData),
-                                    subPath);
+                        if (subPath != null)
+                            filepath = Path.Combine(
+                                Environment.GetFolderPath(
+                                    Environment.SpecialFolder.CommonApplicationData),
+                                        subPath);
                     }
                 }
                 catch (ConfigurationErrorsException)
@@ -161,8 +162,8 @@ namespace Valnenix.Diagnostics
                     throw;
                 }
 
-                // Reached only when reading the settings threw ConfigurationErrorsException. In
-                // every other case filepath was already assigned or an exception left this block.
+                // Reached when reading the settings threw ConfigurationErrorsException or when
+                // neither directory setting is configured.
                 if (filepath == null)
                 {
                     // just use directory that this logger application is 
@@ -220,12 +221,19 @@ namespace Valnenix.Diagnostics
         }
         private void WriteToEventLog(Exception exception)
         {
-            if (!EventLog.SourceExists(SOURCE))
-                EventLog.CreateEventSource(SOURCE, LOG);
+            try
+            {
+                if (!EventLog.SourceExists(SOURCE))
+                    EventLog.CreateEventSource(SOURCE, LOG);
 
-            String Message = "An error occurred writing to the log.  Error: " +
-                    exception.Message;
-            EventLog.WriteEntry(SOURCE, Message, EventLogEntryType.Error);
+                String Message = "An error occurred writing to the log.  Error: " +
+                        exception.Message;
+                EventLog.WriteEntry(SOURCE, Message, EventLogEntryType.Error);
+            }
+            catch (Exception)
+            {
+                // the event log is unavailable, so the error cannot be reported
+            }
         }
         /// <summary>
         /// This produces a tab-separated line of day, date, time, thread and text. Thread 26, for
@@ -297,6 +305,19 @@ namespace Valnenix.Diagnostics
         public ValnenixLogTraceListener(string applicationName)
             : base()
         {
+            if (thread != null && thread.IsAlive)
+            {
+                eventCloseThread.Set();
+                lock (queueMsg.SyncRoot)
+                {
+                    dataWaiting.Set();
+                }
+                thread.Join();
+            }
+            dataWaiting.Reset();
+            if (log != null)
+                log.Dispose();
+
             queueMsg = new Queue();
 
             log = new Logfile(applicationName);
@@ -352,12 +373,15 @@ namespace Valnenix.Diagnostics
                 }
 
                  // if the queue is empty then wait again
-                 if (ValnenixLogTraceListener.queueMsg.Count == 0)
+                 lock (queueMsg.SyncRoot)
                  {
-                     // but dont do so if we've been signalled to 
-                     // close
-                     if (!eventCloseThread.WaitOne(0, false))
-                         dataWaiting.Reset();
+                     if (ValnenixLogTraceListener.queueMsg.Count == 0)
+                     {
+                         // but dont do so if we've been signalled to 
+                         // close
+                         if (!eventCloseThread.WaitOne(0, false))
+                             dataWaiting.Reset();
+                     }
                  }
             }
         }
