@@ -540,9 +540,9 @@ namespace Valnenix.General.ActiveDirectory
                                         UpdateMailboxItemList(archiveNameStr, "msExchArchiveGUID", de, updateProgressOrNULL, ref mailboxes, out continueProcessing);
                                         if (false == continueProcessing)
                                         {
-                                            // A stop while adding an archive returns an empty list
-                                            // rather than the partial one.
-                                            return (new List<MailboxItem>());
+                                            // A stop while adding an archive returns the partial
+                                            // list.
+                                            return (mailboxes);
                                         }
                                     }
                                }
