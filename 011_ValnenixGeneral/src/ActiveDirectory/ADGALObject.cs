@@ -73,7 +73,7 @@ namespace Valnenix.General.ActiveDirectory
                     {
                         foreach (System.DirectoryServices.SearchResult result in results)
                         {
-                            byte[] bArr = result.Properties["objectSid"][0] as byte[];
+                            byte[] bArr = result.Properties["objectSid"].Count > 0 ? result.Properties["objectSid"][0] as byte[] : null;
                             if(null != bArr)
                             {
                                 try
