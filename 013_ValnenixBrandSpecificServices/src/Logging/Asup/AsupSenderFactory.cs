@@ -26,7 +26,7 @@ namespace Valnenix.BrandSpecificServices.Logging.Asup
         {
             PreferencesInfo preferences = _preferencesService.Load();
             var factory = new NaServerFactory();
-            var naServer = factory.CreateServer(preferences.Server, preferences.Username, preferences.Password);
+            var naServer = factory.CreateServer(preferences?.Server, preferences?.Username, preferences?.Password);
             return new AsupSender(_naServerInfo, naServer);
         }
     }
