@@ -53,17 +53,17 @@ namespace Valnenix.PowerControls.Exchange.PowerShell
 					string commandText = "Enable-Mailbox";
 					// Each value goes into a single-quoted PowerShell literal, where a quote is
 					// written twice: O'Neil becomes 'O''Neil'.
-					commandText = commandText + " -Identity '" + identity.Replace("'", "''") + "'";
-					commandText = commandText + " -Alias '" + alias.Replace("'", "''") + "'";
-					commandText = commandText + " -Database '" + database.Replace("'", "''") + "'";
+					commandText = commandText + " -Identity '" + EscapeSingleQuoted(identity) + "'";
+					commandText = commandText + " -Alias '" + EscapeSingleQuoted(alias) + "'";
+					commandText = commandText + " -Database '" + EscapeSingleQuoted(database) + "'";
 
 					// The policy name and -ManagedFolderMailboxPolicyAllowed are added together or
 					// not at all.
 					if(!String.IsNullOrEmpty(managedPolicy))
-						commandText = commandText + " -ManagedFolderMailboxPolicy '" + managedPolicy.Replace("'", "''") + "' -ManagedFolderMailboxPolicyAllowed";
+						commandText = commandText + " -ManagedFolderMailboxPolicy '" + EscapeSingleQuoted(managedPolicy) + "' -ManagedFolderMailboxPolicyAllowed";
 
 					if(!String.IsNullOrEmpty(activeSyncPolicy))
-						commandText = commandText + " -ActiveSyncMailboxPolicy '" + activeSyncPolicy.Replace("'", "''") + "'";
+						commandText = commandText + " -ActiveSyncMailboxPolicy '" + EscapeSingleQuoted(activeSyncPolicy) + "'";
 
 					// Only non-terminating errors are collected here. A terminating error throws
 					// out of Invoke instead and skips the event-log entry.
@@ -97,6 +97,14 @@ namespace Valnenix.PowerControls.Exchange.PowerShell
 		}	// End of EnableMailbox()
 
 		/// <summary>
+		/// Doubles every character PowerShell accepts as a single quote, straight or typographic.
+		/// </summary>
+		private static String EscapeSingleQuoted(String value)
+		{
+			return value.Replace("'", "''").Replace("\u2018", "\u2018\u2018").Replace("\u2019", "\u2019\u2019").Replace("\u201A", "\u201A\u201A").Replace("\u201B", "\u201B\u201B");
+		}
+
+		/// <summary>
 		/// Like EnableMailbox but through the 2010 snap-in. database is optional here, and an
 		/// archive can be added.
 		/// </summary>
@@ -121,22 +129,22 @@ namespace Valnenix.PowerControls.Exchange.PowerShell
 				{
 					// Build the command string.
 					string commandText = "Enable-Mailbox";
-					commandText = commandText + " -Identity '" + identity.Replace("'", "''") + "'";
-					commandText = commandText + " -Alias '" + alias.Replace("'", "''") + "'";
+					commandText = commandText + " -Identity '" + EscapeSingleQuoted(identity) + "'";
+					commandText = commandText + " -Alias '" + EscapeSingleQuoted(alias) + "'";
 
 					if(!String.IsNullOrEmpty(database))
-						commandText = commandText + " -Database '" + database.Replace("'", "''") + "'";
+						commandText = commandText + " -Database '" + EscapeSingleQuoted(database) + "'";
 
 					if(!String.IsNullOrEmpty(managedPolicy))
-						commandText = commandText + " -ManagedFolderMailboxPolicy '" + managedPolicy.Replace("'", "''") + "' -ManagedFolderMailboxPolicyAllowed";
+						commandText = commandText + " -ManagedFolderMailboxPolicy '" + EscapeSingleQuoted(managedPolicy) + "' -ManagedFolderMailboxPolicyAllowed";
 
 					if(!String.IsNullOrEmpty(activeSyncPolicy))
-						commandText = commandText + " -ActiveSyncMailboxPolicy '" + activeSyncPolicy.Replace("'", "''") + "'";
+						commandText = commandText + " -ActiveSyncMailboxPolicy '" + EscapeSingleQuoted(activeSyncPolicy) + "'";
 
 					// -ArchiveDatabase must be appended before the pipe below, so that it binds to
 					// the first Enable-Mailbox and not to the -Archive call.
 					if(!String.IsNullOrEmpty(archiveDatabase))
-						commandText = commandText + " -ArchiveDatabase '" + archiveDatabase.Replace("'", "''") + "'";
+						commandText = commandText + " -ArchiveDatabase '" + EscapeSingleQuoted(archiveDatabase) + "'";
 
 					// With "True" in any case, the output of the first Enable-Mailbox is piped to
 					// a second Enable-Mailbox -Archive. Any other value adds no archive.
@@ -209,29 +217,29 @@ namespace Valnenix.PowerControls.Exchange.PowerShell
 				{
 					// Build the command string.
 
-					string commandText  = @"$password = ConvertTo-SecureString '" + password.Replace("'", "''") + @"' -asplaintext -force" + "\n";
+					string commandText  = @"$password = ConvertTo-SecureString '" + EscapeSingleQuoted(password) + @"' -asplaintext -force" + "\n";
 					// The SecureString is assigned on the line before New-Mailbox. Both lines run
 					// as one script in one Invoke, so $password is still set when -Password reads
 					// it.
 					commandText = commandText + "New-Mailbox";
-					commandText = commandText + " -Name '" + name.Replace("'", "''") + "'";
-					commandText = commandText + " -Alias '" + alias.Replace("'", "''") + "'";
-					commandText = commandText + " -OrganizationalUnit '" + organizationalUnit.Replace("'", "''") + "'";
-					commandText = commandText + " -UserPrincipalName '" + userPrincipalName.Replace("'", "''") + "'";
-					commandText = commandText + " -SamAccountName '" + samAccountName.Replace("'", "''") + "'";
-					commandText = commandText + " -FirstName '" + firstName.Replace("'", "''") + "'";
-					commandText = commandText + " -Initials '" + initials.Replace("'", "''") + "'";
-					commandText = commandText + " -LastName '" + lastName.Replace("'", "''") + "'";
+					commandText = commandText + " -Name '" + EscapeSingleQuoted(name) + "'";
+					commandText = commandText + " -Alias '" + EscapeSingleQuoted(alias) + "'";
+					commandText = commandText + " -OrganizationalUnit '" + EscapeSingleQuoted(organizationalUnit) + "'";
+					commandText = commandText + " -UserPrincipalName '" + EscapeSingleQuoted(userPrincipalName) + "'";
+					commandText = commandText + " -SamAccountName '" + EscapeSingleQuoted(samAccountName) + "'";
+					commandText = commandText + " -FirstName '" + EscapeSingleQuoted(firstName) + "'";
+					commandText = commandText + " -Initials '" + EscapeSingleQuoted(initials) + "'";
+					commandText = commandText + " -LastName '" + EscapeSingleQuoted(lastName) + "'";
 					commandText = commandText + " -Password $password";
 					// New accounts are not forced to change this password at first logon.
 					commandText = commandText + " -ResetPasswordOnNextLogon $false";
-					commandText = commandText + " -Database '" + database.Replace("'", "''") + "'";
+					commandText = commandText + " -Database '" + EscapeSingleQuoted(database) + "'";
 
 					if(!String.IsNullOrEmpty(managedPolicy))
-						commandText = commandText + " -ManagedFolderMailboxPolicy '" + managedPolicy.Replace("'", "''") + "' -ManagedFolderMailboxPolicyAllowed";
+						commandText = commandText + " -ManagedFolderMailboxPolicy '" + EscapeSingleQuoted(managedPolicy) + "' -ManagedFolderMailboxPolicyAllowed";
 
 					if(!String.IsNullOrEmpty(activeSyncPolicy))
-						commandText = commandText + " -ActiveSyncMailboxPolicy '" + activeSyncPolicy.Replace("'", "''") + "'";
+						commandText = commandText + " -ActiveSyncMailboxPolicy '" + EscapeSingleQuoted(activeSyncPolicy) + "'";
 
 					IList errors;
 
@@ -295,31 +303,31 @@ namespace Valnenix.PowerControls.Exchange.PowerShell
 				{
 					// Build the command string.
 
-					string commandText  = @"$password = ConvertTo-SecureString '" + password.Replace("'", "''") + @"' -asplaintext -force" + "\n";
+					string commandText  = @"$password = ConvertTo-SecureString '" + EscapeSingleQuoted(password) + @"' -asplaintext -force" + "\n";
 
 					commandText += "New-Mailbox";
-					commandText = commandText + " -Name '" + name.Replace("'", "''") + "'";
-					commandText = commandText + " -Alias '" + alias.Replace("'", "''") + "'";
+					commandText = commandText + " -Name '" + EscapeSingleQuoted(name) + "'";
+					commandText = commandText + " -Alias '" + EscapeSingleQuoted(alias) + "'";
 
 					if(!String.IsNullOrEmpty(organizationalUnit))
-						commandText = commandText + " -OrganizationalUnit '" + organizationalUnit.Replace("'", "''") + "'";
+						commandText = commandText + " -OrganizationalUnit '" + EscapeSingleQuoted(organizationalUnit) + "'";
 
-					commandText = commandText + " -UserPrincipalName '" + userPrincipalName.Replace("'", "''") + "'";
-					commandText = commandText + " -SamAccountName '" + samAccountName.Replace("'", "''") + "'";
-					commandText = commandText + " -FirstName '" + firstName.Replace("'", "''") + "'";
-					commandText = commandText + " -Initials '" + initials.Replace("'", "''") + "'";
-					commandText = commandText + " -LastName '" + lastName.Replace("'", "''") + "'";
+					commandText = commandText + " -UserPrincipalName '" + EscapeSingleQuoted(userPrincipalName) + "'";
+					commandText = commandText + " -SamAccountName '" + EscapeSingleQuoted(samAccountName) + "'";
+					commandText = commandText + " -FirstName '" + EscapeSingleQuoted(firstName) + "'";
+					commandText = commandText + " -Initials '" + EscapeSingleQuoted(initials) + "'";
+					commandText = commandText + " -LastName '" + EscapeSingleQuoted(lastName) + "'";
 					commandText = commandText + " -Password $password";
 					commandText = commandText + " -ResetPasswordOnNextLogon $false";
 
 					if(!String.IsNullOrEmpty(database))
-						commandText = commandText + " -Database '" + database.Replace("'", "''") + "'";
+						commandText = commandText + " -Database '" + EscapeSingleQuoted(database) + "'";
 
 					if(!String.IsNullOrEmpty(managedPolicy))
-						commandText = commandText + " -ManagedFolderMailboxPolicy '" + managedPolicy.Replace("'", "''") + "' -ManagedFolderMailboxPolicyAllowed";
+						commandText = commandText + " -ManagedFolderMailboxPolicy '" + EscapeSingleQuoted(managedPolicy) + "' -ManagedFolderMailboxPolicyAllowed";
 
 					if(!String.IsNullOrEmpty(activeSyncPolicy))
-						commandText = commandText + " -ActiveSyncMailboxPolicy '" + activeSyncPolicy.Replace("'", "''") + "'";
+						commandText = commandText + " -ActiveSyncMailboxPolicy '" + EscapeSingleQuoted(activeSyncPolicy) + "'";
 
 					// Here -Archive is a switch on New-Mailbox itself, not a second piped cmdlet
 					// as in EnableMailbox2010.
@@ -327,7 +335,7 @@ namespace Valnenix.PowerControls.Exchange.PowerShell
 						commandText = commandText + " -Archive";
 
 					if(!String.IsNullOrEmpty(archiveDatabase))
-						commandText = commandText + " -ArchiveDatabase '" + archiveDatabase.Replace("'", "''") + "'";
+						commandText = commandText + " -ArchiveDatabase '" + EscapeSingleQuoted(archiveDatabase) + "'";
 
 					IList errors;
 
@@ -379,11 +387,11 @@ namespace Valnenix.PowerControls.Exchange.PowerShell
                     string commandText = "";
                     
                     commandText += "New-Mailbox -PublicFolder";
-                    commandText = commandText + " -Name '" + name.Replace("'", "''") + "'";
+                    commandText = commandText + " -Name '" + EscapeSingleQuoted(name) + "'";
                     if(!String.IsNullOrEmpty(organizationalUnit))
-                        commandText = commandText + " -OrganizationalUnit '" + organizationalUnit.Replace("'", "''") + "'";
+                        commandText = commandText + " -OrganizationalUnit '" + EscapeSingleQuoted(organizationalUnit) + "'";
                     if (!String.IsNullOrEmpty(database))
-                        commandText = commandText + " -Database '" + database.Replace("'", "''") + "'";
+                        commandText = commandText + " -Database '" + EscapeSingleQuoted(database) + "'";
                     
                     IList errors;
 
@@ -447,15 +455,15 @@ namespace Valnenix.PowerControls.Exchange.PowerShell
 				{
 					// Form the command text
 					string commandText = "Add-MailboxPermission";
-					commandText = commandText + " -Identity '" + identity.Replace("'", "''") + "'";
-					commandText = commandText + " -User '" + user.Replace("'", "''") + "'";
+					commandText = commandText + " -Identity '" + EscapeSingleQuoted(identity) + "'";
+					commandText = commandText + " -User '" + EscapeSingleQuoted(user) + "'";
 
 					// Only "True" in any case adds -Deny. "False", "yes" or "1" all leave it off,
 					// which adds an allow entry.
 					if(!String.IsNullOrEmpty(deny) && String.Equals(deny, "True", StringComparison.CurrentCultureIgnoreCase))
 						commandText += " -Deny";
 
-					commandText = commandText + " -AccessRights '" + accessRights.Replace("'", "''") + "'";
+					commandText = commandText + " -AccessRights '" + EscapeSingleQuoted(accessRights) + "'";
 
 					IList errors;
 

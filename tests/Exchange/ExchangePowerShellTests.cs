@@ -80,6 +80,10 @@ namespace Valnenix.Tests.Exchange
             Assert.Equal("false", (string)ann.Attribute("resetPasswordOnNextLogon"));
             Assert.Equal("Phones", (string)ann.Attribute("activeSyncMailboxPolicy"));
             Assert.Null(ann.Attribute("archive"));
+
+            // A typographic quote, which PowerShell also takes as a single quote, stays inside its value.
+            Assert.Equal(0, Run("NewMailbox", "tim@corp.local", "tim", "DB1", "Tim O\u2019Hara", "corp.local/Users", "pw", "Tim", "O\u2019Hara", "", "tim", "", ""));
+            Assert.Equal("true", (string)Recipient("Tim O\u2019Hara").Attribute("mailbox"));
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 // Stand-in for the PowerShell engine and the Exchange cmdlets: parses the script text (statements,
-// `$variable =` assignments, pipelines, single-quoted literals with '' for a quote, switches) and runs
+// `$variable =` assignments, pipelines, single-quoted literals with a doubled quote, straight or
+// typographic, for a quote, switches) and runs
 // ConvertTo-SecureString, Enable-Mailbox, New-Mailbox and Add-MailboxPermission against the
 // MailboxStore. Unknown cmdlets and parameters are terminating errors; a cmdlet that fails on the
 // store adds a non-terminating error, as Exchange's cmdlets do.
@@ -16,6 +17,8 @@ namespace System.Management.Automation
     {
         private const string Exchange2007 = "Microsoft.Exchange.Management.PowerShell.Admin";
         private const string Exchange2010 = "Microsoft.Exchange.Management.PowerShell.E2010";
+        // PowerShell ends a single-quoted literal at any of these, and takes any two of them in a row as one
+        private const string SingleQuotes = "'\u2018\u2019\u201A\u201B";
 
         private static readonly string[] AccessRightNames =
             { "FullAccess", "SendAs", "ExternalAccount", "DeleteItem", "ReadPermission", "ChangePermission", "ChangeOwner" };
@@ -355,12 +358,12 @@ namespace System.Management.Automation
                     {
                         if (i >= script.Length)
                             throw new RuntimeException("The string is missing the terminator: '.");
-                        if (script[i] == '\'' && i + 1 < script.Length && script[i + 1] == '\'')
+                        if (SingleQuotes.IndexOf(script[i]) >= 0 && i + 1 < script.Length && SingleQuotes.IndexOf(script[i + 1]) >= 0)
                         {
-                            literal.Append('\'');
+                            literal.Append(script[i]);
                             i++;
                         }
-                        else if (script[i] == '\'')
+                        else if (SingleQuotes.IndexOf(script[i]) >= 0)
                         {
                             i++;
                             break;
