@@ -59,7 +59,7 @@ namespace Valnenix.PowerControls.SharePoint
 
 			sp.CopyOptions options = new sp.CopyOptions();
 
-			options.IgnoreWebParts = dlg.cbIncludeWebParts.Checked;
+			options.IgnoreWebParts = !dlg.cbIncludeWebParts.Checked;
 			// The check box maps to Internal when checked and None when unchecked.
 			options.IncludeSecurity = dlg.cbIncludeSecurity.Checked ? sp.SPXIncludeSecurity.Internal : sp.SPXIncludeSecurity.None;
 
