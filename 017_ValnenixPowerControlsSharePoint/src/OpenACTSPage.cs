@@ -318,7 +318,8 @@ namespace Valnenix.PowerControls.SharePoint
             try
             {       
                 // If port is outside range then error 
-                if(Convert.ToInt32(this.txtPort.Text) < 1 || Convert.ToInt32(this.txtPort.Text) > 65535) 
+                int port;
+                if(!int.TryParse(this.txtPort.Text, out port) || port < 1 || port > 65535) 
                 {
                     caption = StringExpander.ExpandTokenisedString( Resources.STR_TW_PORT_OUTSIDE_RANGE_CAPTION );
                     tmp = StringExpander.ExpandTokenisedString( Resources.STR_TW_PORT_OUTSIDE_RANGE_PROMPT );
