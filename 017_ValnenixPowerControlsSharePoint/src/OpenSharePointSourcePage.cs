@@ -101,11 +101,14 @@ namespace Valnenix.PowerControls.SharePoint
 			var dataWizardForm = WizardMain as DataWizardForm;
 			// The auto-close path calls OnWizardNext, so the connection settings are built and
 			// stored on the wizard before the dialog result is set and the form closes; an invalid
-			// form returns -1 there, but the dialog still closes with OK.
+			// form returns -1 there, and the dialog stays open.
 			if (dataWizardForm.Path == WizardPath.SourceOnlyAutoClose)
 			{
 				dataWizardForm.OnStartupCheckbox.Checked = Settings.Default.RunWizardOnStartUp;
-				OnWizardNext();
+				if (OnWizardNext() == -1)
+				{
+					return;
+				}
 				dataWizardForm.DialogResult = DialogResult.OK;
 				dataWizardForm.Close();
 			}
