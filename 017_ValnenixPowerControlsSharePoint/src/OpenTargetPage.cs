@@ -277,11 +277,14 @@ namespace Valnenix.PowerControls.SharePoint
             base.OnWizardSkip();
 
             DataWizardForm dataWizardForm = WizardMain as DataWizardForm;
-            dataWizardForm.DialogResult = DialogResult.OK;
+            WizardMain.DialogResult = DialogResult.OK;
 
             // Skipping hands the wizard no target connection and clears the stored builder, so
             // OnWizardClosing leaves TargetConnection null.
-            dataWizardForm.TargetConnection = null;
+            if (dataWizardForm != null)
+            {
+                dataWizardForm.TargetConnection = null;
+            }
 
             // Clear out our *set* target page connection string
             Settings.Default.SetTargetPageConnectionString = null;
