@@ -229,14 +229,18 @@ namespace Valnenix.PowerControls.SharePoint {
             // if the user cancels set the cancel result and close.
             if (this.DialogResult == DialogResult.Cancel)
             {
-                // Resetting to None keeps the modal dialog open if the user answers No. In that
-                // case the result is not changed.
+                // Resetting to None and cancelling the close keeps the modal dialog open if the
+                // user answers No. In that case the result is not changed.
                 this.DialogResult = DialogResult.None;
                if (DialogResult.Yes == MessageBox.Show(StringExpander.ExpandTokenisedString(Valnenix.PowerControls.SharePoint.Properties.Resources.STR_CONFIRM),
                                                                          string.Empty, MessageBoxButtons.YesNo, MessageBoxIcon.Question))
                {
                    _result = ConfirmationResult.Cancel;
                    this.DialogResult = DialogResult.Cancel;
+               }
+               else
+               {
+                   e.Cancel = true;
                }
             }
             

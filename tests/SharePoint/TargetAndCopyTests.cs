@@ -250,6 +250,29 @@ namespace Valnenix.Tests.SharePoint
         }
 
         [Fact]
+        public void CancellingTheDuplicateQuestionAsksAgainUntilTheCancelIsConfirmed()
+        {
+            DialogResult closedWith = DialogResult.None;
+            ConfirmationResult result = ConfirmationResult.Skip;
+            Ui.Run(ui =>
+            {
+                ui.When<OverwriteConfirmationDialog>(form => Ui.Field<Button>(form, "cancelButton").PerformClick());
+                // Not confirmed: the question stays open.
+                ui.WhenMessageBox(text => { });
+                ui.When<OverwriteConfirmationDialog>(form => Ui.Field<Button>(form, "cancelButton").PerformClick());
+                ui.When<Form>(box => box.GetType().FullName.Contains("MessageBox"),
+                              box => Ui.Descendants(box).OfType<Button>().First(b => b.Text.Replace("&", "") == "Yes").PerformClick());
+                using (var dialog = new OverwriteConfirmationDialog("Policy.docx", SharePointProcessStatus.Duplicate, null))
+                {
+                    closedWith = dialog.ShowDialog();
+                    result = dialog.Result;
+                }
+            });
+            Assert.Equal(DialogResult.Cancel, closedWith);
+            Assert.Equal(ConfirmationResult.Cancel, result);
+        }
+
+        [Fact]
         public void ASiteIsCopiedIntoATargetSiteCollectionWithItsListsAndSubsites()
         {
             IPowerControlsDataStore sourceStore = OpenSource();
