@@ -492,8 +492,18 @@ namespace Valnenix.PowerControls.SharePoint
                         PreviousVersionsListProvider provider = new PreviousVersionsListProvider(item, columns, storeIndex);
                         ICellFormatProvider pFormat = new SharePointListFormatProvider();
 
-                        previousVersionsForm = new PreviousVersionsForm(provider, pFormat, dataGridViewImageList, treeViewImageList, helpProvider);
-                        previousVersionsForm.LoadItems();
+                        PreviousVersionsForm newForm = new PreviousVersionsForm(provider, pFormat, dataGridViewImageList, treeViewImageList, helpProvider);
+                        try
+                        {
+                            newForm.LoadItems();
+                        }
+                        catch
+                        {
+                            newForm.Dispose();
+                            throw;
+                        }
+
+                        previousVersionsForm = newForm;
 
                         // Manual start position is required. Without it, the form ignores the
                         // Location set below.
