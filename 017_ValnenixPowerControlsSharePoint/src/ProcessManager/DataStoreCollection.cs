@@ -172,13 +172,19 @@ namespace Valnenix.PowerControls.SharePoint.ProcessManager
       if (csb is SPSqlLibConnectionStringBuilder || csb is SqlLibConnectionStringBuilder)
       {
         // The check above admits SPSqlLib and SqlLib builders, but only an MdfSqlLib builder gets
-        // through this cast; any other builder leaves mdfCsb null.
+        // through this cast; any other builder leaves mdfCsb null and its values are read by keyword.
         MdfSqlLibConnectionStringBuilder mdfCsb = csb as MdfSqlLibConnectionStringBuilder;
+        object guidValue = null;
+        object fileValue = null;
+        csb.TryGetValue("Database Guid", out guidValue);
+        csb.TryGetValue("Primary File", out fileValue);
+        string databaseGuid = mdfCsb != null ? mdfCsb.DatabaseGuid : Convert.ToString(guidValue);
+        string primaryFile = mdfCsb != null ? mdfCsb.PrimaryFile : Convert.ToString(fileValue);
         //We need a database guid and a primary file to identify a database uniquely
-        if (!mdfCsb.ContainsKey("Database Guid")
-          || string.IsNullOrEmpty(mdfCsb.DatabaseGuid)
-          || !mdfCsb.ContainsKey("Primary File")
-          || string.IsNullOrEmpty(mdfCsb.PrimaryFile))
+        if (!csb.ContainsKey("Database Guid")
+          || string.IsNullOrEmpty(databaseGuid)
+          || !csb.ContainsKey("Primary File")
+          || string.IsNullOrEmpty(primaryFile))
         {
           throw new ArgumentException("Missing database Guid on connection string.");
         }
@@ -186,7 +192,7 @@ namespace Valnenix.PowerControls.SharePoint.ProcessManager
         // Key is the primary file plus the database guid, both lowercased and trimmed, so the same
         // store given with different case or padding finds the same entry. For example
         // "C:\Data\A.MDF " and "AB12" give "c:\data\a.mdfab12".
-        uniqueKey = string.Format("{0}{1}", mdfCsb.PrimaryFile.ToLowerInvariant().Trim(), mdfCsb.DatabaseGuid.ToLowerInvariant().Trim());
+        uniqueKey = string.Format("{0}{1}", primaryFile.ToLowerInvariant().Trim(), databaseGuid.ToLowerInvariant().Trim());
 
       }
       else if (csb is SqlConnectionStringBuilder)
