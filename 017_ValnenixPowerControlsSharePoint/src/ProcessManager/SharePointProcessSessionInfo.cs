@@ -114,6 +114,7 @@ namespace Valnenix.PowerControls.SharePoint.ProcessManager
 
         public void AddUpdateStatus(System.Guid id, PowerControlsObjectType type, SharePointProcessStatus status)
         {
+            calculationNeeded = true;
             if (!statuses.ContainsKey(id))
             {
                 statuses.Add(id, new ObjectInfo(id, type, status));
