@@ -159,6 +159,12 @@ namespace Valnenix.PowerControls.SharePoint
                 global::Valnenix.PowerControls.SharePoint.Properties.Settings.Default.Save();
                 return true;
             }
+            else if (oldValue is string)
+            {
+                global::Valnenix.PowerControls.SharePoint.Properties.Settings.Default[configId] = newValue.Length > 0 ? newValue[0] : "";
+                global::Valnenix.PowerControls.SharePoint.Properties.Settings.Default.Save();
+                return true;
+            }
             return false;
         }
 
