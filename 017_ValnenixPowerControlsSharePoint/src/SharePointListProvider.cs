@@ -117,10 +117,9 @@ namespace Valnenix.PowerControls.SharePoint
                 // A SOAP failure carries its detail in an XML node. That detail is logged as well,
                 // because the message alone is often not enough.
                 System.Web.Services.Protocols.SoapException eWS = err as System.Web.Services.Protocols.SoapException;
-                if (eWS != null)
+                if (eWS != null && eWS.Detail != null)
                 {
-                    // This assumes Detail is not null. If it were null, this line would throw from
-                    // inside the catch block.
+                    // Detail may be null, in which case only the message above is logged.
                     Logger.Write(string.Format("{0} - SoapException detail: {1}", methodName, eWS.Detail.InnerText), System.Diagnostics.TraceLevel.Error);
 
                 }

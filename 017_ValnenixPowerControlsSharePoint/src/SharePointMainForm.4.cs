@@ -63,10 +63,10 @@ namespace Valnenix.PowerControls.SharePoint
 				}
 				else if (ex is SoapException)
 				{
-					// This reads the SOAP fault's Detail element, which assumes the exception
-					// carries one. The user is then shown the same generic loading message as for
+					// This reads the SOAP fault's Detail element, which is empty when the exception
+					// carries none. The user is then shown the same generic loading message as for
 					// unknown errors.
-					Logger.Fail(string.Format("{0} - SoapException caught with the following details: '{1}'", id, ((SoapException)ex).Detail.InnerText), false);
+					Logger.Fail(string.Format("{0} - SoapException caught with the following details: '{1}'", id, ((SoapException)ex).Detail?.InnerText), false);
 
 					msg = string.Format(StringExpander.ExpandTokenisedString(Resources.STR_LOADING_DATAGRID_ERROR), tn.Text);
 				}
