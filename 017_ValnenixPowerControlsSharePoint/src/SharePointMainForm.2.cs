@@ -599,7 +599,7 @@ namespace Valnenix.PowerControls.SharePoint
         // supports claims-based authentication (the ^ is true only when the two disagree) and the
         // source has no mixed authentication support. For example, a claims target and a
         // classic-only source is refused, while two claims sides pass.
-        if (targetInformation.SharePointBuildVersion < PowerControlsStaticFunctions.GetMinVersionMixedModeAuthenticationCopy() 
+        if (targetInformation != null && targetInformation.SharePointBuildVersion < PowerControlsStaticFunctions.GetMinVersionMixedModeAuthenticationCopy() 
           && !(targetObject is Types.SharePoint.SharePointWSDataStore) && targetInformation.siteHasClaimsBasedAuthenticationSupport == Service.Types.CBAState.Yes ^ PowerControlsStaticFunctions.SourceHasClaimsBasedAuthenticationSupport(sourceObject) 
           && !PowerControlsStaticFunctions.SourceHasMixedAuthenticationSupport(sourceObject))
         {
