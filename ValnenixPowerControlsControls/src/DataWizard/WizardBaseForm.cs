@@ -230,7 +230,7 @@ namespace Valnenix.PowerControls.Controls.DataWizard
             // value keeps the current page, so page 0 cannot be a jump target.
             if (newPage == 0)
             {   // Next Page
-                if (curPage == FinishPage)
+                if (curPage == FinishPage || curPage == numPages - 1)
                 {
                     // Setting DialogResult on a modal form closes it, which then runs FormClosing
                     // for every page.
@@ -383,7 +383,8 @@ namespace Valnenix.PowerControls.Controls.DataWizard
             if (!myFirstLoadFocusFix)
             {
                 myFirstLoadFocusFix = true;
-                wizardPages[curPage].Focus();
+                if (curPage >= 0 && curPage < numPages)
+                    wizardPages[curPage].Focus();
             }
         }
 
