@@ -153,9 +153,9 @@ namespace Valnenix.PowerControls.Sql.DataWizard
             // only in case or surrounding spaces is never added twice.
             if (folderComboBox.Items.Cast<string>().All(t => !string.Equals(t.Trim(), trimmedFolderPath, StringComparison.InvariantCultureIgnoreCase)))
                 folderComboBox.Items.Add(trimmedFolderPath);
-            // IndexOf matches exactly; when a case-variant entry already exists this returns -1
-            // and clears the selection instead of selecting it.
-            folderComboBox.SelectedIndex = folderComboBox.Items.IndexOf(trimmedFolderPath);
+            // The lookup uses the same case-insensitive match on trimmed text, so an existing
+            // case-variant entry is selected.
+            folderComboBox.SelectedIndex = folderComboBox.Items.Cast<string>().ToList().FindIndex(t => string.Equals(t.Trim(), trimmedFolderPath, StringComparison.InvariantCultureIgnoreCase));
             SetControlStates();
         }
 
