@@ -159,9 +159,10 @@ namespace Valnenix.PowerControls.Sql.DataWizard {
             // dwForm is dereferenced here without a null check, so auto-close assumes the page is
             // hosted in a DataWizardForm whenever the current view has items.
             if (currentView != null && currentView.ItemsCount > 0 && dwForm.Path == WizardPath.CompareServerBackups) {
-                // The return value is ignored, so the form still closes with OK even when
-                // validation fails and no source connection is set.
-                OnWizardNext();
+                // The form closes with OK only when validation passes and the source connection
+                // is set.
+                if (OnWizardNext() == -1)
+                    return;
                 dwForm.DialogResult = DialogResult.OK;
                 dwForm.Close();
             }
