@@ -124,6 +124,7 @@ namespace Valnenix.PowerControls.Sql.DataWizard
             }
             else
             {
+                serverValidationSucceeded = false;
                 cbSqlServerName.UpdateHistoryStrings(false);
                 cbUserName.UpdateHistoryStrings(false);
 
