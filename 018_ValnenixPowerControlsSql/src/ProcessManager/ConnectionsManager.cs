@@ -325,7 +325,17 @@ namespace Valnenix.PowerControls.Sql.ProcessManager
 
       // The instance connection is opened only after its databases, so their objects can be
       // attached to its provider below.
-      bool success = TryRegisterSingleConnectionForSqlServer(csb);
+      bool success = false;
+      try
+      {
+        success = TryRegisterSingleConnectionForSqlServer(csb);
+      }
+      finally
+      {
+        // Database connections opened above are dropped again when the instance connection does not open.
+        if (!success)
+          _openConnections.Where(x => IsDatabaseInSqlServerInstance(x, csb["Data Source"].ToString())).ToList().ForEach(x => UnregisterConnectionData(x));
+      }
 
       //add Databases objects providers to the instance object provider - once the instance connection is complited
       if (success)
