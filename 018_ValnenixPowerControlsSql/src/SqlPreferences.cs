@@ -115,6 +115,11 @@ namespace Valnenix.PowerControls.Sql
 
         private void btnApply_Click(object sender, EventArgs e)
         {
+            if ( !SqlStaticFunctions.IsTempPathValid( this.tempFileComboBox.Text, this ) )
+            {
+                return;
+            }
+
             PutPreferenceValues();
             SetControlStates();
         }

@@ -45,6 +45,8 @@ namespace Valnenix.Tests.SqlJobs
             Directory.CreateDirectory(validTempPath);
             try
             {
+                string appliedRefusal = null;
+                string tempPathAfterApply = null;
                 string refusal = null;
                 bool openAfterRefusal = false;
                 bool savedOnRefusal = true;
@@ -56,6 +58,12 @@ namespace Valnenix.Tests.SqlJobs
                         Field<CheckBox>(form, "cbCheckForDuplicates").Checked = !originalDuplicates;
                         var tempPath = Field<ComboBox>(form, "tempFileComboBox");
                         tempPath.Text = Path.Combine(fixture.Folder, "bad?path");
+                        Field<Button>(form, "btnApply").PerformClick();
+                    });
+                    ui.WhenMessageBox(text => appliedRefusal = text);
+                    ui.When<SqlPreferences>(form =>
+                    {
+                        tempPathAfterApply = Settings.Default.TempPath;
                         Field<Button>(form, "btnOk").PerformClick();
                     });
                     ui.WhenMessageBox(text => refusal = text);
@@ -69,6 +77,8 @@ namespace Valnenix.Tests.SqlJobs
                     result = SqlPreferences.ShowPreferences(Container.Instance.Resolve<IHelpProvider>());
                 });
 
+                Assert.Equal(StringExpander.ExpandTokenisedString(Resources.STR_PROMPT_INVALIDPATH), appliedRefusal);
+                Assert.Equal(originalTempPath, tempPathAfterApply);
                 Assert.Equal(StringExpander.ExpandTokenisedString(Resources.STR_PROMPT_INVALIDPATH), refusal);
                 Assert.True(openAfterRefusal);
                 Assert.False(savedOnRefusal);
