@@ -409,7 +409,7 @@ namespace Valnenix.PowerControls.Sql
                 if (ex is OmmittedChildNodeException)
                 {
                     //Unable to display one or more nodes since they failed to get created. A sql connection may be lost or the user is lacking permissions
-                    if (ex.InnerException is SqlException sqlEx && sqlEx.ErrorCode == unchecked((int)-2146232060))
+                    if (ex.InnerException is SqlException sqlEx && sqlEx.Class == 14)
                     {
                         errorMessage = StringExpander.ExpandTokenisedString(Resources.STR_LOADING_CHILDREN_ERROR_ACCESS_DENIED);
                     }
