@@ -79,7 +79,7 @@ namespace Valnenix.PCAS.ServerInterface
         /// Returns a string version of this object.
         /// </summary>
         /// <returns></returns>
-        public string ToString()
+        public override string ToString()
         {
             // The field order here must follow ValueIndex, because the string constructor reads
             // fields by position.
