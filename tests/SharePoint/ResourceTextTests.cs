@@ -9,7 +9,7 @@ using SPResources = Valnenix.PowerControls.SharePoint.Properties.Resources;
 namespace Valnenix.Tests.SharePoint
 {
     /// <summary>
-    /// Issue 29: no text of the SharePoint program's resources is its own key in words.
+    /// No text of the SharePoint program's resources is its own key in words.
     /// </summary>
     public class ResourceTextTests
     {

@@ -21,7 +21,7 @@ using PCSPBrandConfig = Valnenix.Branding.PCSPBrandConfig;
 namespace Valnenix.Tests.SharePointSmallJobs
 {
     /// <summary>
-    /// Issue 21: the program's clipboard. A source node copied from the main form's tree offers a
+    /// The program's clipboard. A source node copied from the main form's tree offers a
     /// paste on the target, and what the clipboard holds is what the copy process takes.
     /// </summary>
     [Collection("StringExpander")]

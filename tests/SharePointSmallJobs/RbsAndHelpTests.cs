@@ -30,10 +30,10 @@ using PCSPBrandConfig = Valnenix.Branding.PCSPBrandConfig;
 namespace Valnenix.Tests.SharePointSmallJobs
 {
     /// <summary>
-    /// Issue 21: the main form's help requests. Issue 31: its remote blob storage configuration
+    /// The main form's help requests and its remote blob storage configuration
     /// step (RBSConfiguration with RBSConfiguratorUIHelper) on a content database whose documents
     /// are kept in a FILESTREAM blob store, and the blob read errors of the open-item window.
-    /// Issue 36: a blob store of a provider not read beside it, and a missing blob in a content
+    /// Also a blob store of a provider not read beside it, and a missing blob in a content
     /// search and in an export.
     /// </summary>
     [Collection("StringExpander")]

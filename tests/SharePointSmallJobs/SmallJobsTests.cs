@@ -18,7 +18,7 @@ using PCSPBrandConfig = Valnenix.Branding.PCSPBrandConfig;
 namespace Valnenix.Tests.SharePointSmallJobs
 {
     /// <summary>
-    /// Issue 21: the SharePoint program's preferences, about box, help, licence message box and
+    /// The SharePoint program's preferences, about box, help, licence message box and
     /// command-line start, each through the program's own forms as the main form opens them.
     /// </summary>
     [Collection("StringExpander")]

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Valnenix.Tests.SqlProgram
 {
-    /// <summary>Issue 13: exporting tables to CSV.</summary>
+    /// <summary>Exporting tables to CSV.</summary>
     [Collection("Sql")]
     public class ExportTests
     {

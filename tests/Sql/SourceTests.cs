@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Valnenix.Tests.SqlProgram
 {
-    /// <summary>Issue 11: opening database files and backups, browsing tables and rows, closing.</summary>
+    /// <summary>Opening database files and backups, browsing tables and rows, closing.</summary>
     [Collection("Sql")]
     public class SourceTests
     {

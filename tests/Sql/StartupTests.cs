@@ -17,7 +17,7 @@ using Xunit;
 
 namespace Valnenix.Tests.SqlProgram
 {
-    /// <summary>Issue 9: the start (command line, services, licence gate).</summary>
+    /// <summary>The start (command line, services, licence gate).</summary>
     [Collection("Sql")]
     public class StartupTests
     {

@@ -14,7 +14,7 @@ using Xunit;
 
 namespace Valnenix.Tests.SqlProgram
 {
-    /// <summary>Issue 12: connecting to a target server, copying tables, refreshing.</summary>
+    /// <summary>Connecting to a target server, copying tables, refreshing.</summary>
     [Collection("Sql")]
     public class TargetCopyTests
     {

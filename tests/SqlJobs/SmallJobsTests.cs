@@ -23,7 +23,7 @@ using static Valnenix.Tests.Ui;
 namespace Valnenix.Tests.SqlJobs
 {
     /// <summary>
-    /// Issue 14: the SQL program's preferences, about box, help, command-line start and window
+    /// The SQL program's preferences, about box, help, command-line start and window
     /// state, each through the program's own forms.
     /// </summary>
     [Collection("Sql")]

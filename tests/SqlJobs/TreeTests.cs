@@ -29,7 +29,7 @@ using static Valnenix.Tests.Ui;
 namespace Valnenix.Tests.SqlJobs
 {
     /// <summary>
-    /// Issue 27: the SQL program's trees: a whole server with its databases, target opens, closing
+    /// The SQL program's trees: a whole server with its databases, target opens, closing
     /// and the menus after a context menu; each through the main window's code that runs once the
     /// licence check has passed.
     /// </summary>
