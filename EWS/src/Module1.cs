@@ -105,9 +105,9 @@ return set;
 internal static unsafe void FreeHandleSlot(std.HandleSlot* slot)
 {
 // The slot holds one 32-bit pointer to a 4-byte block. Zero means empty and nothing is freed.
-int p = *(int*)slot;
-if (p != 0) {
-    delete((void*)p, 4u);
+int block = *(int*)slot;
+if (block != 0) {
+    delete((void*)block, 4u);
 }
 }
 
@@ -135,18 +135,18 @@ return handleRef;
 
 internal static unsafe void CheckRootFolder(EWS.EWSFolder* folder)
 {
-Microsoft.Exchange.WebServices.Data.Folder p;
-EWS.NativeFolderRef* t = (EWS.NativeFolderRef*)((nint)folder + 8);
-p = GetFolder(t);
+Microsoft.Exchange.WebServices.Data.Folder folderObject;
+EWS.NativeFolderRef* folderRef = (EWS.NativeFolderRef*)((nint)folder + 8);
+folderObject = GetFolder(folderRef);
 // A folder that is not yet saved has no well-known name from the server, so only existing folders
 // are checked.
-if (!p.IsNew) {
-    System.Nullable<Microsoft.Exchange.WebServices.Data.WellKnownFolderName> @do = p.WellKnownFolderName;
-    if (@do.HasValue) {
+if (!folderObject.IsNew) {
+    System.Nullable<Microsoft.Exchange.WebServices.Data.WellKnownFolderName> wellKnownName = folderObject.WellKnownFolderName;
+    if (wellKnownName.HasValue) {
         // Both the mailbox message root and the public folders root are marked as roots.
-        if (p.WellKnownFolderName.Value == WellKnownFolderName.MsgFolderRoot
-            || p.WellKnownFolderName.Value == WellKnownFolderName.PublicFoldersRoot) {
-            MarkAsRootFolder(t);
+        if (folderObject.WellKnownFolderName.Value == WellKnownFolderName.MsgFolderRoot
+            || folderObject.WellKnownFolderName.Value == WellKnownFolderName.PublicFoldersRoot) {
+            MarkAsRootFolder(folderRef);
         }
     }
 }
@@ -172,9 +172,9 @@ internal static unsafe EngineInterfaces.EngineResult SaveFolder(EWS.EWSFolder* f
 {
 // A new folder must be created under its parent id. An existing one is updated in place instead.
 if (GetFolder((EWS.NativeFolderRef*)((nint)folder + 8)).IsNew) {
-    Microsoft.Exchange.WebServices.Data.Folder t = GetFolder((EWS.NativeFolderRef*)((nint)folder + 8));
-    Microsoft.Exchange.WebServices.Data.FolderId p = GetParentFolderId((EWS.NativeFolderRef*)((nint)folder + 8));
-    t.Save(p);
+    Microsoft.Exchange.WebServices.Data.Folder folderObject = GetFolder((EWS.NativeFolderRef*)((nint)folder + 8));
+    Microsoft.Exchange.WebServices.Data.FolderId parentId = GetParentFolderId((EWS.NativeFolderRef*)((nint)folder + 8));
+    folderObject.Save(parentId);
 }
 else {
     GetFolder((EWS.NativeFolderRef*)((nint)folder + 8)).Update();
@@ -192,32 +192,31 @@ internal static unsafe bool HasItems(EWS.EWSFolder* folder)
 return GetFolder((EWS.NativeFolderRef*)((nint)folder + 8)).TotalCount > 0;
 }
 
-internal static unsafe std.NativeHandleBlock* ElementBufferEmplaceBack(std.ElementBuffer* buffer, std.NativeHandleBlock* p)
+internal static unsafe std.NativeHandleBlock* ElementBufferEmplaceBack(std.ElementBuffer* buffer, std.NativeHandleBlock* value)
 {
 // Offset 4 is the end of the used elements and offset 8 is the end of storage. When they are equal
 // the buffer is full and must reallocate at the current end.
-uint t = (uint)(*(int*)((nint)buffer + 4));
-if (*(int*)((nint)buffer + 8) != (int)t) {
-    return ElementBufferEmplaceBackUnchecked(buffer, p);
+uint usedEnd = (uint)(*(int*)((nint)buffer + 4));
+if (*(int*)((nint)buffer + 8) != (int)usedEnd) {
+    return ElementBufferEmplaceBackUnchecked(buffer, value);
     }
-return ElementBufferEmplaceReallocate(buffer, (int)t, p);
+return ElementBufferEmplaceReallocate(buffer, (int)usedEnd, value);
 }
 
-internal static unsafe std.NativeHandleBlock* ElementBufferEmplaceBackUnchecked(std.ElementBuffer* buffer, std.NativeHandleBlock* p)
+internal static unsafe std.NativeHandleBlock* ElementBufferEmplaceBackUnchecked(std.ElementBuffer* buffer, std.NativeHandleBlock* value)
 {
 // The new slot is the current end. The caller guarantees spare capacity.
-std.NativeHandleBlock* t = (std.NativeHandleBlock*)(*(int*)((nint)buffer + 4));
-*(int*)t = 0;
-*(int*)((nint)t + 4) = 0;
-*(int*)t = *(int*)p;
-*(int*)((nint)t + 4) = *(int*)((nint)p + 4);
-*(int*)p = 0;
-*(int*)((nint)p + 4) = 0;
+std.NativeHandleBlock* slot = (std.NativeHandleBlock*)(*(int*)((nint)buffer + 4));
+*(int*)slot = 0;
+*(int*)((nint)slot + 4) = 0;
+*(int*)slot = *(int*)value;
+*(int*)((nint)slot + 4) = *(int*)((nint)value + 4);
+*(int*)value = 0;
+*(int*)((nint)value + 4) = 0;
 // The end moves forward by one 8-byte element, and the slot that was filled is returned.
-int @as = *(int*)((nint)buffer + 4);
-int by = @as;
-*(int*)((nint)buffer + 4) = @as + 8;
-return (std.NativeHandleBlock*)by;
+int oldEnd = *(int*)((nint)buffer + 4);
+*(int*)((nint)buffer + 4) = oldEnd + 8;
+return (std.NativeHandleBlock*)oldEnd;
 }
 
 internal static unsafe void ElementBufferDestroy(std.ElementBuffer* buffer)
@@ -227,39 +226,38 @@ ElementBufferTidy(buffer);
 
 internal static unsafe void CachedPropBufferClear(std.CachedPropBuffer* buffer)
 {
-EWS.EWSFolder.MsgCachedProp* p;
+EWS.EWSFolder.MsgCachedProp* entry;
 // Destroys every entry from first up to last. Afterwards last is reset to first, which empties the
 // buffer but keeps its storage.
-int t = *(int*)((nint)buffer + 4);
-p = (EWS.EWSFolder.MsgCachedProp*)(*(int*)buffer);
-if ((nint)p != t) {
+int last = *(int*)((nint)buffer + 4);
+entry = (EWS.EWSFolder.MsgCachedProp*)(*(int*)buffer);
+if ((nint)entry != last) {
     do {
-    DestroyCachedProp(p);
-    p = (EWS.EWSFolder.MsgCachedProp*)((nint)p + 8);
-    } while ((nint)p != t);
+    DestroyCachedProp(entry);
+    entry = (EWS.EWSFolder.MsgCachedProp*)((nint)entry + 8);
+    } while ((nint)entry != last);
 }
 *(int*)((nint)buffer + 4) = *(int*)buffer;
 }
 
-internal static unsafe EWS.EWSFolder.MsgCachedProp* CachedPropBufferEmplaceBack(std.CachedPropBuffer* buffer, EWS.EWSFolder.MsgCachedProp* p)
+internal static unsafe EWS.EWSFolder.MsgCachedProp* CachedPropBufferEmplaceBack(std.CachedPropBuffer* buffer, EWS.EWSFolder.MsgCachedProp* value)
 {
-uint t = (uint)(*(int*)((nint)buffer + 4));
+uint usedEnd = (uint)(*(int*)((nint)buffer + 4));
 // When used end equals storage end there is no room, so the buffer takes the reallocating path.
-if (*(int*)((nint)buffer + 8) != (int)t) {
-    return CachedPropBufferEmplaceBackUnchecked(buffer, p);
+if (*(int*)((nint)buffer + 8) != (int)usedEnd) {
+    return CachedPropBufferEmplaceBackUnchecked(buffer, value);
     }
-return CachedPropBufferEmplaceReallocate(buffer, (int)t, p);
+return CachedPropBufferEmplaceReallocate(buffer, (int)usedEnd, value);
 }
 
-internal static unsafe EWS.EWSFolder.MsgCachedProp* CachedPropBufferEmplaceBackUnchecked(std.CachedPropBuffer* buffer, EWS.EWSFolder.MsgCachedProp* p)
+internal static unsafe EWS.EWSFolder.MsgCachedProp* CachedPropBufferEmplaceBackUnchecked(std.CachedPropBuffer* buffer, EWS.EWSFolder.MsgCachedProp* value)
 {
 // Constructs into the slot at the current end before advancing it, so a failed construction leaves
 // the count unchanged.
-ConstructCachedProp((EWS.EWSFolder.MsgCachedProp*)(*(int*)((nint)buffer + 4)), p);
-int t = *(int*)((nint)buffer + 4);
-int @as = t;
-*(int*)((nint)buffer + 4) = t + 8;
-return (EWS.EWSFolder.MsgCachedProp*)@as;
+ConstructCachedProp((EWS.EWSFolder.MsgCachedProp*)(*(int*)((nint)buffer + 4)), value);
+int oldEnd = *(int*)((nint)buffer + 4);
+*(int*)((nint)buffer + 4) = oldEnd + 8;
+return (EWS.EWSFolder.MsgCachedProp*)oldEnd;
 }
 
 internal static unsafe void CachedPropBufferDestroy(std.CachedPropBuffer* buffer)
@@ -274,12 +272,12 @@ DestroyHandleBlocks(_First, _Last, (std.ElementAllocator*)buffer);
 
 internal static unsafe void CachedPropBufferDestroyRange(std.CachedPropBuffer* buffer, EWS.EWSFolder.MsgCachedProp* _First, EWS.EWSFolder.MsgCachedProp* _Last)
 {
-EWS.EWSFolder.MsgCachedProp* p = _First;
+EWS.EWSFolder.MsgCachedProp* entry = _First;
 if ((nint)_First != (nint)_Last) {
     do {
-    DestroyCachedProp(p);
-    p = (EWS.EWSFolder.MsgCachedProp*)((nint)p + 8);
-    } while ((nint)p != (nint)_Last);
+    DestroyCachedProp(entry);
+    entry = (EWS.EWSFolder.MsgCachedProp*)((nint)entry + 8);
+    } while ((nint)entry != (nint)_Last);
 }
 }
 
@@ -296,17 +294,17 @@ return *(int*)_Left != 0;
 /// </summary>
 internal static unsafe EWS.EWSFolder.MsgCachedProp* MoveCachedProps(EWS.EWSFolder.MsgCachedProp* _First, EWS.EWSFolder.MsgCachedProp* _Last, EWS.EWSFolder.MsgCachedProp* _Dest)
 {
-EWS.EWSFolder.MsgCachedProp* e;
-EWS.EWSFolder.MsgCachedProp* p = _Dest;
-e = _First;
+EWS.EWSFolder.MsgCachedProp* source;
+EWS.EWSFolder.MsgCachedProp* dest = _Dest;
+source = _First;
 if ((nint)_First != (nint)_Last) {
     do {
-    MoveConstructCachedProp(p, e);
-    p = (EWS.EWSFolder.MsgCachedProp*)((nint)p + 8);
-    e = (EWS.EWSFolder.MsgCachedProp*)((nint)e + 8);
-    } while ((nint)e != (nint)_Last);
+    MoveConstructCachedProp(dest, source);
+    dest = (EWS.EWSFolder.MsgCachedProp*)((nint)dest + 8);
+    source = (EWS.EWSFolder.MsgCachedProp*)((nint)source + 8);
+    } while ((nint)source != (nint)_Last);
 }
-return p;
+return dest;
 }
 
 internal static unsafe void DestroyHandleBlocks(std.NativeHandleBlock* _First, std.NativeHandleBlock* _Last, std.ElementAllocator* _Al)
@@ -316,25 +314,25 @@ if ((nint)_First == (nint)_Last) {
 }
 // Only the second 32-bit word of each 8-byte block is released, so the walk starts at offset 4.
 // The loop test subtracts 4 again to compare block starts against _Last.
-std.NativeHandleBlock* e = (std.NativeHandleBlock*)((nint)_First + 4);
+std.NativeHandleBlock* handleWord = (std.NativeHandleBlock*)((nint)_First + 4);
 do {
-    uint p = (uint)(*(int*)e);
+    uint handle = (uint)(*(int*)handleWord);
     // A zero word marks a block whose handle was moved out, so it is skipped.
-    if (p != 0u) {
-    ReleaseHandle(p);
+    if (handle != 0u) {
+    ReleaseHandle(handle);
     }
-    e = (std.NativeHandleBlock*)((nint)e + 8);
-} while ((nint)e - 4 != (nint)_Last);
+    handleWord = (std.NativeHandleBlock*)((nint)handleWord + 8);
+} while ((nint)handleWord - 4 != (nint)_Last);
 }
 
 internal static unsafe void DestroyCachedProps(EWS.EWSFolder.MsgCachedProp* _First, EWS.EWSFolder.MsgCachedProp* _Last, std.CachedPropAllocator* _Al)
 {
-EWS.EWSFolder.MsgCachedProp* e = _First;
+EWS.EWSFolder.MsgCachedProp* entry = _First;
 if ((nint)_First != (nint)_Last) {
     do {
-    DestroyCachedProp(e);
-    e = (EWS.EWSFolder.MsgCachedProp*)((nint)e + 8);
-    } while ((nint)e != (nint)_Last);
+    DestroyCachedProp(entry);
+    entry = (EWS.EWSFolder.MsgCachedProp*)((nint)entry + 8);
+    } while ((nint)entry != (nint)_Last);
 }
 }
 
@@ -342,20 +340,20 @@ internal static unsafe uint ElementBufferCalculateGrowth(std.ElementBuffer* buff
 {
 // The buffer holds three 32-bit pointers: first at offset 0, last at offset 4, end of storage at
 // offset 8. Each element is 8 bytes, so the shift by 3 turns the byte span into a capacity count.
-uint p = (uint)(*(int*)((nint)buffer + 8) - *(int*)buffer >> 3);
-uint t;
-uint @as = p >> 1;
+uint capacity = (uint)(*(int*)((nint)buffer + 8) - *(int*)buffer >> 3);
+uint grown;
+uint half = capacity >> 1;
 // Growth is capacity plus half, e.g. capacity 10 gives 15. If that sum would pass 536870911, the
 // largest count whose byte size fits in 32 bits, the requested size is returned instead.
-if (p > 536870911u - @as) {
+if (capacity > 536870911u - half) {
     return _Newsize;
 }
-t = @as + p;
+grown = half + capacity;
 // A request larger than the grown capacity wins, e.g. capacity 10 with a request for 16 returns
 // 16.
-if (t >= _Newsize)
+if (grown >= _Newsize)
     {
-      return t;
+      return grown;
     }
 return _Newsize;
 }
@@ -364,39 +362,39 @@ internal static unsafe std.NativeHandleBlock* AllocateHandleBlocks(std.ElementAl
 {
 // Count times 8 bytes. A count above 536870911 would wrap in 32 bits, so the size is forced to
 // uint.MaxValue so that the allocation fails instead of returning a block that is too small.
-uint p = _Count << 3;
+uint size = _Count << 3;
 if (536870911u < _Count) {
-    p = uint.MaxValue;
+    size = uint.MaxValue;
     }
-void* t;
+void* block;
 // Requests of 4096 bytes or more take the aligned path. A zero count yields null and no
 // allocation.
-if (p >= 4096u) {
-    t = AllocateAligned(p);
+if (size >= 4096u) {
+    block = AllocateAligned(size);
     }
-else if (p != 0u) {
-    t = AllocateBlock(p);
+else if (size != 0u) {
+    block = AllocateBlock(size);
     }
 else {
-    t = null;
+    block = null;
     }
-return (std.NativeHandleBlock*)t;
+return (std.NativeHandleBlock*)block;
 }
 
 internal static unsafe uint CachedPropBufferCalculateGrowth(std.CachedPropBuffer* buffer, uint _Newsize)
 {
 // Same layout and growth rule as the element buffer: capacity 10 becomes 15 unless the request is
 // larger or the sum would pass 536870911.
-uint p = (uint)(*(int*)((nint)buffer + 8) - *(int*)buffer >> 3);
-uint t;
-uint @as = p >> 1;
-if (p > 536870911u - @as) {
+uint capacity = (uint)(*(int*)((nint)buffer + 8) - *(int*)buffer >> 3);
+uint grown;
+uint half = capacity >> 1;
+if (capacity > 536870911u - half) {
     return _Newsize;
 }
-t = @as + p;
-if (t >= _Newsize)
+grown = half + capacity;
+if (grown >= _Newsize)
     {
-      return t;
+      return grown;
     }
 return _Newsize;
 }
@@ -405,29 +403,29 @@ internal static unsafe EWS.EWSFolder.MsgCachedProp* AllocateCachedProps(std.Cach
 {
 // Same sizing rule as the handle blocks: 8 bytes per entry, with a count above 536870911 forced to
 // uint.MaxValue.
-uint p = _Count << 3;
+uint size = _Count << 3;
 if (536870911u < _Count) {
-    p = uint.MaxValue;
+    size = uint.MaxValue;
     }
-void* t;
-if (p >= 4096u) {
-    t = AllocateAligned(p);
+void* block;
+if (size >= 4096u) {
+    block = AllocateAligned(size);
     }
-else if (p != 0u) {
-    t = AllocateBlock(p);
+else if (size != 0u) {
+    block = AllocateBlock(size);
     }
 else {
-    t = null;
+    block = null;
     }
-return (EWS.EWSFolder.MsgCachedProp*)t;
+return (EWS.EWSFolder.MsgCachedProp*)block;
 }
 
 internal static unsafe std.EntryIdHolder* MoveEntryIdHolder(std.EntryIdHolder* target, std.EntryIdHolder* _Right)
 {
 // Ownership moves: the source is cleared to zero so the pointer has a single owner.
-EWS.EWSEntryId* p = (EWS.EWSEntryId*)(*(int*)_Right);
+EWS.EWSEntryId* entryId = (EWS.EWSEntryId*)(*(int*)_Right);
 *(int*)_Right = 0;
-*(int*)target = (int)p;
+*(int*)target = (int)entryId;
 return target;
 }
 }
