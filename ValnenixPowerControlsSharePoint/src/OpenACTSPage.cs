@@ -781,9 +781,9 @@ namespace Valnenix.PowerControls.SharePoint
         {
             var keyInput = e.KeyChar.ToString();
 
-            // Key code 8 is backspace. Other control keys, such as delete via KeyPress or ctrl-c,
+            // Backspace passes. Other control keys, such as delete via KeyPress or ctrl-c,
             // are blocked along with letters.
-            if (Char.IsDigit(e.KeyChar) || e.KeyChar == 8 || keyInput == "\u0016")
+            if (Char.IsDigit(e.KeyChar) || e.KeyChar == (char)Keys.Back || keyInput == "\u0016")
             {
                 // Numeric or backspace or ctrl-v
             }

@@ -609,9 +609,8 @@ namespace Valnenix.PowerControls.SharePoint
           return;
         }
 
-        // Despite its name, this flag is true when the copy may go ahead. Non-site sources skip
-        // the site checks and keep it true.
-        bool copyDenied = true;
+        // True when the copy may go ahead. Non-site sources skip the site checks and keep it true.
+        bool copyAllowed = true;
         string targetDirName = null;
         string targetLeafName = null;
         string targetSiteCollectionUrl = null;
@@ -624,11 +623,11 @@ namespace Valnenix.PowerControls.SharePoint
           // The site checks may replace targetObject with a newly chosen data store. They may also
           // fill the directory, leaf name and site-collection URL that later build the paste
           // options.
-          copyDenied = DoSiteCopyChecks(sourceSite, ref targetObject, targetNode, targetInformation, ref targetDirName,
+          copyAllowed = DoSiteCopyChecks(sourceSite, ref targetObject, targetNode, targetInformation, ref targetDirName,
               ref targetLeafName, ref targetSiteCollectionUrl, ref existingTargetSiteCollection);
         }
 
-        if (copyDenied)
+        if (copyAllowed)
         {
           // Fixed options for every copy from this form: all security is included, versions are
           // ignored and all user-info date/times are imported.
