@@ -229,7 +229,7 @@ namespace Valnenix.PowerControls.Sql
                 {
                     // Close all stores
                     if (tv != null)
-                        CloseAllStoriesFromTreeColection(tv, tv.Nodes[0], true);
+                        CloseAllStoresFromTreeCollection(tv, tv.Nodes[0], true);
                 }
             }
         }
@@ -243,7 +243,7 @@ namespace Valnenix.PowerControls.Sql
             if (MessageBox.Show(this, message, caption, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
             {
                 // Close all stores
-                CloseAllStoriesFromTreeColection(targetTreeView, instanceTreeNode, true);
+                CloseAllStoresFromTreeCollection(targetTreeView, instanceTreeNode, true);
             }
         }
 
@@ -251,7 +251,7 @@ namespace Valnenix.PowerControls.Sql
         /// Databases are closed before instances so that the instance check below sees the database
         /// nodes already removed and can close instances left empty.
         /// </summary>
-        private void CloseAllStoriesFromTreeColection(ValnenixTreeView tv, TreeNode instanceTreeNode, bool removeRootNode)
+        private void CloseAllStoresFromTreeCollection(ValnenixTreeView tv, TreeNode instanceTreeNode, bool removeRootNode)
         {
             // Close all data stores for this sql instance
             CloseAllDatabasesOfInstance(tv, instanceTreeNode, removeRootNode);
@@ -496,7 +496,7 @@ namespace Valnenix.PowerControls.Sql
                 var connectionStringBuilders = ProcessManager.GetConnectionStringBuilders(instanceKey);
 
                 //Close all target dbs from the chosen instance
-                CloseAllStoriesFromTreeColection(targetTreeView, tn, true);
+                CloseAllStoresFromTreeCollection(targetTreeView, tn, true);
 
                 //Open all previously closed databases
                 foreach (var connectionStringBuilder in connectionStringBuilders)

@@ -110,7 +110,7 @@ namespace Valnenix.Tests.SqlJobs
                         resources.SetValue(null, original);
                         var targets = Field<ValnenixTreeView>(form, "targetTreeView");
                         shown = targets.Nodes[0].Nodes[0].Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray();
-                        Invoke(form, "CloseAllStoriesFromTreeColection", targets, targets.Nodes[0], true);
+                        Invoke(form, "CloseAllStoresFromTreeCollection", targets, targets.Nodes[0], true);
                     }
                 });
             }
@@ -181,7 +181,7 @@ namespace Valnenix.Tests.SqlJobs
                     }
                     Invoke(form, "OpenTargetDb", new SqlConnectionStringBuilder { DataSource = "srv02", InitialCatalog = "Reports", IntegratedSecurity = true }, null);
                     Assert.Equal(5, targets.Nodes[0].Nodes.Count);
-                    Invoke(form, "CloseAllStoriesFromTreeColection", targets, targets.Nodes[0], true);
+                    Invoke(form, "CloseAllStoresFromTreeCollection", targets, targets.Nodes[0], true);
                     targetNodes = targets.Nodes.Count == 0 ? 0 : targets.Nodes[0].Nodes.Count;
                 }
             });
