@@ -316,10 +316,7 @@ namespace Valnenix.PowerControls.Sql.ProcessManager
         // We register Database connections with callback to the Database Provider
         // The Database Provider registers DB Objects Providers =>
         // Instance Connection must be terminated prior to terminating database connections
-        var dataSource = csb["Data Source"].ToString();
-        // Materialised before removal because the set changes during the ForEach.
-        var connectionsToBeRemoved = _openConnections.Where(x => IsDatabaseInSqlServerInstance(x, dataSource)).ToList();
-        connectionsToBeRemoved.ForEach(x => UnregisterConnectionData(x));
+        UnregisterDatabaseConnectionsOfInstance(csb);
         return false;
       }
 
@@ -334,7 +331,7 @@ namespace Valnenix.PowerControls.Sql.ProcessManager
       {
         // Database connections opened above are dropped again when the instance connection does not open.
         if (!success)
-          _openConnections.Where(x => IsDatabaseInSqlServerInstance(x, csb["Data Source"].ToString())).ToList().ForEach(x => UnregisterConnectionData(x));
+          UnregisterDatabaseConnectionsOfInstance(csb);
       }
 
       //add Databases objects providers to the instance object provider - once the instance connection is complited
@@ -342,6 +339,14 @@ namespace Valnenix.PowerControls.Sql.ProcessManager
         RegisterDatabasesInInstanceObjectProvider(csb);
 
       return success;
+    }
+
+    private void UnregisterDatabaseConnectionsOfInstance(DbConnectionStringBuilder csb)
+    {
+      var dataSource = csb["Data Source"].ToString();
+      // Materialised before removal because the set changes during the ForEach.
+      var connectionsToBeRemoved = _openConnections.Where(x => IsDatabaseInSqlServerInstance(x, dataSource)).ToList();
+      connectionsToBeRemoved.ForEach(x => UnregisterConnectionData(x));
     }
 
     private void RegisterDatabasesInInstanceObjectProvider(DbConnectionStringBuilder csb)
