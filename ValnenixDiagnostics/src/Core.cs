@@ -306,14 +306,7 @@ namespace Valnenix.Diagnostics
             : base()
         {
             if (thread != null && thread.IsAlive)
-            {
-                eventCloseThread.Set();
-                lock (queueMsg.SyncRoot)
-                {
-                    dataWaiting.Set();
-                }
-                thread.Join();
-            }
+                StopWorker();
             dataWaiting.Reset();
             if (log != null)
                 log.Dispose();
@@ -386,11 +379,18 @@ namespace Valnenix.Diagnostics
             }
         }
 
+        public override void Close()
+        {
+            StopWorker();
+
+            base.Close();
+        }
+
         /// <summary>
         /// The close event is set before the wake-up, so the worker sees it once it runs out of
         /// entries. Join then blocks until everything queued has been written.
         /// </summary>
-        public override void Close()
+        private static void StopWorker()
         {
             eventCloseThread.Set();
 
@@ -401,8 +401,6 @@ namespace Valnenix.Diagnostics
 
             if (thread.IsAlive)
                 thread.Join();
-
-            base.Close();
         }
 
         public override void WriteLine(string msg)
