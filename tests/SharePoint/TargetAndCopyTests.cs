@@ -16,6 +16,7 @@ using Valnenix.PowerControls.Types;
 using Valnenix.PowerControls.Types.Enumerations;
 using Valnenix.PowerControls.Types.EventArguments;
 using Valnenix.PowerControls.Types.SharePoint;
+using Valnenix.PowerControls.Types.SharePoint.CopyManager;
 using Valnenix.PowerControls.Types.SharePoint.Enumerations;
 using Xunit;
 using PCSPBrandConfig = Valnenix.Branding.PCSPBrandConfig;
@@ -247,6 +248,19 @@ namespace Valnenix.Tests.SharePoint
 
             Paste(sourcePolicy, copiedLibrary, "renameButton");
             Assert.Equal(new[] { "Policy (1).docx", "Policy.docx" }, ContentItems(copiedLibrary).Select(i => ((ContentItem)i).LeafName).OrderBy(n => n));
+        }
+
+        [Fact]
+        public void AnItemRefusedForTheQuotaIsReportedWithItsFolderAndExtraMessages()
+        {
+            var args = new CopyUpdateProgressArgs(null, Guid.Empty, PowerControlsObjectType.Item, SharePointProcessStatus.StoredProcedureError, "Policy.docx", "sites/hr/Shared Documents")
+            {
+                StoredProcedureError = 1816,
+                Messages = new[] { "The site collection is full." }
+            };
+            string format = StringExpander.ExpandTokenisedString(Valnenix.PowerControls.SharePoint.Properties.Resources.STR_COPY_ERR_ITEM_QUOTA_EXCEEDED_FMT);
+            Assert.Equal(string.Format(format, "Policy.docx", "sites/hr/Shared Documents") + "The site collection is full." + Environment.NewLine,
+                         ReportStringFormatter.FormatReportErrorString(args, ProcessType.Copy));
         }
 
         [Fact]

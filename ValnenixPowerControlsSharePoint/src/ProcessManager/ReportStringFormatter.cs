@@ -817,7 +817,8 @@ namespace Valnenix.PowerControls.SharePoint.ProcessManager
                             }
 
                             errorString = string.Format(errorStringFormat,
-                                ((SharePointProcessUpdateArgs)copyArgs).LeafName);
+                                ((SharePointProcessUpdateArgs)copyArgs).LeafName,
+                                ((SharePointProcessUpdateArgs)copyArgs).DirName);
                         }
                         else
                         {
