@@ -302,10 +302,8 @@ namespace Valnenix.PowerControls.SharePoint
 				{
 					Enums.Operations allowedOps = Enums.Operations.None;
 
-					if (sourceObj is ValnenixTreeNode)
+					if (sourceObj is PowerControlsTreeNode)
 					{
-						// A ValnenixTreeNode that is not a PowerControlsTreeNode becomes null here
-						// and is then dereferenced.
 						PowerControlsTreeNode spcPhysTreeNode = sourceObj as PowerControlsTreeNode;
 						allowedOps = ptn.PcObject.GetOperationsAllowed(Enums.Operations.Paste, spcPhysTreeNode.PcObject);
 					}

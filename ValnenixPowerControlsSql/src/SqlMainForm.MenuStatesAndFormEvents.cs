@@ -118,10 +118,7 @@ namespace Valnenix.PowerControls.Sql
             {
                Operations pasteOperation = Operations.None;
 
-               // The type test is on ValnenixTreeNode but the cast is to PowerControlsTreeNode; a
-               // ValnenixTreeNode that is not a PowerControlsTreeNode gives a null sourceNode
-               // here, and reading PcObject then throws.
-               if (sourceObj is ValnenixTreeNode)
+               if (sourceObj is PowerControlsTreeNode)
                {
                   var sourceNode = sourceObj as PowerControlsTreeNode;
                   pasteOperation = targetNode.PcObject.GetOperationsAllowed(Operations.Paste, sourceNode.PcObject);

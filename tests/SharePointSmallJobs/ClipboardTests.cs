@@ -93,6 +93,9 @@ namespace Valnenix.Tests.SharePointSmallJobs
                 var paste = Field<ToolStripMenuItem>(form, "pasteToolStripMenuItem");
                 Invoke(form, "UpdateMenusAndToolbars", PowerControlsStaticFunctions.FocusedControl.TargetTree);
                 Assert.True(paste.Enabled);
+                // A dropped tree root holds no object to paste.
+                Assert.False((bool)typeof(SharePointMainForm).GetMethod("AllowPaste", Private)
+                    .Invoke(form, new object[] { PowerControlsStaticFunctions.FocusedControl.TargetTree, sourceTree.Nodes[0] }));
                 object copied = clipboard.ClipboardData;
                 clipboard.Clear();
                 Invoke(form, "UpdateMenusAndToolbars", PowerControlsStaticFunctions.FocusedControl.TargetTree);

@@ -226,7 +226,7 @@ namespace Valnenix.Tests.SqlJobs
             var source = SqlFixture.Open(SqlFixture.SourceBuilder(fixture.CreateSalesDatabase("DragSource.mdf"))).DataStore;
             string[] columns = null, names = null;
             string refusal = null, dragStatus = null, dropStatus = null;
-            bool? completedOnTheWindowsThread = null;
+            bool? completedOnTheWindowsThread = null, rootPasted = null;
             try
             {
                 Ui.Run(ui =>
@@ -267,6 +267,11 @@ namespace Valnenix.Tests.SqlJobs
                         typeof(Control).GetMethod("OnDragDrop", BindingFlags.Instance | BindingFlags.NonPublic)
                             .Invoke(targets, new object[] { new DragEventArgs(data, 0, point.X, point.Y, DragDropEffects.Copy, DragDropEffects.Copy) });
                         dropStatus = status.Text;
+
+                        // A dropped tree root holds no object to paste.
+                        targets.SelectedNode = shop;
+                        rootPasted = (bool)typeof(SqlMainForm).GetMethod("AllowPaste", BindingFlags.Instance | BindingFlags.NonPublic)
+                            .Invoke(form, new object[] { FocusedControlType.TargetTree, sources.Nodes[0] });
                     }
                 });
             }
@@ -282,6 +287,7 @@ namespace Valnenix.Tests.SqlJobs
             // The paste begins with the licence check, which refuses here.
             Assert.Equal(StringExpander.ExpandTokenisedString(Resources.STR_GENERIC_LICENSE_ERROR_MESSAGE), refusal);
             Assert.Equal(string.Empty, dropStatus);
+            Assert.False(rootPasted);
         }
 
         private static Delegate[] OpenTargetHandlers()
