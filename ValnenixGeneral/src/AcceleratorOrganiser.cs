@@ -176,6 +176,10 @@ namespace Valnenix.General
 			// clear resets the organiser.
 			if ( myFailureMode )
 			{
+				if ( control != null )
+				{
+					control.Text = removeAcceleratorKeys( stringToAccelerate );
+				}
 				return;
 			}
 

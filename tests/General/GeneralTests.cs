@@ -75,10 +75,13 @@ namespace Valnenix.Tests.General
             ao.SetAcceleratedStringForControlText(first, "AB");
             ao.SetAcceleratedStringForControlText(second, "AB");
             ao.SetAcceleratedStringForControlText(third, "AB");
+            Label later = new Label { Text = "old" };
+            ao.SetAcceleratedStringForControlText(later, "&Cancel");
 
             Assert.Equal("AB", first.Text);
             Assert.Equal("AB", second.Text);
             Assert.Equal("AB", third.Text);
+            Assert.Equal("Cancel", later.Text);
         }
     }
 }
