@@ -264,12 +264,10 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal unsafe static bool GetAutomatedBackupPreference(SMOWrap* s, AvailabilityGroup avgroup, string str_automated_backup_preference)
+    internal unsafe static bool GetAutomatedBackupPreference(SMOWrap* s, AvailabilityGroup avgroup, ref string str_automated_backup_preference)
     {
         try
         {
-            // The string is a by-value parameter, so the assigned name does not reach the caller.
-            // Only the true or false result is observable.
             str_automated_backup_preference = ((Enum)(AvailabilityGroupAutomatedBackupPreference)avgroup.AutomatedBackupPreference).ToString("F");
         }
         catch (Exception ex)
